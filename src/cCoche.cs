@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 using JigLibX.Physics;
 using JigLibX.Geometry;
 using JigLibX.Collision;
-using AvatarCustomAnimation;
+using AvatarAnimationCustom;
 using Particle3DSample;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
@@ -644,7 +644,7 @@ public class cCoche
 
                 ProtegerCocheParaQueNoAtravieseElTerreno();
                 CalcularDireccionDesplazamiento();
-                if (!EnElAire && avatarConduciendo.nivelPirueta != cAvatarConduciendo.cAccionAvatar.av_neutro)
+                if (!EnElAire && avatarConduciendo.nivelPirueta != cAvatarConduciendo.cNivelPirueta.ninguno)
                 {
                     avatarConduciendo.accionAvatar = cAvatarConduciendo.cAccionAvatar.av_lamento;
                     if (dBase.random.Next(0, 100) < 25)

@@ -11,8 +11,7 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Content;
-using AvatarCustomAnimation;
-using cNameSpace;
+using AvatarAnimationCustom;
 #endregion
 
 namespace AvatarCar

@@ -87,7 +87,7 @@ namespace AvatarCar
         /* Carga de recursos y pantalla inicial */
         enum cEstadosGlobales
         {
-            eg_logoDistopia = 0, eg_pasandoACargar, eg_cargando,
+            eg_logoGarvovik = 0, eg_pasandoACargar, eg_cargando,
             eg_pidiendoPressStart, eg_pasandoARefrescando,  eg_refrescando
         }
         /* Carga de recrusos asincronicamente */

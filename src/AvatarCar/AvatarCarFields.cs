@@ -12,9 +12,7 @@ using JigLibX.Geometry;
 using JigLibX.Math;
 using JigLibX.Physics;
 
-using Capitulo9;
 
-using DataUtils;
 
 namespace AvatarCar
 {
@@ -238,7 +236,7 @@ namespace AvatarCar
         }
         void HiloGestionMusicas(GameTime gameTime)
         {
-            if (estadosJuego != cEstadosJuego.Menu)
+            if (estadosJuego != cEstadosJuego.jugando)
             {
                 dBase.estamosJugandoParaReproducirSonidosCarrera = false;
             }

@@ -151,7 +151,7 @@ namespace AvatarCar
 
         #region Estados del protagonista
         cTimer temporizadorParpadeoPressStart = new cTimer();
-        cTimer temporizadorLogoDistopia = new cTimer();
+        cTimer temporizadorLogoGarvovik = new cTimer();
 
         cTimer temporizadorActivarMensajeLockedInTrial = new cTimer();
         #endregion
@@ -403,7 +403,7 @@ namespace AvatarCar
             #endregion
 
             //y llamo a su método Update
-            if (estadosJuego != cEstadosJuego.carrera)
+            if (estadosJuego != cEstadosJuego.jugando)
             {
                 keyState = keyNeutralState;
                 gamepadState = gamepadNeutralState;
