@@ -1,0 +1,47 @@
+// Stand-in for the XNA Framework 3.1, written for this game: MathHelper and PlayerIndex.
+using System;
+
+namespace Microsoft.Xna.Framework
+{
+    public static class MathHelper
+    {
+        public const float E = (float)Math.E;
+        public const float Pi = (float)Math.PI;
+        public const float TwoPi = (float)(Math.PI * 2.0);
+        public const float PiOver2 = (float)(Math.PI / 2.0);
+        public const float PiOver4 = (float)(Math.PI / 4.0);
+
+        public static float ToRadians(float degrees) { return (float)(degrees * (Math.PI / 180.0)); }
+        public static float ToDegrees(float radians) { return (float)(radians * (180.0 / Math.PI)); }
+        public static float Clamp(float value, float min, float max)
+        {
+            value = (value > max) ? max : value;
+            value = (value < min) ? min : value;
+            return value;
+        }
+        public static float Min(float value1, float value2) { return Math.Min(value1, value2); }
+        public static float Max(float value1, float value2) { return Math.Max(value1, value2); }
+        public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
+        public static float Distance(float value1, float value2) { return Math.Abs(value1 - value2); }
+        public static float SmoothStep(float value1, float value2, float amount)
+        {
+            float t = Clamp(amount, 0f, 1f);
+            return Lerp(value1, value2, t * t * (3f - 2f * t));
+        }
+        public static float WrapAngle(float angle)
+        {
+            angle = (float)Math.IEEERemainder(angle, Math.PI * 2.0);
+            if (angle <= -Pi) angle += TwoPi;
+            else if (angle > Pi) angle -= TwoPi;
+            return angle;
+        }
+    }
+
+    public enum PlayerIndex
+    {
+        One = 0,
+        Two = 1,
+        Three = 2,
+        Four = 3,
+    }
+}
