@@ -1,0 +1,247 @@
+// Stand-in for the XNA Framework 3.1, written for this game: the content manager. The game's art
+// is not part of the code, so every asset loads as a blank placeholder named after it; any other
+// type is read by the game's own ContentTypeReader<T> from an all-zero stream.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Microsoft.Xna.Framework.Content
+{
+    public class ContentLoadException : Exception
+    {
+        public ContentLoadException() { }
+        public ContentLoadException(string message) : base(message) { }
+        public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
+    public class ContentManager : IDisposable
+    {
+        private readonly IServiceProvider serviceProvider;
+        private readonly Dictionary<string, object> loadedAssets = new Dictionary<string, object>();
+        private string rootDirectory = string.Empty;
+
+        public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, string.Empty) { }
+        public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
+        {
+            if (serviceProvider == null) throw new ArgumentNullException("serviceProvider");
+            this.serviceProvider = serviceProvider;
+            RootDirectory = rootDirectory;
+        }
+
+        public IServiceProvider ServiceProvider { get { return serviceProvider; } }
+        public string RootDirectory
+        {
+            get { return rootDirectory; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("value");
+                rootDirectory = value;
+            }
+        }
+
+        public virtual T Load<T>(string assetName)
+        {
+            if (assetName == null) throw new ArgumentNullException("assetName");
+            object asset;
+            if (loadedAssets.TryGetValue(assetName, out asset))
+            {
+                if (!(asset is T)) throw new ContentLoadException("Asset " + assetName + " was loaded as " + asset.GetType().Name + ", not " + typeof(T).Name + ".");
+                return (T)asset;
+            }
+            T result = ReadAsset<T>(assetName);
+            loadedAssets[assetName] = result;
+            return result;
+        }
+
+        protected T ReadAsset<T>(string assetName)
+        {
+            return (T)CreatePlaceholder(typeof(T), assetName);
+        }
+
+        private GraphicsDevice Device
+        {
+            get
+            {
+                IGraphicsDeviceService service = serviceProvider.GetService(typeof(IGraphicsDeviceService)) as IGraphicsDeviceService;
+                return service == null ? null : service.GraphicsDevice;
+            }
+        }
+
+        private object CreatePlaceholder(Type type, string assetName)
+        {
+            GraphicsDevice device = Device;
+            if (type.IsAssignableFrom(typeof(Texture2D)))
+            {
+                Texture2D texture = new Texture2D(device, 1, 1);
+                texture.Name = assetName;
+                return texture;
+            }
+            if (type == typeof(Texture3D))
+            {
+                Texture3D texture = new Texture3D(device, 1, 1, 1, 1, TextureUsage.None, SurfaceFormat.Color);
+                texture.Name = assetName;
+                return texture;
+            }
+            if (type == typeof(TextureCube))
+            {
+                TextureCube texture = new TextureCube(device, 1, 1, TextureUsage.None, SurfaceFormat.Color);
+                texture.Name = assetName;
+                return texture;
+            }
+            if (type == typeof(Effect))
+            {
+                Effect effect = new Effect(device, null);
+                effect.Name = assetName;
+                return effect;
+            }
+            if (type == typeof(BasicEffect))
+            {
+                BasicEffect effect = new BasicEffect(device, null);
+                effect.Name = assetName;
+                return effect;
+            }
+            if (type == typeof(Model)) return Model.CreatePlaceholder(device, assetName);
+            if (type == typeof(SpriteFont)) return new SpriteFont();
+
+            ContentTypeReader reader = FindReader(type);
+            if (reader == null) throw new ContentLoadException("No ContentTypeReader for " + type.FullName + " (asset " + assetName + ").");
+            using (ContentReader input = new ContentReader(this, new ZeroStream(), assetName))
+            {
+                return reader.Read(input, null);
+            }
+        }
+
+        // As XNA does, finds the reader for a type among the loaded assemblies: the subclass of
+        // ContentTypeReader<T> whose T is the type asked for.
+        private static ContentTypeReader FindReader(Type type)
+        {
+            Type wanted = typeof(ContentTypeReader<>).MakeGenericType(type);
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (Type t in types)
+                {
+                    if (t == null || t.IsAbstract || t.ContainsGenericParameters) continue;
+                    if (wanted.IsAssignableFrom(t)) return (ContentTypeReader)Activator.CreateInstance(t, true);
+                }
+            }
+            return null;
+        }
+
+        public virtual void Unload()
+        {
+            foreach (object asset in loadedAssets.Values)
+            {
+                IDisposable disposable = asset as IDisposable;
+                if (disposable != null) disposable.Dispose();
+            }
+            loadedAssets.Clear();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing) Unload();
+        }
+
+        // A stream of zeros without end.
+        private sealed class ZeroStream : Stream
+        {
+            private long position;
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return false; } }
+            public override long Length { get { throw new NotSupportedException(); } }
+            public override long Position
+            {
+                get { return position; }
+                set { throw new NotSupportedException(); }
+            }
+            public override void Flush() { }
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                Array.Clear(buffer, offset, count);
+                position += count;
+                return count;
+            }
+            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+            public override void SetLength(long value) { throw new NotSupportedException(); }
+            public override void Write(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
+        }
+    }
+
+    public sealed class ContentReader : BinaryReader
+    {
+        private readonly ContentManager contentManager;
+        private readonly string assetName;
+
+        internal ContentReader(ContentManager contentManager, Stream input, string assetName) : base(input)
+        {
+            this.contentManager = contentManager;
+            this.assetName = assetName;
+        }
+
+        public ContentManager ContentManager { get { return contentManager; } }
+        public string AssetName { get { return assetName; } }
+
+        public Vector2 ReadVector2() { return new Vector2(ReadSingle(), ReadSingle()); }
+        public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
+        public Vector4 ReadVector4() { return new Vector4(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
+        public Quaternion ReadQuaternion() { return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
+        public Matrix ReadMatrix()
+        {
+            Matrix m;
+            m.M11 = ReadSingle(); m.M12 = ReadSingle(); m.M13 = ReadSingle(); m.M14 = ReadSingle();
+            m.M21 = ReadSingle(); m.M22 = ReadSingle(); m.M23 = ReadSingle(); m.M24 = ReadSingle();
+            m.M31 = ReadSingle(); m.M32 = ReadSingle(); m.M33 = ReadSingle(); m.M34 = ReadSingle();
+            m.M41 = ReadSingle(); m.M42 = ReadSingle(); m.M43 = ReadSingle(); m.M44 = ReadSingle();
+            return m;
+        }
+        public Color ReadColor()
+        {
+            Color c = new Color();
+            c.R = ReadByte(); c.G = ReadByte(); c.B = ReadByte(); c.A = ReadByte();
+            return c;
+        }
+
+        // A shared-resource or object reference: a 7-bit encoded type index, 0 meaning null. The
+        // placeholder stream holds only zeros, so every object read here is null.
+        public T ReadObject<T>()
+        {
+            int typeIndex = Read7BitEncodedInt();
+            if (typeIndex == 0) return default(T);
+            throw new ContentLoadException("Object references are not supported by the placeholder content.");
+        }
+    }
+
+    public abstract class ContentTypeReader
+    {
+        private readonly Type targetType;
+
+        protected ContentTypeReader(Type targetType) { this.targetType = targetType; }
+
+        public Type TargetType { get { return targetType; } }
+
+        protected internal abstract object Read(ContentReader input, object existingInstance);
+    }
+
+    public abstract class ContentTypeReader<T> : ContentTypeReader
+    {
+        protected ContentTypeReader() : base(typeof(T)) { }
+
+        protected internal override object Read(ContentReader input, object existingInstance)
+        {
+            return Read(input, existingInstance == null ? default(T) : (T)existingInstance);
+        }
+
+        protected abstract T Read(ContentReader input, T existingInstance);
+    }
+}

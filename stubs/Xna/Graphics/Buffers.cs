@@ -1,0 +1,245 @@
+// Stand-in for the XNA Framework 3.1, written for this game: vertex and index buffers that keep
+// the data set into them and give it back, vertex declarations and the vertex types.
+using System;
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    // Copies struct arrays to and from bytes, with an optional stride between elements.
+    internal static class BufferData
+    {
+        internal static byte[] ToBytes<T>(T[] data, int startIndex, int elementCount) where T : struct
+        {
+            return MemoryMarshal.AsBytes(new ReadOnlySpan<T>(data, startIndex, elementCount)).ToArray();
+        }
+
+        internal static void FromBytes<T>(byte[] bytes, T[] data, int startIndex, int elementCount) where T : struct
+        {
+            if (bytes == null) return;
+            ReadOnlySpan<byte> src = new ReadOnlySpan<byte>(bytes);
+            Span<byte> dst = MemoryMarshal.AsBytes(new Span<T>(data, startIndex, elementCount));
+            int n = Math.Min(src.Length, dst.Length);
+            src.Slice(0, n).CopyTo(dst);
+        }
+
+        internal static void Write<T>(byte[] buffer, int offsetInBytes, T[] data, int startIndex, int elementCount, int stride) where T : struct
+        {
+            int size = Marshal.SizeOf(typeof(T));
+            if (stride == 0) stride = size;
+            for (int i = 0; i < elementCount; i++)
+            {
+                T value = data[startIndex + i];
+                MemoryMarshal.Write(new Span<byte>(buffer, offsetInBytes + i * stride, size), in value);
+            }
+        }
+
+        internal static void Read<T>(byte[] buffer, int offsetInBytes, T[] data, int startIndex, int elementCount, int stride) where T : struct
+        {
+            int size = Marshal.SizeOf(typeof(T));
+            if (stride == 0) stride = size;
+            for (int i = 0; i < elementCount; i++)
+                data[startIndex + i] = MemoryMarshal.Read<T>(new ReadOnlySpan<byte>(buffer, offsetInBytes + i * stride, size));
+        }
+    }
+
+    public class VertexBuffer : GraphicsResource
+    {
+        internal byte[] bytes;
+
+        public VertexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage)
+            : base(graphicsDevice)
+        {
+            bytes = new byte[sizeInBytes];
+            BufferUsage = usage;
+        }
+        public VertexBuffer(GraphicsDevice graphicsDevice, Type vertexType, int elementCount, BufferUsage usage)
+            : this(graphicsDevice, Marshal.SizeOf(vertexType) * elementCount, usage) { }
+
+        public int SizeInBytes { get { return bytes.Length; } }
+        public BufferUsage BufferUsage { get; private set; }
+
+        public void SetData<T>(T[] data) where T : struct { SetData(0, data, 0, data.Length, 0); }
+        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct { SetData(0, data, startIndex, elementCount, 0); }
+        public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
+        {
+            BufferData.Write(bytes, offsetInBytes, data, startIndex, elementCount, vertexStride);
+        }
+
+        public void GetData<T>(T[] data) where T : struct { GetData(0, data, 0, data.Length, 0); }
+        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct { GetData(0, data, startIndex, elementCount, 0); }
+        public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
+        {
+            BufferData.Read(bytes, offsetInBytes, data, startIndex, elementCount, vertexStride);
+        }
+    }
+
+    public class DynamicVertexBuffer : VertexBuffer
+    {
+        public DynamicVertexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage)
+            : base(graphicsDevice, sizeInBytes, usage) { }
+        public DynamicVertexBuffer(GraphicsDevice graphicsDevice, Type vertexType, int elementCount, BufferUsage usage)
+            : base(graphicsDevice, vertexType, elementCount, usage) { }
+
+        public bool IsContentLost { get { return false; } }
+        public event EventHandler ContentLost;
+
+        public void SetData<T>(T[] data, int startIndex, int elementCount, SetDataOptions options) where T : struct
+        {
+            SetData(0, data, startIndex, elementCount, 0);
+        }
+        public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride, SetDataOptions options) where T : struct
+        {
+            SetData(offsetInBytes, data, startIndex, elementCount, vertexStride);
+        }
+
+        internal void RaiseContentLost()
+        {
+            if (ContentLost != null) ContentLost(this, EventArgs.Empty);
+        }
+    }
+
+    public class IndexBuffer : GraphicsResource
+    {
+        internal byte[] bytes;
+
+        public IndexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage, IndexElementSize elementSize)
+            : base(graphicsDevice)
+        {
+            bytes = new byte[sizeInBytes];
+            BufferUsage = usage;
+            IndexElementSize = elementSize;
+        }
+        public IndexBuffer(GraphicsDevice graphicsDevice, Type indexType, int elementCount, BufferUsage usage)
+            : this(graphicsDevice, Marshal.SizeOf(indexType) * elementCount, usage,
+                   Marshal.SizeOf(indexType) == 4 ? IndexElementSize.ThirtyTwoBits : IndexElementSize.SixteenBits) { }
+
+        public int SizeInBytes { get { return bytes.Length; } }
+        public BufferUsage BufferUsage { get; private set; }
+        public IndexElementSize IndexElementSize { get; private set; }
+
+        public void SetData<T>(T[] data) where T : struct { SetData(0, data, 0, data.Length); }
+        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct { SetData(0, data, startIndex, elementCount); }
+        public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount) where T : struct
+        {
+            BufferData.Write(bytes, offsetInBytes, data, startIndex, elementCount, 0);
+        }
+
+        public void GetData<T>(T[] data) where T : struct { GetData(0, data, 0, data.Length); }
+        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct { GetData(0, data, startIndex, elementCount); }
+        public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount) where T : struct
+        {
+            BufferData.Read(bytes, offsetInBytes, data, startIndex, elementCount, 0);
+        }
+    }
+
+    public struct VertexElement
+    {
+        public short Stream;
+        public short Offset;
+        public VertexElementFormat VertexElementFormat;
+        public VertexElementMethod VertexElementMethod;
+        public VertexElementUsage VertexElementUsage;
+        public byte UsageIndex;
+
+        public VertexElement(short stream, short offset, VertexElementFormat elementFormat, VertexElementMethod elementMethod, VertexElementUsage elementUsage, byte usageIndex)
+        {
+            Stream = stream;
+            Offset = offset;
+            VertexElementFormat = elementFormat;
+            VertexElementMethod = elementMethod;
+            VertexElementUsage = elementUsage;
+            UsageIndex = usageIndex;
+        }
+
+        internal static int SizeOf(VertexElementFormat format)
+        {
+            switch (format)
+            {
+                case VertexElementFormat.Single: return 4;
+                case VertexElementFormat.Vector2: return 8;
+                case VertexElementFormat.Vector3: return 12;
+                case VertexElementFormat.Vector4: return 16;
+                case VertexElementFormat.Short4: return 8;
+                case VertexElementFormat.NormalizedShort4: return 8;
+                case VertexElementFormat.Rgba64: return 8;
+                case VertexElementFormat.HalfVector4: return 8;
+                case VertexElementFormat.Unused: return 0;
+                default: return 4;
+            }
+        }
+    }
+
+    public class VertexDeclaration : GraphicsResource
+    {
+        private readonly VertexElement[] elements;
+
+        public VertexDeclaration(GraphicsDevice graphicsDevice, VertexElement[] elements)
+            : base(graphicsDevice)
+        {
+            this.elements = (VertexElement[])elements.Clone();
+        }
+
+        public VertexElement[] GetVertexElements() { return (VertexElement[])elements.Clone(); }
+
+        public static int GetVertexStrideSize(VertexElement[] elements, int stream)
+        {
+            int size = 0;
+            foreach (VertexElement e in elements)
+                if (e.Stream == stream) size = Math.Max(size, e.Offset + VertexElement.SizeOf(e.VertexElementFormat));
+            return size;
+        }
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VertexPositionColor
+    {
+        public Vector3 Position;
+        public Color Color;
+
+        public VertexPositionColor(Vector3 position, Color color) { Position = position; Color = color; }
+
+        public static readonly VertexElement[] VertexElements = new VertexElement[]
+        {
+            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+            new VertexElement(0, 12, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
+        };
+        public static int SizeInBytes { get { return 16; } }
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VertexPositionTexture
+    {
+        public Vector3 Position;
+        public Vector2 TextureCoordinate;
+
+        public VertexPositionTexture(Vector3 position, Vector2 textureCoordinate) { Position = position; TextureCoordinate = textureCoordinate; }
+
+        public static readonly VertexElement[] VertexElements = new VertexElement[]
+        {
+            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+            new VertexElement(0, 12, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
+        };
+        public static int SizeInBytes { get { return 20; } }
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VertexPositionNormalTexture
+    {
+        public Vector3 Position;
+        public Vector3 Normal;
+        public Vector2 TextureCoordinate;
+
+        public VertexPositionNormalTexture(Vector3 position, Vector3 normal, Vector2 textureCoordinate)
+        {
+            Position = position; Normal = normal; TextureCoordinate = textureCoordinate;
+        }
+
+        public static readonly VertexElement[] VertexElements = new VertexElement[]
+        {
+            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+            new VertexElement(0, 12, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
+            new VertexElement(0, 24, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
+        };
+        public static int SizeInBytes { get { return 32; } }
+    }
+}

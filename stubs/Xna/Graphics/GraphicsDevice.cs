@@ -1,0 +1,373 @@
+// Stand-in for the XNA Framework 3.1, written for this game: a headless graphics device that draws
+// no pixels and keeps the state the game sets (render and sampler states, textures, render
+// targets, streams).
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public interface IGraphicsDeviceService
+    {
+        GraphicsDevice GraphicsDevice { get; }
+        event EventHandler DeviceCreated;
+        event EventHandler DeviceDisposing;
+        event EventHandler DeviceReset;
+        event EventHandler DeviceResetting;
+    }
+
+    public class PresentationParameters
+    {
+        public PresentationParameters()
+        {
+            BackBufferWidth = 800;
+            BackBufferHeight = 600;
+            BackBufferFormat = SurfaceFormat.Color;
+            BackBufferCount = 1;
+            AutoDepthStencilFormat = DepthFormat.Depth24;
+            EnableAutoDepthStencil = true;
+            SwapEffect = SwapEffect.Discard;
+        }
+
+        public int BackBufferWidth { get; set; }
+        public int BackBufferHeight { get; set; }
+        public SurfaceFormat BackBufferFormat { get; set; }
+        public int BackBufferCount { get; set; }
+        public MultiSampleType MultiSampleType { get; set; }
+        public int MultiSampleQuality { get; set; }
+        public DepthFormat AutoDepthStencilFormat { get; set; }
+        public bool EnableAutoDepthStencil { get; set; }
+        public bool IsFullScreen { get; set; }
+        public SwapEffect SwapEffect { get; set; }
+        public PresentInterval PresentationInterval { get; set; }
+        public RenderTargetUsage RenderTargetUsage { get; set; }
+        public IntPtr DeviceWindowHandle { get; set; }
+
+        public PresentationParameters Clone() { return (PresentationParameters)MemberwiseClone(); }
+    }
+
+    public struct Viewport
+    {
+        public int X;
+        public int Y;
+        public int Width;
+        public int Height;
+        public float MinDepth;
+        public float MaxDepth;
+
+        public float AspectRatio { get { return Height == 0 ? 0f : (float)Width / Height; } }
+        public Rectangle TitleSafeArea { get { return new Rectangle(X, Y, Width, Height); } }
+
+        public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)
+        {
+            Matrix m = world * view * projection;
+            Vector4 v = Vector4.Transform(new Vector4(source, 1f), m);
+            if (v.W != 1f && v.W != 0f)
+            {
+                v.X /= v.W; v.Y /= v.W; v.Z /= v.W;
+            }
+            return new Vector3((v.X + 1f) * 0.5f * Width + X,
+                               (-v.Y + 1f) * 0.5f * Height + Y,
+                               v.Z * (MaxDepth - MinDepth) + MinDepth);
+        }
+
+        public Vector3 Unproject(Vector3 source, Matrix projection, Matrix view, Matrix world)
+        {
+            Matrix m = Matrix.Invert(world * view * projection);
+            Vector4 v = new Vector4(((source.X - X) / Width) * 2f - 1f,
+                                    -(((source.Y - Y) / Height) * 2f - 1f),
+                                    (source.Z - MinDepth) / (MaxDepth - MinDepth), 1f);
+            v = Vector4.Transform(v, m);
+            if (v.W != 1f && v.W != 0f)
+            {
+                v.X /= v.W; v.Y /= v.W; v.Z /= v.W;
+            }
+            return new Vector3(v.X, v.Y, v.Z);
+        }
+    }
+
+    public class DisplayMode
+    {
+        internal DisplayMode(int width, int height, SurfaceFormat format)
+        {
+            Width = width; Height = height; Format = format;
+        }
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public SurfaceFormat Format { get; private set; }
+        public int RefreshRate { get { return 60; } }
+        public float AspectRatio { get { return (float)Width / Height; } }
+    }
+
+    public sealed class GraphicsAdapter
+    {
+        private static readonly GraphicsAdapter defaultAdapter = new GraphicsAdapter();
+
+        private GraphicsAdapter() { }
+
+        public static GraphicsAdapter DefaultAdapter { get { return defaultAdapter; } }
+        public DisplayMode CurrentDisplayMode { get { return new DisplayMode(1280, 720, SurfaceFormat.Color); } }
+        public string Description { get { return "Headless adapter"; } }
+
+        public bool CheckDeviceFormat(DeviceType deviceType, SurfaceFormat adapterFormat, TextureUsage usage, QueryUsages queryUsages, ResourceType resourceType, SurfaceFormat checkFormat)
+        {
+            return true;
+        }
+        public bool CheckDeviceFormat(DeviceType deviceType, SurfaceFormat adapterFormat, TextureUsage usage, QueryUsages queryUsages, ResourceType resourceType, DepthFormat checkFormat)
+        {
+            return true;
+        }
+        public bool CheckDeviceMultiSampleType(DeviceType deviceType, SurfaceFormat surfaceFormat, bool isFullScreen, MultiSampleType sampleType)
+        {
+            return true;
+        }
+    }
+
+    public class RenderState
+    {
+        public RenderState()
+        {
+            AlphaBlendEnable = false;
+            AlphaBlendOperation = BlendFunction.Add;
+            SourceBlend = Blend.One;
+            DestinationBlend = Blend.Zero;
+            AlphaSourceBlend = Blend.One;
+            AlphaDestinationBlend = Blend.Zero;
+            BlendFunction = BlendFunction.Add;
+            AlphaFunction = CompareFunction.Always;
+            CullMode = CullMode.CullCounterClockwiseFace;
+            DepthBufferEnable = true;
+            DepthBufferWriteEnable = true;
+            DepthBufferFunction = CompareFunction.LessEqual;
+            FillMode = FillMode.Solid;
+            ColorWriteChannels = ColorWriteChannels.All;
+            PointSize = 1f;
+            PointSizeMax = 64f;
+            PointSizeMin = 1f;
+            MultiSampleAntiAlias = true;
+            StencilFunction = CompareFunction.Always;
+            StencilPass = StencilOperation.Keep;
+            StencilFail = StencilOperation.Keep;
+            StencilDepthBufferFail = StencilOperation.Keep;
+            StencilMask = -1;
+            StencilWriteMask = -1;
+            FogEnd = 1f;
+        }
+
+        public bool AlphaBlendEnable { get; set; }
+        public BlendFunction AlphaBlendOperation { get; set; }
+        public BlendFunction BlendFunction { get; set; }
+        public Blend SourceBlend { get; set; }
+        public Blend DestinationBlend { get; set; }
+        public Blend AlphaSourceBlend { get; set; }
+        public Blend AlphaDestinationBlend { get; set; }
+        public bool SeparateAlphaBlendEnabled { get; set; }
+        public Color BlendFactor { get; set; }
+        public bool AlphaTestEnable { get; set; }
+        public CompareFunction AlphaFunction { get; set; }
+        public int ReferenceAlpha { get; set; }
+        public CullMode CullMode { get; set; }
+        public FillMode FillMode { get; set; }
+        public bool DepthBufferEnable { get; set; }
+        public bool DepthBufferWriteEnable { get; set; }
+        public CompareFunction DepthBufferFunction { get; set; }
+        public float DepthBias { get; set; }
+        public float SlopeScaleDepthBias { get; set; }
+        public ColorWriteChannels ColorWriteChannels { get; set; }
+        public bool MultiSampleAntiAlias { get; set; }
+        public bool ScissorTestEnable { get; set; }
+        public bool PointSpriteEnable { get; set; }
+        public float PointSize { get; set; }
+        public float PointSizeMax { get; set; }
+        public float PointSizeMin { get; set; }
+        public bool StencilEnable { get; set; }
+        public CompareFunction StencilFunction { get; set; }
+        public StencilOperation StencilPass { get; set; }
+        public StencilOperation StencilFail { get; set; }
+        public StencilOperation StencilDepthBufferFail { get; set; }
+        public int ReferenceStencil { get; set; }
+        public int StencilMask { get; set; }
+        public int StencilWriteMask { get; set; }
+        public bool FogEnable { get; set; }
+        public Color FogColor { get; set; }
+        public float FogStart { get; set; }
+        public float FogEnd { get; set; }
+    }
+
+    public class SamplerState
+    {
+        public SamplerState()
+        {
+            AddressU = TextureAddressMode.Wrap;
+            AddressV = TextureAddressMode.Wrap;
+            AddressW = TextureAddressMode.Wrap;
+            MinFilter = TextureFilter.Linear;
+            MagFilter = TextureFilter.Linear;
+            MipFilter = TextureFilter.Linear;
+            MaxAnisotropy = 1;
+        }
+
+        public TextureAddressMode AddressU { get; set; }
+        public TextureAddressMode AddressV { get; set; }
+        public TextureAddressMode AddressW { get; set; }
+        public TextureFilter MinFilter { get; set; }
+        public TextureFilter MagFilter { get; set; }
+        public TextureFilter MipFilter { get; set; }
+        public int MaxAnisotropy { get; set; }
+        public int MaxMipLevel { get; set; }
+        public float MipMapLevelOfDetailBias { get; set; }
+        public Color BorderColor { get; set; }
+    }
+
+    public sealed class SamplerStateCollection
+    {
+        private readonly SamplerState[] states = new SamplerState[16];
+
+        internal SamplerStateCollection()
+        {
+            for (int i = 0; i < states.Length; i++) states[i] = new SamplerState();
+        }
+
+        public SamplerState this[int index] { get { return states[index]; } }
+    }
+
+    public sealed class TextureCollection
+    {
+        private readonly Texture[] textures = new Texture[16];
+
+        internal TextureCollection() { }
+
+        public Texture this[int index]
+        {
+            get { return textures[index]; }
+            set { textures[index] = value; }
+        }
+    }
+
+    public sealed class VertexStream
+    {
+        internal VertexStream() { }
+
+        public VertexBuffer VertexBuffer { get; private set; }
+        public int OffsetInBytes { get; private set; }
+        public int VertexStride { get; private set; }
+
+        public void SetSource(VertexBuffer vb, int offsetInBytes, int vertexStride)
+        {
+            VertexBuffer = vb;
+            OffsetInBytes = offsetInBytes;
+            VertexStride = vertexStride;
+        }
+    }
+
+    public sealed class VertexStreamCollection
+    {
+        private readonly VertexStream[] streams = new VertexStream[16];
+
+        internal VertexStreamCollection()
+        {
+            for (int i = 0; i < streams.Length; i++) streams[i] = new VertexStream();
+        }
+
+        public VertexStream this[int index] { get { return streams[index]; } }
+    }
+
+    public class GraphicsDevice : IDisposable
+    {
+        private readonly PresentationParameters presentationParameters;
+        private readonly RenderState renderState = new RenderState();
+        private readonly SamplerStateCollection samplerStates = new SamplerStateCollection();
+        private readonly TextureCollection textures = new TextureCollection();
+        private readonly TextureCollection vertexTextures = new TextureCollection();
+        private readonly VertexStreamCollection vertices = new VertexStreamCollection();
+        private readonly RenderTarget[] renderTargets = new RenderTarget[4];
+        private DepthStencilBuffer depthStencilBuffer;
+        private Viewport viewport;
+
+        internal GraphicsDevice(PresentationParameters presentationParameters)
+        {
+            this.presentationParameters = presentationParameters;
+            depthStencilBuffer = new DepthStencilBuffer(this, presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight, presentationParameters.AutoDepthStencilFormat);
+            ResetViewport();
+        }
+
+        internal void ResetViewport()
+        {
+            viewport = new Viewport();
+            viewport.Width = presentationParameters.BackBufferWidth;
+            viewport.Height = presentationParameters.BackBufferHeight;
+            viewport.MaxDepth = 1f;
+        }
+
+        public PresentationParameters PresentationParameters { get { return presentationParameters; } }
+        public RenderState RenderState { get { return renderState; } }
+        public SamplerStateCollection SamplerStates { get { return samplerStates; } }
+        public TextureCollection Textures { get { return textures; } }
+        public TextureCollection VertexTextures { get { return vertexTextures; } }
+        public VertexStreamCollection Vertices { get { return vertices; } }
+        public IndexBuffer Indices { get; set; }
+        public VertexDeclaration VertexDeclaration { get; set; }
+        public GraphicsAdapter CreationParameters { get { return GraphicsAdapter.DefaultAdapter; } }
+        public DisplayMode DisplayMode { get { return new DisplayMode(presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight, presentationParameters.BackBufferFormat); } }
+        public Rectangle ScissorRectangle { get; set; }
+        public bool IsDisposed { get; private set; }
+        public DepthStencilBuffer DepthStencilBuffer
+        {
+            get { return depthStencilBuffer; }
+            set { depthStencilBuffer = value; }
+        }
+        public Viewport Viewport
+        {
+            get { return viewport; }
+            set { viewport = value; }
+        }
+
+        public event EventHandler DeviceReset;
+        public event EventHandler DeviceResetting;
+        public event EventHandler Disposing;
+
+        public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget)
+        {
+            renderTargets[renderTargetIndex] = renderTarget;
+            if (renderTargetIndex == 0)
+            {
+                // As in XNA, setting a target (or the back buffer) resets the viewport to its size.
+                if (renderTarget == null) ResetViewport();
+                else
+                {
+                    viewport = new Viewport();
+                    viewport.Width = renderTarget.Width;
+                    viewport.Height = renderTarget.Height;
+                    viewport.MaxDepth = 1f;
+                }
+            }
+        }
+        public RenderTarget GetRenderTarget(int renderTargetIndex) { return renderTargets[renderTargetIndex]; }
+
+        public void Clear(Color color) { }
+        public void Clear(ClearOptions options, Color color, float depth, int stencil) { }
+        public void Clear(ClearOptions options, Vector4 color, float depth, int stencil) { }
+
+        public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) { }
+        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount) { }
+        public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct { }
+        public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices, short[] indexData, int indexOffset, int primitiveCount) where T : struct { }
+        public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices, int[] indexData, int indexOffset, int primitiveCount) where T : struct { }
+
+        public void ResolveBackBuffer(ResolveTexture2D resolveTarget) { }
+        public void Present() { }
+
+        internal void ApplyPresentationParameters()
+        {
+            ResetViewport();
+            if (DeviceResetting != null) DeviceResetting(this, EventArgs.Empty);
+            if (DeviceReset != null) DeviceReset(this, EventArgs.Empty);
+        }
+
+        public void Dispose()
+        {
+            if (IsDisposed) return;
+            if (Disposing != null) Disposing(this, EventArgs.Empty);
+            IsDisposed = true;
+        }
+    }
+}

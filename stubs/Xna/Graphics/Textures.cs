@@ -1,0 +1,162 @@
+// Stand-in for the XNA Framework 3.1, written for this game: graphics resources and textures
+// (blank; a loaded texture is 1x1 and named after its asset).
+using System;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public abstract class GraphicsResource : IDisposable
+    {
+        private GraphicsDevice graphicsDevice;
+
+        protected GraphicsResource() { }
+        internal GraphicsResource(GraphicsDevice graphicsDevice) { this.graphicsDevice = graphicsDevice; }
+
+        public GraphicsDevice GraphicsDevice
+        {
+            get { return graphicsDevice; }
+            internal set { graphicsDevice = value; }
+        }
+        public string Name { get; set; }
+        public object Tag { get; set; }
+        public bool IsDisposed { get; private set; }
+
+        public event EventHandler Disposing;
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+        protected virtual void Dispose(bool disposing)
+        {
+            if (IsDisposed) return;
+            if (disposing && Disposing != null) Disposing(this, EventArgs.Empty);
+            IsDisposed = true;
+        }
+        public override string ToString() { return Name ?? base.ToString(); }
+    }
+
+    public abstract class Texture : GraphicsResource
+    {
+        internal Texture(GraphicsDevice graphicsDevice) : base(graphicsDevice) { }
+
+        public SurfaceFormat Format { get; internal set; }
+        public int LevelCount { get; internal set; }
+        public TextureUsage TextureUsage { get; internal set; }
+        public ResourceType ResourceType { get { return ResourceType.Texture2D; } }
+    }
+
+    public class Texture2D : Texture
+    {
+        private readonly int width, height;
+        private byte[] data;
+
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
+            : this(graphicsDevice, width, height, 1, TextureUsage.None, SurfaceFormat.Color) { }
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format)
+            : base(graphicsDevice)
+        {
+            this.width = width;
+            this.height = height;
+            LevelCount = numberLevels;
+            TextureUsage = usage;
+            Format = format;
+        }
+
+        public int Width { get { return width; } }
+        public int Height { get { return height; } }
+
+        public void SetData<T>(T[] data) where T : struct { this.data = BufferData.ToBytes(data, 0, data.Length); }
+        public void GetData<T>(T[] data) where T : struct { BufferData.FromBytes(this.data, data, 0, data.Length); }
+    }
+
+    public class Texture3D : Texture
+    {
+        public Texture3D(GraphicsDevice graphicsDevice, int width, int height, int depth, int numberLevels, TextureUsage usage, SurfaceFormat format)
+            : base(graphicsDevice)
+        {
+            Width = width; Height = height; Depth = depth;
+            LevelCount = numberLevels; TextureUsage = usage; Format = format;
+        }
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public int Depth { get; private set; }
+    }
+
+    public class TextureCube : Texture
+    {
+        public TextureCube(GraphicsDevice graphicsDevice, int size, int numberLevels, TextureUsage usage, SurfaceFormat format)
+            : base(graphicsDevice)
+        {
+            Size = size;
+            LevelCount = numberLevels; TextureUsage = usage; Format = format;
+        }
+
+        public int Size { get; private set; }
+    }
+
+    public class ResolveTexture2D : Texture2D
+    {
+        public ResolveTexture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format)
+            : base(graphicsDevice, width, height, numberLevels, TextureUsage.None, format)
+        {
+            Name = "ResolveTexture2D";
+        }
+    }
+
+    public abstract class RenderTarget : GraphicsResource
+    {
+        internal RenderTarget(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, MultiSampleType multiSampleType, int multiSampleQuality)
+            : base(graphicsDevice)
+        {
+            Width = width; Height = height; Format = format;
+            MultiSampleType = multiSampleType; MultiSampleQuality = multiSampleQuality;
+        }
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public SurfaceFormat Format { get; private set; }
+        public MultiSampleType MultiSampleType { get; private set; }
+        public int MultiSampleQuality { get; private set; }
+        public bool IsContentLost { get { return false; } }
+    }
+
+    public class RenderTarget2D : RenderTarget
+    {
+        private readonly Texture2D texture;
+
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format)
+            : this(graphicsDevice, width, height, numberLevels, format, MultiSampleType.None, 0) { }
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, MultiSampleType multiSampleType, int multiSampleQuality)
+            : base(graphicsDevice, width, height, numberLevels, format, multiSampleType, multiSampleQuality)
+        {
+            Name = "RenderTarget2D";
+            texture = new Texture2D(graphicsDevice, width, height, numberLevels, TextureUsage.None, format);
+            texture.Name = "RenderTarget2D";
+        }
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, RenderTargetUsage usage)
+            : this(graphicsDevice, width, height, numberLevels, format, MultiSampleType.None, 0) { }
+
+        public Texture2D GetTexture() { return texture; }
+    }
+
+    public class DepthStencilBuffer : GraphicsResource
+    {
+        public DepthStencilBuffer(GraphicsDevice graphicsDevice, int width, int height, DepthFormat format)
+            : this(graphicsDevice, width, height, format, MultiSampleType.None, 0) { }
+        public DepthStencilBuffer(GraphicsDevice graphicsDevice, int width, int height, DepthFormat format, MultiSampleType multiSampleType, int multiSampleQuality)
+            : base(graphicsDevice)
+        {
+            Width = width; Height = height; Format = format;
+            MultiSampleType = multiSampleType; MultiSampleQuality = multiSampleQuality;
+        }
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public DepthFormat Format { get; private set; }
+        public MultiSampleType MultiSampleType { get; private set; }
+        public int MultiSampleQuality { get; private set; }
+        public bool IsContentLost { get { return false; } }
+    }
+}
