@@ -1,0 +1,108 @@
+// Stand-in for the XNA Framework 3.1, written for this game: XACT audio that makes no sound and
+// opens no file. A cue is playing from Play until Stop; Pause pauses it; categories keep the
+// volume set.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.Xna.Framework.Audio
+{
+    public enum AudioStopOptions { AsAuthored, Immediate }
+
+    public struct AudioCategory
+    {
+        private readonly AudioEngine engine;
+        private readonly string name;
+
+        internal AudioCategory(AudioEngine engine, string name) { this.engine = engine; this.name = name; }
+
+        public string Name { get { return name; } }
+        public float Volume { get { return engine.GetVolume(name); } }
+        public void SetVolume(float volume) { engine.SetVolume(name, volume); }
+        public void Stop(AudioStopOptions options) { }
+        public void Pause() { }
+        public void Resume() { }
+    }
+
+    public class AudioEngine : IDisposable
+    {
+        private readonly Dictionary<string, float> volumes = new Dictionary<string, float>();
+
+        public AudioEngine(string settingsFile)
+        {
+            if (settingsFile == null) throw new ArgumentNullException("settingsFile");
+        }
+
+        public bool IsDisposed { get; private set; }
+
+        public AudioCategory GetCategory(string name) { return new AudioCategory(this, name); }
+        internal float GetVolume(string name)
+        {
+            float volume;
+            return volumes.TryGetValue(name, out volume) ? volume : 1f;
+        }
+        internal void SetVolume(string name, float volume) { volumes[name] = volume; }
+
+        public void Update() { }
+        public void Dispose() { IsDisposed = true; }
+    }
+
+    public class WaveBank : IDisposable
+    {
+        public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename)
+        {
+            if (audioEngine == null) throw new ArgumentNullException("audioEngine");
+        }
+        public bool IsDisposed { get; private set; }
+        public void Dispose() { IsDisposed = true; }
+    }
+
+    public class SoundBank : IDisposable
+    {
+        public SoundBank(AudioEngine audioEngine, string filename)
+        {
+            if (audioEngine == null) throw new ArgumentNullException("audioEngine");
+        }
+
+        public bool IsDisposed { get; private set; }
+        public Cue GetCue(string name) { return new Cue(name); }
+        public void PlayCue(string name) { }
+        public void Dispose() { IsDisposed = true; }
+    }
+
+    public sealed class Cue : IDisposable
+    {
+        private bool playing, paused, stopped;
+
+        internal Cue(string name) { Name = name; }
+
+        public string Name { get; private set; }
+        public bool IsPlaying { get { return playing; } }
+        public bool IsPaused { get { return paused; } }
+        public bool IsStopped { get { return stopped; } }
+        public bool IsPrepared { get { return !playing && !stopped; } }
+        public bool IsPreparing { get { return false; } }
+        public bool IsCreated { get { return true; } }
+        public bool IsStopping { get { return false; } }
+        public bool IsDisposed { get; private set; }
+
+        public void Play()
+        {
+            if (playing || stopped) throw new InvalidOperationException("A cue can be played once; get a new cue to play it again.");
+            playing = true;
+        }
+        public void Pause()
+        {
+            if (playing) paused = true;
+        }
+        public void Resume() { paused = false; }
+        public void Stop(AudioStopOptions options)
+        {
+            playing = false;
+            paused = false;
+            stopped = true;
+        }
+        public void SetVariable(string name, float value) { }
+        public float GetVariable(string name) { return 0f; }
+        public void Dispose() { IsDisposed = true; }
+    }
+}

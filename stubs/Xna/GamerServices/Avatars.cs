@@ -1,0 +1,138 @@
+// Stand-in for the XNA Framework 3.1, written for this game: avatars. Descriptions are valid,
+// renderers are loaded at once and draw nothing, preset animations have a length, advance with
+// Update and give 71 identity bone transforms.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace Microsoft.Xna.Framework.GamerServices
+{
+    public enum AvatarAnimationPreset
+    {
+        Celebrate, Clap, FemaleAngry, FemaleConfused, FemaleCry, FemaleIdleCheckNails, FemaleIdleFixShoe,
+        FemaleIdleLookAround, FemaleIdleShiftWeight, FemaleLaugh, FemaleShocked, FemaleYawn,
+        MaleAngry, MaleConfused, MaleCry, MaleIdleCheckHand, MaleIdleLookAround, MaleIdleShiftWeight,
+        MaleIdleStretch, MaleLaugh, MaleSurprised, MaleYawn,
+        Stand0, Stand1, Stand2, Stand3, Stand4, Stand5, Stand6, Stand7, Wave,
+    }
+
+    public enum AvatarEye { Neutral = 0 }
+    public enum AvatarEyebrow { Neutral = 0 }
+    public enum AvatarMouth { Neutral = 0 }
+
+    public struct AvatarExpression
+    {
+        public AvatarEye LeftEye { get; set; }
+        public AvatarEye RightEye { get; set; }
+        public AvatarEyebrow LeftEyebrow { get; set; }
+        public AvatarEyebrow RightEyebrow { get; set; }
+        public AvatarMouth Mouth { get; set; }
+    }
+
+    public enum AvatarBodyType { Female, Male }
+
+    public class AvatarDescription
+    {
+        private readonly byte[] description;
+
+        public AvatarDescription(byte[] data) { description = data ?? new byte[0]; }
+
+        public static AvatarDescription CreateRandom() { return new AvatarDescription(new byte[1000]); }
+
+        public bool IsValid { get { return true; } }
+        public byte[] Description { get { return description; } }
+        public AvatarBodyType BodyType { get { return AvatarBodyType.Male; } }
+        public float Height { get { return 1.8f; } }
+    }
+
+    internal static class AvatarSkeleton
+    {
+        internal const int BoneCount = 71;
+
+        internal static ReadOnlyCollection<Matrix> Identities()
+        {
+            Matrix[] bones = new Matrix[BoneCount];
+            for (int i = 0; i < bones.Length; i++) bones[i] = Matrix.Identity;
+            return new ReadOnlyCollection<Matrix>(bones);
+        }
+    }
+
+    public class AvatarRenderer : IDisposable
+    {
+        private static readonly ReadOnlyCollection<Matrix> bindPose = AvatarSkeleton.Identities();
+        private static readonly ReadOnlyCollection<int> parentBones = CreateParentBones();
+
+        private static ReadOnlyCollection<int> CreateParentBones()
+        {
+            int[] parents = new int[AvatarSkeleton.BoneCount];
+            parents[0] = -1;
+            return new ReadOnlyCollection<int>(parents);
+        }
+
+        public AvatarRenderer(AvatarDescription avatarDescription) : this(avatarDescription, true) { }
+        public AvatarRenderer(AvatarDescription avatarDescription, bool useLoadingEffect)
+        {
+            if (avatarDescription == null) throw new ArgumentNullException("avatarDescription");
+            World = Matrix.Identity;
+            View = Matrix.Identity;
+            Projection = Matrix.Identity;
+            AmbientLightColor = new Vector3(0.55f);
+            LightColor = new Vector3(0.4f);
+            LightDirection = Vector3.Down;
+        }
+
+        public bool IsLoaded { get { return true; } }
+        public bool IsDisposed { get; private set; }
+        public Matrix World { get; set; }
+        public Matrix View { get; set; }
+        public Matrix Projection { get; set; }
+        public Vector3 AmbientLightColor { get; set; }
+        public Vector3 LightColor { get; set; }
+        public Vector3 LightDirection { get; set; }
+        public ReadOnlyCollection<Matrix> BindPose { get { return bindPose; } }
+        public ReadOnlyCollection<int> ParentBones { get { return parentBones; } }
+
+        // Accepts any bone list, null included, and draws nothing.
+        public void Draw(IList<Matrix> bones, AvatarExpression expression) { }
+
+        public void Dispose()
+        {
+            IsDisposed = true;
+        }
+    }
+
+    public class AvatarAnimation
+    {
+        private static readonly TimeSpan PresetLength = TimeSpan.FromSeconds(2);
+        private static readonly ReadOnlyCollection<Matrix> boneTransforms = AvatarSkeleton.Identities();
+        private TimeSpan currentPosition = TimeSpan.Zero;
+
+        public AvatarAnimation(AvatarAnimationPreset animationPreset) { Preset = animationPreset; }
+
+        internal AvatarAnimationPreset Preset { get; private set; }
+        public TimeSpan Length { get { return PresetLength; } }
+        public ReadOnlyCollection<Matrix> BoneTransforms { get { return boneTransforms; } }
+        public AvatarExpression Expression { get { return new AvatarExpression(); } }
+        public TimeSpan CurrentPosition
+        {
+            get { return currentPosition; }
+            set { currentPosition = value; }
+        }
+
+        public void Update(TimeSpan elapsedAnimationTime, bool loop)
+        {
+            TimeSpan position = currentPosition + elapsedAnimationTime;
+            if (position >= PresetLength)
+            {
+                if (loop) position = TimeSpan.FromTicks(position.Ticks % PresetLength.Ticks);
+                else position = PresetLength;
+            }
+            else if (position < TimeSpan.Zero)
+            {
+                if (loop) position = TimeSpan.FromTicks(PresetLength.Ticks + position.Ticks % PresetLength.Ticks);
+                else position = TimeSpan.Zero;
+            }
+            currentPosition = position;
+        }
+    }
+}

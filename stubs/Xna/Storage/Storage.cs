@@ -1,0 +1,44 @@
+// Stand-in for the XNA Framework 3.1, written for this game: storage. The one storage device is
+// always connected; a container is the folder SavedGames/<name> under the working directory.
+using System;
+using System.IO;
+
+namespace Microsoft.Xna.Framework.Storage
+{
+    public sealed class StorageDevice
+    {
+        internal static readonly StorageDevice TheDevice = new StorageDevice();
+
+        private StorageDevice() { }
+
+        public bool IsConnected { get { return true; } }
+        public long FreeSpace { get { return 1L << 30; } }
+        public long TotalSpace { get { return 1L << 30; } }
+
+        public StorageContainer OpenContainer(string titleName)
+        {
+            if (titleName == null) throw new ArgumentNullException("titleName");
+            return new StorageContainer(this, titleName);
+        }
+    }
+
+    public class StorageContainer : IDisposable
+    {
+        internal StorageContainer(StorageDevice device, string titleName)
+        {
+            StorageDevice = device;
+            TitleName = titleName;
+            Path = System.IO.Path.Combine(Directory.GetCurrentDirectory(), "SavedGames", titleName);
+            Directory.CreateDirectory(Path);
+        }
+
+        public string Path { get; private set; }
+        public string TitleName { get; private set; }
+        public StorageDevice StorageDevice { get; private set; }
+        public bool IsDisposed { get; private set; }
+
+        public static string TitleLocation { get { return AppContext.BaseDirectory; } }
+
+        public void Dispose() { IsDisposed = true; }
+    }
+}
