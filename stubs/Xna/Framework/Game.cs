@@ -69,6 +69,8 @@ namespace Microsoft.Xna.Framework
         public void Run()
         {
             TextReader input = Console.In;
+            ScreenRecord.Reset();
+            InputScript.Set(new List<Keys>(), 0);
             IGraphicsDeviceManager deviceManager = (IGraphicsDeviceManager)services.GetService(typeof(IGraphicsDeviceManager));
             if (deviceManager != null) deviceManager.CreateDevice();
             Initialize();

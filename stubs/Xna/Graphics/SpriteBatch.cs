@@ -17,6 +17,13 @@ namespace Microsoft.Xna.Framework.Graphics
         private static List<string> last = new List<string>();
         private static int framesDrawn;
 
+        internal static void Reset()
+        {
+            current = new List<string>();
+            last = new List<string>();
+            framesDrawn = 0;
+        }
+
         internal static void BeginFrame() { current = new List<string>(); }
 
         internal static void EndFrame()
@@ -27,7 +34,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         private static string Number(float value)
         {
-            double v = Math.Round((double)value, 2);
+            double v = Math.Round((double)value, 2, MidpointRounding.AwayFromZero);
             if (v == 0.0) v = 0.0;
             return v.ToString("0.##", CultureInfo.InvariantCulture);
         }
