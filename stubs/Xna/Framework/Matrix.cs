@@ -277,12 +277,10 @@ namespace Microsoft.Xna.Framework
         public bool Decompose(out Vector3 scale, out Quaternion rotation, out Vector3 translation)
         {
             translation = new Vector3(M41, M42, M43);
-            float xs = (M11 * M12 * M13 * M14 < 0) ? -1f : 1f;
-            float ys = (M21 * M22 * M23 * M24 < 0) ? -1f : 1f;
-            float zs = (M31 * M32 * M33 * M34 < 0) ? -1f : 1f;
-            scale = new Vector3(xs * (float)Math.Sqrt(M11 * M11 + M12 * M12 + M13 * M13),
-                                ys * (float)Math.Sqrt(M21 * M21 + M22 * M22 + M23 * M23),
-                                zs * (float)Math.Sqrt(M31 * M31 + M32 * M32 + M33 * M33));
+            // Scales come out positive: the rows' lengths.
+            scale = new Vector3((float)Math.Sqrt(M11 * M11 + M12 * M12 + M13 * M13),
+                                (float)Math.Sqrt(M21 * M21 + M22 * M22 + M23 * M23),
+                                (float)Math.Sqrt(M31 * M31 + M32 * M32 + M33 * M33));
             if (scale.X == 0f || scale.Y == 0f || scale.Z == 0f)
             {
                 rotation = Quaternion.Identity;

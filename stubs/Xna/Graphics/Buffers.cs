@@ -91,11 +91,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             SetData(offsetInBytes, data, startIndex, elementCount, vertexStride);
         }
-
-        internal void RaiseContentLost()
-        {
-            if (ContentLost != null) ContentLost(this, EventArgs.Empty);
-        }
     }
 
     public class IndexBuffer : GraphicsResource

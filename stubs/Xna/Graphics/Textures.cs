@@ -43,7 +43,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public SurfaceFormat Format { get; internal set; }
         public int LevelCount { get; internal set; }
         public TextureUsage TextureUsage { get; internal set; }
-        public ResourceType ResourceType { get { return ResourceType.Texture2D; } }
     }
 
     public class Texture2D : Texture
