@@ -81,7 +81,6 @@ namespace Microsoft.Xna.Framework.Graphics
             : base(graphicsDevice, vertexType, elementCount, usage) { }
 
         public bool IsContentLost { get { return false; } }
-        public event EventHandler ContentLost;
 
         public void SetData<T>(T[] data, int startIndex, int elementCount, SetDataOptions options) where T : struct
         {
