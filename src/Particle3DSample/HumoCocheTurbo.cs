@@ -22,7 +22,7 @@ namespace Particle3DSample
         {
             if (turboManual)
             {
-                this.c1 = Color.LightBlue;
+                this.c1 = Color.SkyBlue;
                 this.c2 = Color.White;
                 this.tamanoFinal = 14;
             }
