@@ -98,10 +98,9 @@ public class cBase
         // La fisica tiene que existir antes de que ninguna Entity cree su malla de colision
         manejadorFisica = new PhysicsSystem();
 
-        // Latido del marcador de tiempo: la escala del numero sube y vuelve una vez por segundo
+        // Latido del marcador de tiempo: la escala del numero sube y vuelve cada vez que cambia el segundo
         splineLatidoTemporizadorParaAcabarCircuito.AddPoint2D(31 * Vector2.One, false);
         splineLatidoTemporizadorParaAcabarCircuito.AddPoint2D(40 * Vector2.One, false);
-        splineLatidoTemporizadorParaAcabarCircuito.AddPoint2D(31 * Vector2.One, false);
         splineLatidoTemporizadorParaAcabarCircuito.AddPoint2D(31 * Vector2.One, true);
     }
 
@@ -151,11 +150,14 @@ public class cBase
 
     public void UpdateTemporizadorParaAcabarCircuito(GameTime gameTime)
     {
+        int segundoAnterior = GetTiempoParaAcabarCircuitoEnEntero();
         tiempoParaAcabarCircuito -= (float)gameTime.ElapsedGameTime.TotalSeconds;
         if (tiempoParaAcabarCircuito < 0)
             tiempoParaAcabarCircuito = 0;
 
-        splineLatidoTemporizadorParaAcabarCircuito.Update(3.0f, gameTime);
+        if (GetTiempoParaAcabarCircuitoEnEntero() != segundoAnterior)
+            splineLatidoTemporizadorParaAcabarCircuito.Restart();
+        splineLatidoTemporizadorParaAcabarCircuito.UpdateUntilEnd(6.0f, gameTime);
     }
 
     public bool GetTiempoParaAcabarCircuitoAZero()
