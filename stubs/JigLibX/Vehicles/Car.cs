@@ -16,10 +16,10 @@ namespace JigLibX.Vehicles
     /// <summary>The car's body and its box skin.</summary>
     public class Chassis
     {
-        // A car's size of its own (the car travels along +X), its bottom a little above the
+        // A car's size of its own (the car travels along +X), its bottom level with the
         // wheels' attachment points.
         internal static readonly Vector3 BoxSize = new Vector3(4.0f, 1.2f, 2.0f);
-        internal static readonly Vector3 BoxCentre = new Vector3(0.0f, 0.3f, 0.0f);
+        internal static readonly Vector3 BoxCentre = new Vector3(0.0f, 0.6f, 0.0f);
         internal const float ChassisMass = 100.0f;
 
         readonly Body body;
@@ -206,11 +206,14 @@ namespace JigLibX.Vehicles
 
                 JVector contact = attach - distance * up;
                 JVector pointVelocity = velocity + JVector.Cross(angularVelocity, contact - position);
-                float upSpeed = JVector.Dot(pointVelocity, up);
+                // Damping against the speed off the ground (not along the tilted chassis, which
+                // would mistake forward speed for bouncing).
+                float upSpeed = JVector.Dot(pointVelocity, normal);
                 float load = spring * compression - damping * upSpeed;
                 if (load < 0)
                     load = 0;
-                JVector force = load * up;
+                // The ground pushes along its normal (a free-rolling wheel takes no other load).
+                JVector force = load * normal;
 
                 // Forward and side directions along the ground.
                 JVector fwd = forward - JVector.Dot(forward, normal) * normal;
@@ -242,9 +245,13 @@ namespace JigLibX.Vehicles
                 float sideGrip = wheelSideFriction * load;
                 float lateral = -MathHelper.Clamp(massPerWheel * sideSpeed / dt, -sideGrip, sideGrip);
 
-                force += longitudinal * fwd + lateral * side;
+                // Drive and friction push at the height of the centre of mass, so they do not
+                // pitch or roll the car.
                 impulses[i] = force * dt;
                 points[i] = contact;
+                JVector traction = (longitudinal * dt) * fwd + (lateral * dt) * side;
+                JVector level = contact + JVector.Dot(position - contact, up) * up;
+                rb.ApplyImpulse(in traction, in level, true);
             }
 
             for (int i = 0; i < wheels.Count; i++)
