@@ -37,7 +37,7 @@ public class cBase
     public PresentationParameters pp;
     public Random random = new Random();
 
-    public cDificultad dificultad = cDificultad.normal;
+    public cDificultad dificultad;
     public int indicePistaSeleccionadaActual;
     public int indicePaginaHigscoreActual;
     public int numLives;
