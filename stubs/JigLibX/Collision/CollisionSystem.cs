@@ -112,7 +112,8 @@ namespace JigLibX.Collision
             IDynamicTreeProxy hitProxy;
             JVector hitNormal;
             float lambda;
-            bool hit = world.DynamicTree.RayCast(origin, delta, 1.0f, pre, null, out hitProxy, out hitNormal, out lambda);
+            // A shape the segment starts inside is no hit: it has no surface there (zero normal).
+            bool hit = world.DynamicTree.RayCast(origin, delta, 1.0f, pre, r => r.Normal.LengthSquared() > 0, out hitProxy, out hitNormal, out lambda);
             if (hit && lambda < triFrac)
             {
                 frac = lambda;
