@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework.GamerServices;
+using Xunit;
+
+public class TrialTests
+{
+    [Fact]
+    public void TrialShowsThePurchaseSignAndRefusesSurvivor()
+    {
+        // B asks the marketplace, which sells nothing: the menu and its purchase sign stay. Down to
+        // survivor and Enter gives the locked-in-demo screen and the menu stays; Up to race and
+        // Enter still opens the track choice.
+        string printed = GameRunner.Run(GameRunner.HastaElMenu + "shot\n10 Pad.B\n30\nshot\n10 Down\n30\n10 Enter\n10\nshot\n10 Up\n30\n10 Enter\n60\nshot\n");
+        List<List<string>> shots = GameRunner.Shots(printed);
+        Assert.True(GameRunner.Shows(shots[0], "Textures/otros/fondoPurchase"));
+        Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoMenu"));
+        Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoPurchase"));
+        Assert.True(GameRunner.Shows(shots[2], "Textures/otros/fondoLockedInDemo"));
+        Assert.True(GameRunner.Shows(shots[2], "Textures/otros/fondoMenu"));
+        Assert.False(GameRunner.Shows(shots[2], "Textures/otros/fondoSeleccionarCoche"));
+        Assert.True(GameRunner.Shows(shots[3], "Textures/otros/fondoSeleccionarCarrera"));
+    }
+
+    [Fact]
+    public void PaidSurvivorRunsFromTheCarChoiceToItsSummary()
+    {
+        Guide.SimulateTrialMode = false;
+        try
+        {
+            // Survivor, a car, the gentlemen screen, the countdown, a short drive, then D6 ends the
+            // run at once.
+            string printed = GameRunner.Run(GameRunner.HastaElMenu + "shot\n10 Down\n30\n10 Enter\n60\nshot\n10 Enter\n90\nshot\n10 Enter\n300\nshot\n60 Pad.RightTrigger\n10 D6\n300\nshot\n");
+            List<List<string>> shots = GameRunner.Shots(printed);
+            Assert.False(GameRunner.Shows(shots[0], "Textures/otros/fondoPurchase"));
+            Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoSeleccionarCoche"));
+            Assert.True(GameRunner.Shows(shots[2], "Textures/otros/fondoGentlemStart"));
+            // At "go" the HUD shows veryEasy's 3 lives and 120 s on the survivor clock.
+            Assert.True(GameRunner.Shows(shots[3], "Textures/onomatopeyas/onomatopeya_go"));
+            Assert.Contains("sprite Textures/Digitos/3 236 172 1.00", shots[3]);
+            Assert.Contains("sprite Textures/Digitos/1 553 126 1.00", shots[3]);
+            Assert.Contains("sprite Textures/Digitos/2 578 126 1.00", shots[3]);
+            Assert.Contains("sprite Textures/Digitos/0 604 126 1.00", shots[3]);
+            Assert.True(GameRunner.Shows(shots[4], "Textures/otros/fondoResumen"));
+            Assert.Contains(shots[4], l => l.Contains("Covered distance... ") && l.Contains("Actual survivor points..."));
+        }
+        finally
+        {
+            Guide.SimulateTrialMode = true;
+        }
+    }
+}
