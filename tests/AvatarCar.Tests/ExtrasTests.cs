@@ -1,6 +1,7 @@
 using System;
 using AvatarAnimationCustom;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Storage;
 using Xunit;
 
 public class ExtrasTests
@@ -49,20 +50,50 @@ public class ExtrasTests
     }
 
     [Fact]
-    public void StorageManagerGetsTheDeviceWithoutCancelling()
+    public void StorageManagerPromptsAgainOnlyWhenACancelOrDisconnectIsAnsweredForce()
     {
         Game game = new Game();
-        StorageDeviceManager manager = new StorageDeviceManager(game, PlayerIndex.One);
-        int cancelados = 0;
-        manager.DeviceSelectorCanceled += delegate(object sender, StorageDeviceEventArgs e) { cancelados++; };
+        StorageDeviceManager forzado = new StorageDeviceManager(game, PlayerIndex.One);
+        StorageDeviceManager sinForzar = new StorageDeviceManager(game, PlayerIndex.One);
+        int canceladosForzado = 0, desconectados = 0, canceladosSinForzar = 0;
+        // Answered as the game answers them (AvatarCarGame.cs DeviceSelectorCanceled, DeviceDisconnected)
+        forzado.DeviceSelectorCanceled += delegate(object sender, StorageDeviceEventArgs e) { canceladosForzado++; e.EventResponse = StorageDeviceSelectorEventResponse.Force; };
+        forzado.DeviceDisconnected += delegate(object sender, StorageDeviceEventArgs e) { desconectados++; e.EventResponse = StorageDeviceSelectorEventResponse.Force; };
+        sinForzar.DeviceSelectorCanceled += delegate(object sender, StorageDeviceEventArgs e) { canceladosSinForzar++; };
+        try
+        {
+            // With the memory unit pulled the selector closes with no device, as a cancel.
+            StorageDevice.SimulateMemoryUnitPulled = true;
+            forzado.PromptForDevice();
+            sinForzar.PromptForDevice();
+            for (int i = 0; i < 3; i++)
+            {
+                forzado.Update(frame);
+                sinForzar.Update(frame);
+            }
+            Assert.Equal(3, canceladosForzado);
+            Assert.Equal(1, canceladosSinForzar);
+            Assert.Null(forzado.Device);
 
-        manager.Update(frame);
-        Assert.Null(manager.Device);
+            // Put back, the prompt still pending gets the device.
+            StorageDevice.SimulateMemoryUnitPulled = false;
+            forzado.Update(frame);
+            Assert.NotNull(forzado.Device);
+            Assert.Equal(3, canceladosForzado);
 
-        manager.PromptForDevice();
-        manager.Update(frame);
-        Assert.NotNull(manager.Device);
-        Assert.True(manager.Device.IsConnected);
-        Assert.Equal(0, cancelados);
+            // Pulled while in use: the disconnect, answered Force, prompts again at once.
+            StorageDevice.SimulateMemoryUnitPulled = true;
+            forzado.Update(frame);
+            Assert.Equal(1, desconectados);
+            Assert.Equal(4, canceladosForzado);
+            StorageDevice.SimulateMemoryUnitPulled = false;
+            forzado.Update(frame);
+            Assert.True(forzado.Device.IsConnected);
+            Assert.Equal(4, canceladosForzado);
+        }
+        finally
+        {
+            StorageDevice.SimulateMemoryUnitPulled = false;
+        }
     }
 }

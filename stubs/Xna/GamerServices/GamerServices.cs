@@ -1,7 +1,8 @@
 // Stand-in for the XNA Framework 3.1, written for this game: the console's gamer services. One
 // gamer is signed in on PlayerIndex.One, allowed to buy content; the Guide shows nothing and the
 // game runs as the unpaid trial (IsTrialMode returns SimulateTrialMode, true unless a test
-// changes it); the storage device selector completes at once with the one storage device.
+// changes it); the storage device selector completes at once with the one storage device (with
+// none, as a cancel, while a test has pulled it).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -139,7 +140,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result)
         {
-            return StorageDevice.TheDevice;
+            return StorageDevice.SimulateMemoryUnitPulled ? null : StorageDevice.TheDevice;
         }
     }
 }

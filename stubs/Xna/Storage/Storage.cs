@@ -1,5 +1,6 @@
 // Stand-in for the XNA Framework 3.1, written for this game: storage. The one storage device is
-// always connected; a container is the folder SavedGames/<name> under the working directory.
+// connected (unless a test pulls it); a container is the folder SavedGames/<name> under the
+// working directory.
 using System;
 using System.IO;
 
@@ -11,7 +12,12 @@ namespace Microsoft.Xna.Framework.Storage
 
         private StorageDevice() { }
 
-        public bool IsConnected { get { return true; } }
+        // Test hook, not XNA: true is the console with its memory unit pulled. The device is then
+        // disconnected, and the storage device selector, having nothing to offer, closes as the
+        // user cancelling it does (with no device).
+        public static bool SimulateMemoryUnitPulled { get; set; }
+
+        public bool IsConnected { get { return !SimulateMemoryUnitPulled; } }
         public long FreeSpace { get { return 1L << 30; } }
         public long TotalSpace { get { return 1L << 30; } }
 
