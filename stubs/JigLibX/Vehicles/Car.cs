@@ -203,10 +203,6 @@ namespace JigLibX.Vehicles
                 float distance = frac * rayLength;
                 float compression = MathHelper.Clamp(rayLength - distance, 0, wheelTravel);
                 wheel.Displacement = compression;
-                // A ray that starts inside a shape (an obstacle the car has run into) hits with no
-                // normal; the ground then pushes along the chassis' up, not along a zero vector.
-                if (normal.LengthSquared() < 1e-8f)
-                    normal = up;
 
                 JVector contact = attach - distance * up;
                 JVector pointVelocity = velocity + JVector.Cross(angularVelocity, contact - position);
