@@ -1,18 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 // Every test that runs the game shares the console, so none run at the same time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Runs the game as a user does: Program.Main with the input script on standard input, and
-// gives back what it printed (the `shot` listings among it).
+// Runs the game as a user does: the game that Program.Main makes, run with the input script on
+// standard input, giving back what it printed (the `shot` listings among it). The chance generator
+// is seeded (the obstacles are placed at random), and the game's shared state may be prepared first.
 public static class GameRunner
 {
     public const string HastaElMenu = "300\n10 Enter\n120\n";
 
-    public static string Run(string script)
+    public static string Run(string script, int semilla = 1, Action<cBase> preparar = null)
     {
         TextReader input = Console.In;
         TextWriter output = Console.Out;
@@ -21,7 +23,14 @@ public static class GameRunner
         {
             Console.SetIn(new StringReader(script));
             Console.SetOut(printed);
-            AvatarCar.Program.Main(new string[0]);
+            using (AvatarCar.AvatarCar game = new AvatarCar.AvatarCar())
+            {
+                cBase dBase = (cBase)typeof(AvatarCar.AvatarCar).GetField("dBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+                dBase.random = new Random(semilla);
+                if (preparar != null)
+                    preparar(dBase);
+                game.Run();
+            }
         }
         finally
         {

@@ -1,41 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using Xunit;
 
 public class RaceTests
 {
     // From the menu to the race's GO: race, track 1, car 1, "gentlemen, start", the countdown.
     const string HastaLaSalida = GameRunner.HastaElMenu + "10 Enter\n120\n10 Enter\n120\n10 Enter\n120\n10 Enter\n300\n";
-
-    // Runs the game as Program does, with the chance generator seeded (the obstacles are placed
-    // at random) and the game's shared state prepared first.
-    static string Correr(string script, int semilla, Action<cBase> preparar)
-    {
-        TextReader input = Console.In;
-        TextWriter output = Console.Out;
-        StringWriter printed = new StringWriter();
-        try
-        {
-            Console.SetIn(new StringReader(script));
-            Console.SetOut(printed);
-            using (AvatarCar.AvatarCar game = new AvatarCar.AvatarCar())
-            {
-                cBase dBase = (cBase)typeof(AvatarCar.AvatarCar).GetField("dBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
-                dBase.random = new Random(semilla);
-                if (preparar != null)
-                    preparar(dBase);
-                game.Run();
-            }
-        }
-        finally
-        {
-            Console.SetIn(input);
-            Console.SetOut(output);
-        }
-        return printed.ToString();
-    }
 
     // The digits a HUD counter draws inside the box, in draw order.
     static string Cifras(List<string> shot, int xMin, int xMax, int yMin, int yMax)
@@ -81,7 +51,7 @@ public class RaceTests
         string script = GameRunner.HastaElMenu + "10 Enter\n120\nshot\n10 Enter\n120\nshot\n10 Enter\n120\nshot\n"
             + "10 Enter\n200\nshot\n100\nshot\n2600 Up\nshot\n120 Down\n2300\nshot\n"
             + "10 Enter\n120\n10 Enter\n120\nshot\n10 Enter\n120\nshot\n";
-        List<List<string>> shots = GameRunner.Shots(Correr(script, 1, null));
+        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script));
 
         // Track choice: the first track only, the others greyed with a padlock
         Assert.Contains("sprite Textures/fondosEscenario/fondoEscenario_1 206 159 1.00", shots[0]);
@@ -124,7 +94,7 @@ public class RaceTests
     {
         // A race on each difficulty from veryEasy up (Right in the menu), left through the pause
         string carrera = "10 Enter\n120\n10 Enter\n120\n10 Enter\n120\n10 Enter\n200\nshot\n100\n5 Pad.Start\n60\n10 Back\n120\n10 Right\n60\n";
-        List<List<string>> shots = GameRunner.Shots(Correr(GameRunner.HastaElMenu + carrera + carrera + carrera + carrera + carrera, 1, null));
+        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(GameRunner.HastaElMenu + carrera + carrera + carrera + carrera + carrera));
         string[] vidas = { "9", "9", "6", "3", "3" };
         string[] tiempos = { "200", "160", "120", "80", "40" };
         for (int i = 0; i < 5; i++)
@@ -138,7 +108,7 @@ public class RaceTests
     public void StuntInTheAirAddsPointsAndTime()
     {
         // Jump (E) and hold stunt 1 (D1) in the air: 25 points and 3 x 10 s on veryEasy
-        List<List<string>> shots = GameRunner.Shots(Correr(HastaLaSalida + "60\nshot\n2 E\n40 D1\n60\nshot\n", 1, null));
+        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(HastaLaSalida + "60\nshot\n2 E\n40 D1\n60\nshot\n"));
         int antes = int.Parse(Tiempo(shots[0]));
         Assert.Equal("0", Puntos(shots[0]));
         Assert.Equal("25", Puntos(shots[1]));
@@ -152,7 +122,7 @@ public class RaceTests
         string script = HastaLaSalida;
         for (int i = 0; i < 100; i++)
             script += "20 E\nshot\n";
-        List<List<string>> shots = GameRunner.Shots(Correr(script, 1, null));
+        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script));
         int destruido = shots.FindIndex(s => Vidas(s) == "8");
         Assert.True(destruido > 0);
         Assert.True(GameRunner.Shows(shots[destruido], "Textures/onomatopeyas/onomatopeya_crash") || GameRunner.Shows(shots[destruido], "Textures/onomatopeyas/onomatopeya_bam"));
@@ -170,7 +140,7 @@ public class RaceTests
         // The first four tracks done: the fifth can be chosen (Right 4 times)
         string script = GameRunner.HastaElMenu + "10 Enter\n120\n10 Right\n20\n10 Right\n20\n10 Right\n20\n10 Right\n20\nshot\n"
             + "10 Enter\n120\n10 Enter\n120\n10 Enter\n300\n3000 A Up\nshot\n2400 Up\nshot\n";
-        List<List<string>> shots = GameRunner.Shots(Correr(script, 1, dBase => { for (int i = 0; i < 4; i++) dBase.listaEscenariosDesbloqueados[i] = 1; }));
+        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script, 1, dBase => { for (int i = 0; i < 4; i++) dBase.listaEscenariosDesbloqueados[i] = 1; }));
         Assert.DoesNotContain("sprite Textures/otros/candado 237 328 1.00", shots[0]);
         // Past 3000 still racing
         Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoHudEnCarrera"));
