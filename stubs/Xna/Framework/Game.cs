@@ -20,7 +20,6 @@ namespace Microsoft.Xna.Framework
         private readonly List<IUpdateable> updateables = new List<IUpdateable>();
         private readonly List<IDrawable> drawables = new List<IDrawable>();
         private readonly List<IGameComponent> notYetInitialized = new List<IGameComponent>();
-        private readonly GameWindow window = new GameWindow();
         private ContentManager content;
         private bool initialized;
         private bool exitRequested;
@@ -56,12 +55,8 @@ namespace Microsoft.Xna.Framework
                 return service.GraphicsDevice;
             }
         }
-        public GameWindow Window { get { return window; } }
         public bool IsFixedTimeStep { get; set; }
         public TimeSpan TargetElapsedTime { get; set; }
-        public TimeSpan InactiveSleepTime { get; set; }
-        public bool IsActive { get { return true; } }
-        public bool IsMouseVisible { get; set; }
 
         public event EventHandler Exiting;
         public event EventHandler Disposed;
@@ -147,8 +142,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public void Exit() { exitRequested = true; }
-        public void ResetElapsedTime() { }
-        public void SuppressDraw() { }
 
         protected virtual void Initialize()
         {
@@ -189,8 +182,6 @@ namespace Microsoft.Xna.Framework
         {
             if (Exiting != null) Exiting(this, args);
         }
-        protected virtual void OnActivated(object sender, EventArgs args) { }
-        protected virtual void OnDeactivated(object sender, EventArgs args) { }
 
         private void ComponentAdded(object sender, GameComponentCollectionEventArgs e)
         {
@@ -232,20 +223,6 @@ namespace Microsoft.Xna.Framework
                 if (Disposed != null) Disposed(this, EventArgs.Empty);
             }
         }
-    }
-
-    public class GameWindow
-    {
-        private string title = "";
-        internal GameWindow() { }
-        public string Title
-        {
-            get { return title; }
-            set { title = value ?? ""; }
-        }
-        public bool AllowUserResizing { get; set; }
-        public Rectangle ClientBounds { get { return new Rectangle(0, 0, 1280, 720); } }
-        public IntPtr Handle { get { return IntPtr.Zero; } }
     }
 
     public interface IGraphicsDeviceManager

@@ -94,7 +94,5 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum ResourceType { DepthStencilBuffer = 1, Texture3DVolume, Texture2D, Texture3D, TextureCube, VertexBuffer, IndexBuffer, RenderTarget }
 
-    public enum RenderTargetUsage { DiscardContents, PreserveContents, PlatformContents }
     public enum SwapEffect { Default = 1, Discard = 1, Flip, Copy }
-    public enum PresentInterval { Default = 0, One = 1, Two = 2, Three = 4, Four = 8, Immediate = -2147483648 }
 }

@@ -38,9 +38,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool EnableAutoDepthStencil { get; set; }
         public bool IsFullScreen { get; set; }
         public SwapEffect SwapEffect { get; set; }
-        public PresentInterval PresentationInterval { get; set; }
-        public RenderTargetUsage RenderTargetUsage { get; set; }
-        public IntPtr DeviceWindowHandle { get; set; }
 
         public PresentationParameters Clone() { return (PresentationParameters)MemberwiseClone(); }
     }
@@ -54,8 +51,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public float MinDepth;
         public float MaxDepth;
 
-        public float AspectRatio { get { return Height == 0 ? 0f : (float)Width / Height; } }
-        public Rectangle TitleSafeArea { get { return new Rectangle(X, Y, Width, Height); } }
 
         public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)
         {
@@ -69,20 +64,6 @@ namespace Microsoft.Xna.Framework.Graphics
                                (-v.Y + 1f) * 0.5f * Height + Y,
                                v.Z * (MaxDepth - MinDepth) + MinDepth);
         }
-
-        public Vector3 Unproject(Vector3 source, Matrix projection, Matrix view, Matrix world)
-        {
-            Matrix m = Matrix.Invert(world * view * projection);
-            Vector4 v = new Vector4(((source.X - X) / Width) * 2f - 1f,
-                                    -(((source.Y - Y) / Height) * 2f - 1f),
-                                    (source.Z - MinDepth) / (MaxDepth - MinDepth), 1f);
-            v = Vector4.Transform(v, m);
-            if (v.W != 1f && v.W != 0f)
-            {
-                v.X /= v.W; v.Y /= v.W; v.Z /= v.W;
-            }
-            return new Vector3(v.X, v.Y, v.Z);
-        }
     }
 
     public class DisplayMode
@@ -94,8 +75,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Width { get; private set; }
         public int Height { get; private set; }
         public SurfaceFormat Format { get; private set; }
-        public int RefreshRate { get { return 60; } }
-        public float AspectRatio { get { return (float)Width / Height; } }
     }
 
     public sealed class GraphicsAdapter
@@ -106,17 +85,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public static GraphicsAdapter DefaultAdapter { get { return defaultAdapter; } }
         public DisplayMode CurrentDisplayMode { get { return new DisplayMode(1280, 720, SurfaceFormat.Color); } }
-        public string Description { get { return "Headless adapter"; } }
 
         public bool CheckDeviceFormat(DeviceType deviceType, SurfaceFormat adapterFormat, TextureUsage usage, QueryUsages queryUsages, ResourceType resourceType, SurfaceFormat checkFormat)
         {
             return true;
         }
         public bool CheckDeviceFormat(DeviceType deviceType, SurfaceFormat adapterFormat, TextureUsage usage, QueryUsages queryUsages, ResourceType resourceType, DepthFormat checkFormat)
-        {
-            return true;
-        }
-        public bool CheckDeviceMultiSampleType(DeviceType deviceType, SurfaceFormat surfaceFormat, bool isFullScreen, MultiSampleType sampleType)
         {
             return true;
         }
@@ -160,7 +134,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public Blend DestinationBlend { get; set; }
         public Blend AlphaSourceBlend { get; set; }
         public Blend AlphaDestinationBlend { get; set; }
-        public bool SeparateAlphaBlendEnabled { get; set; }
         public Color BlendFactor { get; set; }
         public bool AlphaTestEnable { get; set; }
         public CompareFunction AlphaFunction { get; set; }
@@ -170,24 +143,18 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool DepthBufferEnable { get; set; }
         public bool DepthBufferWriteEnable { get; set; }
         public CompareFunction DepthBufferFunction { get; set; }
-        public float DepthBias { get; set; }
-        public float SlopeScaleDepthBias { get; set; }
         public ColorWriteChannels ColorWriteChannels { get; set; }
         public bool MultiSampleAntiAlias { get; set; }
-        public bool ScissorTestEnable { get; set; }
         public bool PointSpriteEnable { get; set; }
         public float PointSize { get; set; }
         public float PointSizeMax { get; set; }
         public float PointSizeMin { get; set; }
-        public bool StencilEnable { get; set; }
         public CompareFunction StencilFunction { get; set; }
         public StencilOperation StencilPass { get; set; }
         public StencilOperation StencilFail { get; set; }
         public StencilOperation StencilDepthBufferFail { get; set; }
-        public int ReferenceStencil { get; set; }
         public int StencilMask { get; set; }
         public int StencilWriteMask { get; set; }
-        public bool FogEnable { get; set; }
         public Color FogColor { get; set; }
         public float FogStart { get; set; }
         public float FogEnd { get; set; }
@@ -213,9 +180,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public TextureFilter MagFilter { get; set; }
         public TextureFilter MipFilter { get; set; }
         public int MaxAnisotropy { get; set; }
-        public int MaxMipLevel { get; set; }
-        public float MipMapLevelOfDetailBias { get; set; }
-        public Color BorderColor { get; set; }
     }
 
     public sealed class SamplerStateCollection
@@ -277,7 +241,6 @@ namespace Microsoft.Xna.Framework.Graphics
         private readonly RenderState renderState = new RenderState();
         private readonly SamplerStateCollection samplerStates = new SamplerStateCollection();
         private readonly TextureCollection textures = new TextureCollection();
-        private readonly TextureCollection vertexTextures = new TextureCollection();
         private readonly VertexStreamCollection vertices = new VertexStreamCollection();
         private readonly RenderTarget[] renderTargets = new RenderTarget[4];
         private DepthStencilBuffer depthStencilBuffer;
@@ -302,13 +265,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public RenderState RenderState { get { return renderState; } }
         public SamplerStateCollection SamplerStates { get { return samplerStates; } }
         public TextureCollection Textures { get { return textures; } }
-        public TextureCollection VertexTextures { get { return vertexTextures; } }
         public VertexStreamCollection Vertices { get { return vertices; } }
         public IndexBuffer Indices { get; set; }
         public VertexDeclaration VertexDeclaration { get; set; }
-        public GraphicsAdapter CreationParameters { get { return GraphicsAdapter.DefaultAdapter; } }
         public DisplayMode DisplayMode { get { return new DisplayMode(presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight, presentationParameters.BackBufferFormat); } }
-        public Rectangle ScissorRectangle { get; set; }
         public bool IsDisposed { get; private set; }
         public DepthStencilBuffer DepthStencilBuffer
         {
@@ -341,20 +301,17 @@ namespace Microsoft.Xna.Framework.Graphics
                 }
             }
         }
-        public RenderTarget GetRenderTarget(int renderTargetIndex) { return renderTargets[renderTargetIndex]; }
 
         public void Clear(Color color) { }
         public void Clear(ClearOptions options, Color color, float depth, int stencil) { }
         public void Clear(ClearOptions options, Vector4 color, float depth, int stencil) { }
 
         public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) { }
-        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount) { }
         public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct { }
         public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices, short[] indexData, int indexOffset, int primitiveCount) where T : struct { }
         public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices, int[] indexData, int indexOffset, int primitiveCount) where T : struct { }
 
         public void ResolveBackBuffer(ResolveTexture2D resolveTarget) { }
-        public void Present() { }
 
         internal void ApplyPresentationParameters()
         {

@@ -118,7 +118,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public SurfaceFormat Format { get; private set; }
         public MultiSampleType MultiSampleType { get; private set; }
         public int MultiSampleQuality { get; private set; }
-        public bool IsContentLost { get { return false; } }
     }
 
     public class RenderTarget2D : RenderTarget
@@ -134,8 +133,6 @@ namespace Microsoft.Xna.Framework.Graphics
             texture = new Texture2D(graphicsDevice, width, height, numberLevels, TextureUsage.None, format);
             texture.Name = "RenderTarget2D";
         }
-        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, RenderTargetUsage usage)
-            : this(graphicsDevice, width, height, numberLevels, format, MultiSampleType.None, 0) { }
 
         public Texture2D GetTexture() { return texture; }
     }
@@ -156,6 +153,5 @@ namespace Microsoft.Xna.Framework.Graphics
         public DepthFormat Format { get; private set; }
         public MultiSampleType MultiSampleType { get; private set; }
         public int MultiSampleQuality { get; private set; }
-        public bool IsContentLost { get { return false; } }
     }
 }
