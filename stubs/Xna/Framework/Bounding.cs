@@ -1,5 +1,5 @@
 // Stand-in for the XNA Framework 3.1, written for this game: BoundingBox, BoundingSphere,
-// BoundingFrustum, Plane, Ray, ContainmentType.
+// BoundingFrustum, Plane, ContainmentType.
 using System;
 using System.Collections.Generic;
 
@@ -35,7 +35,6 @@ namespace Microsoft.Xna.Framework
         }
         public static Plane Normalize(Plane value) { value.Normalize(); return value; }
         public float DotCoordinate(Vector3 value) { return Vector3.Dot(Normal, value) + D; }
-        public float DotNormal(Vector3 value) { return Vector3.Dot(Normal, value); }
         public float Dot(Vector4 value) { return Normal.X * value.X + Normal.Y * value.Y + Normal.Z * value.Z + D * value.W; }
 
         public static bool operator ==(Plane a, Plane b) { return a.Normal == b.Normal && a.D == b.D; }
@@ -43,66 +42,6 @@ namespace Microsoft.Xna.Framework
         public bool Equals(Plane other) { return this == other; }
         public override bool Equals(object obj) { return obj is Plane && this == (Plane)obj; }
         public override int GetHashCode() { return Normal.GetHashCode() + D.GetHashCode(); }
-    }
-
-    [Serializable]
-    public struct Ray : IEquatable<Ray>
-    {
-        public Vector3 Position;
-        public Vector3 Direction;
-
-        public Ray(Vector3 position, Vector3 direction) { Position = position; Direction = direction; }
-
-        public float? Intersects(Plane plane)
-        {
-            float den = Vector3.Dot(plane.Normal, Direction);
-            if (Math.Abs(den) < 1e-6f) return null;
-            float t = -(Vector3.Dot(plane.Normal, Position) + plane.D) / den;
-            if (t < 0f) return null;
-            return t;
-        }
-        public float? Intersects(BoundingSphere sphere)
-        {
-            Vector3 d = sphere.Center - Position;
-            float dd = d.LengthSquared(), r2 = sphere.Radius * sphere.Radius;
-            if (dd <= r2) return 0f;
-            float b = Vector3.Dot(d, Direction);
-            if (b < 0f) return null;
-            float dirLen2 = Direction.LengthSquared();
-            float disc = b * b - dirLen2 * (dd - r2);
-            if (disc < 0f) return null;
-            return (b - (float)Math.Sqrt(disc)) / dirLen2;
-        }
-        public float? Intersects(BoundingBox box)
-        {
-            float tMin = 0f, tMax = float.MaxValue;
-            float[] p = { Position.X, Position.Y, Position.Z };
-            float[] d = { Direction.X, Direction.Y, Direction.Z };
-            float[] mn = { box.Min.X, box.Min.Y, box.Min.Z };
-            float[] mx = { box.Max.X, box.Max.Y, box.Max.Z };
-            for (int i = 0; i < 3; i++)
-            {
-                if (Math.Abs(d[i]) < 1e-9f)
-                {
-                    if (p[i] < mn[i] || p[i] > mx[i]) return null;
-                }
-                else
-                {
-                    float t1 = (mn[i] - p[i]) / d[i], t2 = (mx[i] - p[i]) / d[i];
-                    if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
-                    tMin = Math.Max(tMin, t1);
-                    tMax = Math.Min(tMax, t2);
-                    if (tMin > tMax) return null;
-                }
-            }
-            return tMin;
-        }
-
-        public static bool operator ==(Ray a, Ray b) { return a.Position == b.Position && a.Direction == b.Direction; }
-        public static bool operator !=(Ray a, Ray b) { return !(a == b); }
-        public bool Equals(Ray other) { return this == other; }
-        public override bool Equals(object obj) { return obj is Ray && this == (Ray)obj; }
-        public override int GetHashCode() { return Position.GetHashCode() + Direction.GetHashCode(); }
     }
 
     [Serializable]
@@ -127,11 +66,6 @@ namespace Microsoft.Xna.Framework
             }
             if (!any) throw new ArgumentException("No points.");
             return new BoundingBox(min, max);
-        }
-        public static BoundingBox CreateFromSphere(BoundingSphere sphere)
-        {
-            Vector3 r = new Vector3(sphere.Radius);
-            return new BoundingBox(sphere.Center - r, sphere.Center + r);
         }
         public static BoundingBox CreateMerged(BoundingBox original, BoundingBox additional)
         {
@@ -170,7 +104,6 @@ namespace Microsoft.Xna.Framework
             Vector3 c = Vector3.Clamp(sphere.Center, Min, Max);
             return Vector3.DistanceSquared(c, sphere.Center) <= sphere.Radius * sphere.Radius;
         }
-        public float? Intersects(Ray ray) { return ray.Intersects(this); }
 
         public static bool operator ==(BoundingBox a, BoundingBox b) { return a.Min == b.Min && a.Max == b.Max; }
         public static bool operator !=(BoundingBox a, BoundingBox b) { return !(a == b); }
@@ -194,11 +127,6 @@ namespace Microsoft.Xna.Framework
             float r2 = 0f;
             foreach (Vector3 p in points) r2 = Math.Max(r2, Vector3.DistanceSquared(center, p));
             return new BoundingSphere(center, (float)Math.Sqrt(r2));
-        }
-        public static BoundingSphere CreateFromBoundingBox(BoundingBox box)
-        {
-            Vector3 center = (box.Min + box.Max) * 0.5f;
-            return new BoundingSphere(center, Vector3.Distance(center, box.Max));
         }
         public static BoundingSphere CreateMerged(BoundingSphere original, BoundingSphere additional)
         {
@@ -229,7 +157,6 @@ namespace Microsoft.Xna.Framework
             return Vector3.DistanceSquared(Center, sphere.Center) <= r * r;
         }
         public bool Intersects(BoundingBox box) { return box.Intersects(this); }
-        public float? Intersects(Ray ray) { return ray.Intersects(this); }
 
         public static bool operator ==(BoundingSphere a, BoundingSphere b) { return a.Center == b.Center && a.Radius == b.Radius; }
         public static bool operator !=(BoundingSphere a, BoundingSphere b) { return !(a == b); }
@@ -277,8 +204,6 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        public Plane Near { get { return planes[0]; } }
-        public Plane Far { get { return planes[1]; } }
         public Plane Left { get { return planes[2]; } }
         public Plane Right { get { return planes[3]; } }
         public Plane Top { get { return planes[4]; } }

@@ -73,25 +73,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class DynamicVertexBuffer : VertexBuffer
-    {
-        public DynamicVertexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage)
-            : base(graphicsDevice, sizeInBytes, usage) { }
-        public DynamicVertexBuffer(GraphicsDevice graphicsDevice, Type vertexType, int elementCount, BufferUsage usage)
-            : base(graphicsDevice, vertexType, elementCount, usage) { }
-
-        public bool IsContentLost { get { return false; } }
-
-        public void SetData<T>(T[] data, int startIndex, int elementCount, SetDataOptions options) where T : struct
-        {
-            SetData(0, data, startIndex, elementCount, 0);
-        }
-        public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride, SetDataOptions options) where T : struct
-        {
-            SetData(offsetInBytes, data, startIndex, elementCount, vertexStride);
-        }
-    }
-
     public class IndexBuffer : GraphicsResource
     {
         internal byte[] bytes;
@@ -172,16 +153,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             this.elements = (VertexElement[])elements.Clone();
         }
-
-        public VertexElement[] GetVertexElements() { return (VertexElement[])elements.Clone(); }
-
-        public static int GetVertexStrideSize(VertexElement[] elements, int stream)
-        {
-            int size = 0;
-            foreach (VertexElement e in elements)
-                if (e.Stream == stream) size = Math.Max(size, e.Offset + VertexElement.SizeOf(e.VertexElementFormat));
-            return size;
-        }
     }
 
     [StructLayout(LayoutKind.Sequential)]
@@ -198,22 +169,6 @@ namespace Microsoft.Xna.Framework.Graphics
             new VertexElement(0, 12, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
         };
         public static int SizeInBytes { get { return 16; } }
-    }
-
-    [StructLayout(LayoutKind.Sequential)]
-    public struct VertexPositionTexture
-    {
-        public Vector3 Position;
-        public Vector2 TextureCoordinate;
-
-        public VertexPositionTexture(Vector3 position, Vector2 textureCoordinate) { Position = position; TextureCoordinate = textureCoordinate; }
-
-        public static readonly VertexElement[] VertexElements = new VertexElement[]
-        {
-            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-            new VertexElement(0, 12, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
-        };
-        public static int SizeInBytes { get { return 20; } }
     }
 
     [StructLayout(LayoutKind.Sequential)]

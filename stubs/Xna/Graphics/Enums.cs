@@ -57,7 +57,6 @@ namespace Microsoft.Xna.Framework.Graphics
     [Flags]
     public enum BufferUsage { None = 0, WriteOnly = 8, Points = 64 }
 
-    public enum SetDataOptions { None = 0, Discard = 8192, NoOverwrite = 4096 }
     public enum IndexElementSize { SixteenBits, ThirtyTwoBits }
 
     public enum VertexElementFormat
