@@ -16,7 +16,6 @@ namespace Microsoft.Xna.Framework.Audio
         internal AudioCategory(AudioEngine engine, string name) { this.engine = engine; this.name = name; }
 
         public string Name { get { return name; } }
-        public float Volume { get { return engine.GetVolume(name); } }
         public void SetVolume(float volume) { engine.SetVolume(name, volume); }
         public void Stop(AudioStopOptions options) { }
         public void Pause() { }
@@ -65,7 +64,6 @@ namespace Microsoft.Xna.Framework.Audio
 
         public bool IsDisposed { get; private set; }
         public Cue GetCue(string name) { return new Cue(name); }
-        public void PlayCue(string name) { }
         public void Dispose() { IsDisposed = true; }
     }
 
@@ -79,10 +77,6 @@ namespace Microsoft.Xna.Framework.Audio
         public bool IsPlaying { get { return playing; } }
         public bool IsPaused { get { return paused; } }
         public bool IsStopped { get { return stopped; } }
-        public bool IsPrepared { get { return !playing && !stopped; } }
-        public bool IsPreparing { get { return false; } }
-        public bool IsCreated { get { return true; } }
-        public bool IsStopping { get { return false; } }
         public bool IsDisposed { get; private set; }
 
         public void Play()
@@ -101,8 +95,6 @@ namespace Microsoft.Xna.Framework.Audio
             paused = false;
             stopped = true;
         }
-        public void SetVariable(string name, float value) { }
-        public float GetVariable(string name) { return 0f; }
         public void Dispose() { IsDisposed = true; }
     }
 }

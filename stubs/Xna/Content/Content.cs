@@ -30,7 +30,6 @@ namespace Microsoft.Xna.Framework.Content
             RootDirectory = rootDirectory;
         }
 
-        public IServiceProvider ServiceProvider { get { return serviceProvider; } }
         public string RootDirectory
         {
             get { return rootDirectory; }
@@ -190,12 +189,7 @@ namespace Microsoft.Xna.Framework.Content
         }
 
         public ContentManager ContentManager { get { return contentManager; } }
-        public string AssetName { get { return assetName; } }
 
-        public Vector2 ReadVector2() { return new Vector2(ReadSingle(), ReadSingle()); }
-        public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
-        public Vector4 ReadVector4() { return new Vector4(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
-        public Quaternion ReadQuaternion() { return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
         public Matrix ReadMatrix()
         {
             Matrix m;
@@ -228,7 +222,6 @@ namespace Microsoft.Xna.Framework.Content
 
         protected ContentTypeReader(Type targetType) { this.targetType = targetType; }
 
-        public Type TargetType { get { return targetType; } }
 
         protected internal abstract object Read(ContentReader input, object existingInstance);
     }

@@ -201,7 +201,6 @@ namespace Microsoft.Xna.Framework
         private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
         public void AddService(Type type, object provider) { services.Add(type, provider); }
-        public void RemoveService(Type type) { services.Remove(type); }
         public object GetService(Type serviceType)
         {
             object service;
@@ -227,10 +226,8 @@ namespace Microsoft.Xna.Framework
             this.isRunningSlowly = isRunningSlowly;
         }
 
-        public TimeSpan TotalRealTime { get { return totalRealTime; } }
         public TimeSpan ElapsedRealTime { get { return elapsedRealTime; } }
         public TimeSpan TotalGameTime { get { return totalGameTime; } }
         public TimeSpan ElapsedGameTime { get { return elapsedGameTime; } }
-        public bool IsRunningSlowly { get { return isRunningSlowly; } }
     }
 }

@@ -12,7 +12,6 @@ namespace Microsoft.Xna.Framework
         public const float PiOver4 = (float)(Math.PI / 4.0);
 
         public static float ToRadians(float degrees) { return (float)(degrees * (Math.PI / 180.0)); }
-        public static float ToDegrees(float radians) { return (float)(radians * (180.0 / Math.PI)); }
         public static float Clamp(float value, float min, float max)
         {
             value = (value > max) ? max : value;

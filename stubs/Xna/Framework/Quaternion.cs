@@ -131,7 +131,6 @@ namespace Microsoft.Xna.Framework
                                   q1.Z * q2.W + q2.Z * q1.W + (q1.X * q2.Y - q1.Y * q2.X),
                                   q1.W * q2.W - (q1.X * q2.X + q1.Y * q2.Y + q1.Z * q2.Z));
         }
-        public static Quaternion Concatenate(Quaternion value1, Quaternion value2) { return Multiply(value2, value1); }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) { return Multiply(a, b); }
         public static Quaternion operator *(Quaternion a, float s) { return new Quaternion(a.X * s, a.Y * s, a.Z * s, a.W * s); }

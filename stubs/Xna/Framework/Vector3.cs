@@ -54,7 +54,6 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Min(Vector3 value1, Vector3 value2) { return new Vector3(Math.Min(value1.X, value2.X), Math.Min(value1.Y, value2.Y), Math.Min(value1.Z, value2.Z)); }
         public static Vector3 Max(Vector3 value1, Vector3 value2) { return new Vector3(Math.Max(value1.X, value2.X), Math.Max(value1.Y, value2.Y), Math.Max(value1.Z, value2.Z)); }
         public static Vector3 Clamp(Vector3 value, Vector3 min, Vector3 max) { return Min(Max(value, min), max); }
-        public static Vector3 Negate(Vector3 value) { return -value; }
         public static Vector3 Add(Vector3 value1, Vector3 value2) { return value1 + value2; }
         public static Vector3 Subtract(Vector3 value1, Vector3 value2) { return value1 - value2; }
         public static Vector3 Multiply(Vector3 value1, float scaleFactor) { return value1 * scaleFactor; }

@@ -22,11 +22,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public struct AvatarExpression
     {
-        public AvatarEye LeftEye { get; set; }
-        public AvatarEye RightEye { get; set; }
-        public AvatarEyebrow LeftEyebrow { get; set; }
-        public AvatarEyebrow RightEyebrow { get; set; }
-        public AvatarMouth Mouth { get; set; }
     }
 
     public enum AvatarBodyType { Female, Male }
@@ -41,7 +36,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public bool IsValid { get { return true; } }
         public byte[] Description { get { return description; } }
-        public AvatarBodyType BodyType { get { return AvatarBodyType.Male; } }
         public float Height { get { return 1.8f; } }
     }
 
@@ -89,8 +83,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         public Vector3 AmbientLightColor { get; set; }
         public Vector3 LightColor { get; set; }
         public Vector3 LightDirection { get; set; }
-        public ReadOnlyCollection<Matrix> BindPose { get { return bindPose; } }
-        public ReadOnlyCollection<int> ParentBones { get { return parentBones; } }
 
         // Accepts any bone list, null included, and draws nothing.
         public void Draw(IList<Matrix> bones, AvatarExpression expression) { }

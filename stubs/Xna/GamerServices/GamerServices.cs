@@ -16,13 +16,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         public GamerServicesComponent(Game game) : base(game) { }
     }
 
-    public static class GamerServicesDispatcher
-    {
-        public static bool IsInitialized { get { return true; } }
-        public static void Initialize(IServiceProvider serviceProvider) { }
-        public static void Update() { }
-    }
-
     public class GamerPrivilegeException : Exception
     {
         public GamerPrivilegeException() { }
@@ -34,7 +27,6 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
         internal GamerPrivileges() { }
         public bool AllowPurchaseContent { get { return true; } }
-        public bool AllowOnlineSessions { get { return false; } }
     }
 
     public abstract class Gamer
@@ -46,7 +38,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static SignedInGamerCollection SignedInGamers { get { return signedInGamers; } }
         public string Gamertag { get; private set; }
-        public string DisplayName { get { return Gamertag; } }
         public object Tag { get; set; }
         public override string ToString() { return Gamertag; }
     }
@@ -61,8 +52,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         public PlayerIndex PlayerIndex { get; private set; }
         public GamerPrivileges Privileges { get { return privileges; } }
         public AvatarDescription Avatar { get { return avatar; } }
-        public bool IsSignedInToLive { get { return false; } }
-        public bool IsGuest { get { return false; } }
     }
 
     public sealed class SignedInGamerCollection : ReadOnlyCollection<SignedInGamer>
@@ -114,7 +103,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
         public static bool IsTrialMode { get { return simulateTrialMode; } }
         public static bool IsVisible { get { return false; } }
-        public static bool IsScreenSaverEnabled { get; set; }
 
         // Opens nothing and buys nothing.
         public static void ShowMarketplace(PlayerIndex player) { }

@@ -34,7 +34,6 @@ namespace Microsoft.Xna.Framework.Graphics
             set { r = (byte)value; g = (byte)(value >> 8); b = (byte)(value >> 16); a = (byte)(value >> 24); }
         }
 
-        public Vector3 ToVector3() { return new Vector3(r / 255f, g / 255f, b / 255f); }
         public Vector4 ToVector4() { return new Vector4(r / 255f, g / 255f, b / 255f, a / 255f); }
 
         public static Color Lerp(Color value1, Color value2, float amount)
@@ -52,8 +51,6 @@ namespace Microsoft.Xna.Framework.Graphics
             return string.Format(CultureInfo.CurrentCulture, "{{R:{0} G:{1} B:{2} A:{3}}}", r, g, b, a);
         }
 
-        public static Color TransparentBlack { get { return new Color(0, 0, 0, 0); } }
-        public static Color TransparentWhite { get { return new Color(255, 255, 255, 0); } }
         public static Color Black { get { return new Color(0, 0, 0, 255); } }
         public static Color Blue { get { return new Color(0, 0, 255, 255); } }
         public static Color Brown { get { return new Color(165, 42, 42, 255); } }

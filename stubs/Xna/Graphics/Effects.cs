@@ -83,7 +83,6 @@ namespace Microsoft.Xna.Framework.Graphics
         internal EffectParameter(string name) { Name = name; }
 
         public string Name { get; private set; }
-        public string Semantic { get { return ""; } }
         public EffectParameterCollection Elements
         {
             get
@@ -98,7 +97,6 @@ namespace Microsoft.Xna.Framework.Graphics
                 return elements;
             }
         }
-        public EffectParameterCollection StructureMembers { get { return new EffectParameterCollection(); } }
 
         public void SetValue(bool value) { this.value = value; }
         public void SetValue(bool[] value) { this.value = Copy(value); }
@@ -121,21 +119,6 @@ namespace Microsoft.Xna.Framework.Graphics
         private static T[] Copy<T>(T[] array) { return array == null ? null : (T[])array.Clone(); }
         private T Get<T>() { return value is T ? (T)value : default(T); }
 
-        public bool GetValueBoolean() { return Get<bool>(); }
-        public int GetValueInt32() { return Get<int>(); }
-        public float GetValueSingle() { return Get<float>(); }
-        public float[] GetValueSingleArray(int count) { return Get<float[]>(); }
-        public Vector2 GetValueVector2() { return Get<Vector2>(); }
-        public Vector2[] GetValueVector2Array(int count) { return Get<Vector2[]>(); }
-        public Vector3 GetValueVector3() { return Get<Vector3>(); }
-        public Vector4 GetValueVector4() { return Get<Vector4>(); }
-        public Quaternion GetValueQuaternion() { return Get<Quaternion>(); }
-        public Matrix GetValueMatrix() { return Get<Matrix>(); }
-        public Matrix[] GetValueMatrixArray(int count) { return Get<Matrix[]>(); }
-        public Texture2D GetValueTexture2D() { return Get<Texture2D>(); }
-        public Texture3D GetValueTexture3D() { return Get<Texture3D>(); }
-        public TextureCube GetValueTextureCube() { return Get<TextureCube>(); }
-        public string GetValueString() { return Get<string>(); }
     }
 
     public sealed class EffectParameterCollection : IEnumerable<EffectParameter>
@@ -190,7 +173,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Begin() { }
         public void Begin(SaveStateMode saveStateMode) { }
         public void End() { }
-        public void CommitChanges() { }
 
         public virtual Effect Clone(GraphicsDevice device)
         {
@@ -233,20 +215,15 @@ namespace Microsoft.Xna.Framework.Graphics
         public Vector3 AmbientLightColor { get; set; }
         public Vector3 SpecularColor { get; set; }
         public float SpecularPower { get; set; }
-        public Vector3 EmissiveColor { get; set; }
         public float Alpha { get; set; }
         public bool LightingEnabled { get; set; }
         public bool PreferPerPixelLighting { get; set; }
         public bool TextureEnabled { get; set; }
         public Texture2D Texture { get; set; }
         public bool VertexColorEnabled { get; set; }
-        public bool FogEnabled { get; set; }
         public Vector3 FogColor { get; set; }
         public float FogStart { get; set; }
         public float FogEnd { get; set; }
-        public BasicDirectionalLight DirectionalLight0 { get { return light0; } }
-        public BasicDirectionalLight DirectionalLight1 { get { return light1; } }
-        public BasicDirectionalLight DirectionalLight2 { get { return light2; } }
 
         public void EnableDefaultLighting()
         {

@@ -163,14 +163,6 @@ namespace Microsoft.Xna.Framework.Graphics
                     : bone.Transform * destinationBoneTransforms[bone.Parent.Index];
             }
         }
-        public void CopyBoneTransformsTo(Matrix[] destinationBoneTransforms)
-        {
-            for (int i = 0; i < Bones.Count; i++) destinationBoneTransforms[i] = Bones[i].Transform;
-        }
-        public void CopyBoneTransformsFrom(Matrix[] sourceBoneTransforms)
-        {
-            for (int i = 0; i < Bones.Count; i++) Bones[i].Transform = sourceBoneTransforms[i];
-        }
 
         // The placeholder for any model asset: one flat square of two triangles on the ground
         // plane (y = 0), 200000 units on a side, centred on the origin, with a BasicEffect.

@@ -83,7 +83,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public int LineSpacing { get; set; }
         public float Spacing { get; set; }
-        public char? DefaultCharacter { get; set; }
 
         public Vector2 MeasureString(string text)
         {

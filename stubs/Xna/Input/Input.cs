@@ -67,16 +67,7 @@ namespace Microsoft.Xna.Framework.Input
             int i = (int)key;
             return (Word(i >> 5) & (1u << (i & 31))) != 0;
         }
-        public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
         public ButtonState this[Keys key] { get { return IsKeyDown(key) ? ButtonState.Pressed : ButtonState.Released; } }
-
-        public Keys[] GetPressedKeys()
-        {
-            List<Keys> keys = new List<Keys>();
-            for (int i = 1; i < 256; i++)
-                if (IsKeyDown((Keys)i)) keys.Add((Keys)i);
-            return keys.ToArray();
-        }
 
         public static bool operator ==(KeyboardState a, KeyboardState b)
         {
@@ -185,7 +176,6 @@ namespace Microsoft.Xna.Framework.Input
         private static float Axis(bool negative, bool positive) { return (positive ? 1f : 0f) - (negative ? 1f : 0f); }
 
         public bool IsConnected { get { return isConnected; } }
-        public int PacketNumber { get { return 0; } }
         public GamePadButtons Buttons
         {
             get
@@ -217,7 +207,6 @@ namespace Microsoft.Xna.Framework.Input
         }
 
         public bool IsButtonDown(Buttons button) { return (held & button) == button; }
-        public bool IsButtonUp(Buttons button) { return !IsButtonDown(button); }
 
         public static bool operator ==(GamePadState a, GamePadState b) { return a.isConnected == b.isConnected && a.held == b.held; }
         public static bool operator !=(GamePadState a, GamePadState b) { return !(a == b); }
@@ -242,12 +231,6 @@ namespace Microsoft.Xna.Framework.Input
     {
         public int X { get { return 0; } }
         public int Y { get { return 0; } }
-        public int ScrollWheelValue { get { return 0; } }
-        public ButtonState LeftButton { get { return ButtonState.Released; } }
-        public ButtonState MiddleButton { get { return ButtonState.Released; } }
-        public ButtonState RightButton { get { return ButtonState.Released; } }
-        public ButtonState XButton1 { get { return ButtonState.Released; } }
-        public ButtonState XButton2 { get { return ButtonState.Released; } }
     }
 
     public static class Mouse

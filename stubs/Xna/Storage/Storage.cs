@@ -18,8 +18,6 @@ namespace Microsoft.Xna.Framework.Storage
         public static bool SimulateMemoryUnitPulled { get; set; }
 
         public bool IsConnected { get { return !SimulateMemoryUnitPulled; } }
-        public long FreeSpace { get { return 1L << 30; } }
-        public long TotalSpace { get { return 1L << 30; } }
 
         public StorageContainer OpenContainer(string titleName)
         {
@@ -43,7 +41,6 @@ namespace Microsoft.Xna.Framework.Storage
         public StorageDevice StorageDevice { get; private set; }
         public bool IsDisposed { get; private set; }
 
-        public static string TitleLocation { get { return AppContext.BaseDirectory; } }
 
         public void Dispose() { IsDisposed = true; }
     }
