@@ -188,7 +188,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool Enabled { get; set; }
         public Vector3 Direction { get; set; }
         public Vector3 DiffuseColor { get; set; }
-        public Vector3 SpecularColor { get; set; }
     }
 
     public class BasicEffect : Effect
@@ -203,9 +202,7 @@ namespace Microsoft.Xna.Framework.Graphics
             View = Matrix.Identity;
             Projection = Matrix.Identity;
             DiffuseColor = Vector3.One;
-            SpecularPower = 16f;
             Alpha = 1f;
-            FogEnd = 1f;
         }
 
         public Matrix World { get; set; }
@@ -213,17 +210,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public Matrix Projection { get; set; }
         public Vector3 DiffuseColor { get; set; }
         public Vector3 AmbientLightColor { get; set; }
-        public Vector3 SpecularColor { get; set; }
-        public float SpecularPower { get; set; }
         public float Alpha { get; set; }
         public bool LightingEnabled { get; set; }
         public bool PreferPerPixelLighting { get; set; }
         public bool TextureEnabled { get; set; }
         public Texture2D Texture { get; set; }
         public bool VertexColorEnabled { get; set; }
-        public Vector3 FogColor { get; set; }
-        public float FogStart { get; set; }
-        public float FogEnd { get; set; }
 
         public void EnableDefaultLighting()
         {

@@ -36,7 +36,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum TextureFilter { None, Point, Linear, Anisotropic, PyramidalQuad, GaussianQuad }
     public enum TextureAddressMode { Wrap = 1, Mirror, Clamp, Border, MirrorOnce }
     public enum CullMode { None = 1, Clockwise, CullClockwiseFace = 2, CullCounterClockwiseFace }
-    public enum FillMode { Point = 1, WireFrame, Solid }
 
     public enum Blend
     {
@@ -47,10 +46,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum BlendFunction { Add = 1, Subtract, ReverseSubtract, Min, Max }
     public enum CompareFunction { Never = 1, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
-    public enum StencilOperation { Keep = 1, Zero, Replace, IncrementSaturation, DecrementSaturation, Invert, Increment, Decrement }
-
-    [Flags]
-    public enum ColorWriteChannels { None = 0, Red = 1, Green = 2, Blue = 4, Alpha = 8, All = 15 }
 
     public enum PrimitiveType { PointList = 1, LineList, LineStrip, TriangleList, TriangleStrip, TriangleFan }
 

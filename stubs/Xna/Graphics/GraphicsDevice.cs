@@ -104,60 +104,23 @@ namespace Microsoft.Xna.Framework.Graphics
             AlphaBlendOperation = BlendFunction.Add;
             SourceBlend = Blend.One;
             DestinationBlend = Blend.Zero;
-            AlphaSourceBlend = Blend.One;
-            AlphaDestinationBlend = Blend.Zero;
-            BlendFunction = BlendFunction.Add;
             AlphaFunction = CompareFunction.Always;
             CullMode = CullMode.CullCounterClockwiseFace;
-            DepthBufferEnable = true;
             DepthBufferWriteEnable = true;
-            DepthBufferFunction = CompareFunction.LessEqual;
-            FillMode = FillMode.Solid;
-            ColorWriteChannels = ColorWriteChannels.All;
-            PointSize = 1f;
-            PointSizeMax = 64f;
-            PointSizeMin = 1f;
             MultiSampleAntiAlias = true;
-            StencilFunction = CompareFunction.Always;
-            StencilPass = StencilOperation.Keep;
-            StencilFail = StencilOperation.Keep;
-            StencilDepthBufferFail = StencilOperation.Keep;
-            StencilMask = -1;
-            StencilWriteMask = -1;
-            FogEnd = 1f;
         }
 
         public bool AlphaBlendEnable { get; set; }
         public BlendFunction AlphaBlendOperation { get; set; }
-        public BlendFunction BlendFunction { get; set; }
         public Blend SourceBlend { get; set; }
         public Blend DestinationBlend { get; set; }
-        public Blend AlphaSourceBlend { get; set; }
-        public Blend AlphaDestinationBlend { get; set; }
-        public Color BlendFactor { get; set; }
         public bool AlphaTestEnable { get; set; }
         public CompareFunction AlphaFunction { get; set; }
         public int ReferenceAlpha { get; set; }
         public CullMode CullMode { get; set; }
-        public FillMode FillMode { get; set; }
-        public bool DepthBufferEnable { get; set; }
         public bool DepthBufferWriteEnable { get; set; }
-        public CompareFunction DepthBufferFunction { get; set; }
-        public ColorWriteChannels ColorWriteChannels { get; set; }
         public bool MultiSampleAntiAlias { get; set; }
         public bool PointSpriteEnable { get; set; }
-        public float PointSize { get; set; }
-        public float PointSizeMax { get; set; }
-        public float PointSizeMin { get; set; }
-        public CompareFunction StencilFunction { get; set; }
-        public StencilOperation StencilPass { get; set; }
-        public StencilOperation StencilFail { get; set; }
-        public StencilOperation StencilDepthBufferFail { get; set; }
-        public int StencilMask { get; set; }
-        public int StencilWriteMask { get; set; }
-        public Color FogColor { get; set; }
-        public float FogStart { get; set; }
-        public float FogEnd { get; set; }
     }
 
     public class SamplerState
@@ -166,7 +129,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             AddressU = TextureAddressMode.Wrap;
             AddressV = TextureAddressMode.Wrap;
-            AddressW = TextureAddressMode.Wrap;
             MinFilter = TextureFilter.Linear;
             MagFilter = TextureFilter.Linear;
             MipFilter = TextureFilter.Linear;
@@ -175,7 +137,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public TextureAddressMode AddressU { get; set; }
         public TextureAddressMode AddressV { get; set; }
-        public TextureAddressMode AddressW { get; set; }
         public TextureFilter MinFilter { get; set; }
         public TextureFilter MagFilter { get; set; }
         public TextureFilter MipFilter { get; set; }

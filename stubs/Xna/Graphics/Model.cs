@@ -8,45 +8,23 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public sealed class ModelBone
     {
-        private readonly List<ModelBone> children = new List<ModelBone>();
-
         internal ModelBone(string name, int index, Matrix transform, ModelBone parent)
         {
             Name = name;
             Index = index;
             Transform = transform;
             Parent = parent;
-            if (parent != null) parent.children.Add(this);
-            Children = new ModelBoneCollection(children);
         }
 
         public string Name { get; private set; }
         public int Index { get; private set; }
         public Matrix Transform { get; set; }
         public ModelBone Parent { get; private set; }
-        public ModelBoneCollection Children { get; private set; }
     }
 
     public sealed class ModelBoneCollection : ReadOnlyCollection<ModelBone>
     {
         internal ModelBoneCollection(IList<ModelBone> list) : base(list) { }
-
-        public ModelBone this[string boneName]
-        {
-            get
-            {
-                foreach (ModelBone bone in this)
-                    if (bone.Name == boneName) return bone;
-                throw new KeyNotFoundException(boneName);
-            }
-        }
-        public bool TryGetValue(string boneName, out ModelBone value)
-        {
-            foreach (ModelBone bone in this)
-                if (bone.Name == boneName) { value = bone; return true; }
-            value = null;
-            return false;
-        }
     }
 
     public sealed class ModelEffectCollection : ReadOnlyCollection<Effect>
@@ -127,16 +105,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public sealed class ModelMeshCollection : ReadOnlyCollection<ModelMesh>
     {
         internal ModelMeshCollection(IList<ModelMesh> list) : base(list) { }
-
-        public ModelMesh this[string meshName]
-        {
-            get
-            {
-                foreach (ModelMesh mesh in this)
-                    if (mesh.Name == meshName) return mesh;
-                throw new KeyNotFoundException(meshName);
-            }
-        }
     }
 
     public sealed class Model
