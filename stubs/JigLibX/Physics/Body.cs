@@ -3,7 +3,6 @@
 // state here, out of Jitter2's world, and takes no part in contacts or casts.
 using System;
 using Microsoft.Xna.Framework;
-using Jitter2;
 using Jitter2.Dynamics;
 using Jitter2.LinearMath;
 using JigLibX.Collision;
@@ -165,11 +164,6 @@ namespace JigLibX.Physics
             UpdateMembership();
         }
 
-        public bool IsBodyEnabled
-        {
-            get { return enabled; }
-        }
-
         public void SetActive()
         {
             active = true;
@@ -182,19 +176,9 @@ namespace JigLibX.Physics
             UpdateMembership();
         }
 
-        public bool IsActive
-        {
-            get { return active; }
-        }
-
         internal RigidBody RigidBody
         {
             get { return rigidBody; }
-        }
-
-        internal PhysicsSystem PhysicsSystem
-        {
-            get { return system; }
         }
 
         bool IsDynamicInWorld

@@ -1,31 +1,18 @@
 // Stand-in for the XNA Framework 3.1, written for this game: XACT audio that makes no sound and
-// opens no file. A cue is playing from Play until Stop; Pause pauses it; categories keep the
-// volume set.
+// opens no file. A cue is playing from Play until Stop; Pause pauses it.
 using System;
-using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Audio
 {
-    public enum AudioStopOptions { AsAuthored, Immediate }
+    public enum AudioStopOptions { Immediate }
 
     public struct AudioCategory
     {
-        private readonly AudioEngine engine;
-        private readonly string name;
-
-        internal AudioCategory(AudioEngine engine, string name) { this.engine = engine; this.name = name; }
-
-        public string Name { get { return name; } }
-        public void SetVolume(float volume) { engine.SetVolume(name, volume); }
-        public void Stop(AudioStopOptions options) { }
-        public void Pause() { }
-        public void Resume() { }
+        public void SetVolume(float volume) { }
     }
 
     public class AudioEngine : IDisposable
     {
-        private readonly Dictionary<string, float> volumes = new Dictionary<string, float>();
-
         public AudioEngine(string settingsFile)
         {
             if (settingsFile == null) throw new ArgumentNullException("settingsFile");
@@ -33,13 +20,7 @@ namespace Microsoft.Xna.Framework.Audio
 
         public bool IsDisposed { get; private set; }
 
-        public AudioCategory GetCategory(string name) { return new AudioCategory(this, name); }
-        internal float GetVolume(string name)
-        {
-            float volume;
-            return volumes.TryGetValue(name, out volume) ? volume : 1f;
-        }
-        internal void SetVolume(string name, float volume) { volumes[name] = volume; }
+        public AudioCategory GetCategory(string name) { return new AudioCategory(); }
 
         public void Update() { }
         public void Dispose() { IsDisposed = true; }
@@ -88,7 +69,6 @@ namespace Microsoft.Xna.Framework.Audio
         {
             if (playing) paused = true;
         }
-        public void Resume() { paused = false; }
         public void Stop(AudioStopOptions options)
         {
             playing = false;

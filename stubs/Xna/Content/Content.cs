@@ -11,9 +11,7 @@ namespace Microsoft.Xna.Framework.Content
 {
     public class ContentLoadException : Exception
     {
-        public ContentLoadException() { }
         public ContentLoadException(string message) : base(message) { }
-        public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public class ContentManager : IDisposable
@@ -106,7 +104,7 @@ namespace Microsoft.Xna.Framework.Content
 
             ContentTypeReader reader = FindReader(type);
             if (reader == null) throw new ContentLoadException("No ContentTypeReader for " + type.FullName + " (asset " + assetName + ").");
-            using (ContentReader input = new ContentReader(this, new ZeroStream(), assetName))
+            using (ContentReader input = new ContentReader(new ZeroStream()))
             {
                 return reader.Read(input, null);
             }
@@ -179,16 +177,7 @@ namespace Microsoft.Xna.Framework.Content
 
     public sealed class ContentReader : BinaryReader
     {
-        private readonly ContentManager contentManager;
-        private readonly string assetName;
-
-        internal ContentReader(ContentManager contentManager, Stream input, string assetName) : base(input)
-        {
-            this.contentManager = contentManager;
-            this.assetName = assetName;
-        }
-
-        public ContentManager ContentManager { get { return contentManager; } }
+        internal ContentReader(Stream input) : base(input) { }
 
         public Matrix ReadMatrix()
         {
@@ -199,36 +188,15 @@ namespace Microsoft.Xna.Framework.Content
             m.M41 = ReadSingle(); m.M42 = ReadSingle(); m.M43 = ReadSingle(); m.M44 = ReadSingle();
             return m;
         }
-        public Color ReadColor()
-        {
-            Color c = new Color();
-            c.R = ReadByte(); c.G = ReadByte(); c.B = ReadByte(); c.A = ReadByte();
-            return c;
-        }
-
-        // A shared-resource or object reference: a 7-bit encoded type index, 0 meaning null. The
-        // placeholder stream holds only zeros, so every object read here is null.
-        public T ReadObject<T>()
-        {
-            int typeIndex = Read7BitEncodedInt();
-            if (typeIndex == 0) return default(T);
-            throw new ContentLoadException("Object references are not supported by the placeholder content.");
-        }
     }
 
     public abstract class ContentTypeReader
     {
-        private readonly Type targetType;
-
-        protected ContentTypeReader(Type targetType) { this.targetType = targetType; }
-
-
         protected internal abstract object Read(ContentReader input, object existingInstance);
     }
 
     public abstract class ContentTypeReader<T> : ContentTypeReader
     {
-        protected ContentTypeReader() : base(typeof(T)) { }
 
         protected internal override object Read(ContentReader input, object existingInstance)
         {

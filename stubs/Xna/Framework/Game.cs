@@ -31,8 +31,6 @@ namespace Microsoft.Xna.Framework
             content = new ContentManager(services);
             components.ComponentAdded += new EventHandler<GameComponentCollectionEventArgs>(ComponentAdded);
             components.ComponentRemoved += new EventHandler<GameComponentCollectionEventArgs>(ComponentRemoved);
-            TargetElapsedTime = FrameTime;
-            IsFixedTimeStep = true;
         }
 
         public GameComponentCollection Components { get { return components; } }
@@ -56,7 +54,6 @@ namespace Microsoft.Xna.Framework
             }
         }
         public bool IsFixedTimeStep { get; set; }
-        public TimeSpan TargetElapsedTime { get; set; }
 
         public event EventHandler Exiting;
         public event EventHandler Disposed;
@@ -227,8 +224,6 @@ namespace Microsoft.Xna.Framework
 
     public interface IGraphicsDeviceManager
     {
-        bool BeginDraw();
         void CreateDevice();
-        void EndDraw();
     }
 }

@@ -211,19 +211,13 @@ namespace Microsoft.Xna.Framework
 
     public class GameTime
     {
-        private TimeSpan totalRealTime, elapsedRealTime, totalGameTime, elapsedGameTime;
-        private bool isRunningSlowly;
+        private TimeSpan elapsedRealTime, totalGameTime, elapsedGameTime;
 
-        public GameTime() { }
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
-            : this(totalRealTime, elapsedRealTime, totalGameTime, elapsedGameTime, false) { }
-        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime, bool isRunningSlowly)
         {
-            this.totalRealTime = totalRealTime;
             this.elapsedRealTime = elapsedRealTime;
             this.totalGameTime = totalGameTime;
             this.elapsedGameTime = elapsedGameTime;
-            this.isRunningSlowly = isRunningSlowly;
         }
 
         public TimeSpan ElapsedRealTime { get { return elapsedRealTime; } }

@@ -10,13 +10,11 @@ namespace Microsoft.Xna.Framework
         public static readonly int DefaultBackBufferWidth = 800;
         public static readonly int DefaultBackBufferHeight = 600;
 
-        private readonly Game game;
         private GraphicsDevice device;
 
         public GraphicsDeviceManager(Game game)
         {
             if (game == null) throw new ArgumentNullException("game");
-            this.game = game;
             PreferredBackBufferWidth = DefaultBackBufferWidth;
             PreferredBackBufferHeight = DefaultBackBufferHeight;
             PreferredBackBufferFormat = SurfaceFormat.Color;
@@ -59,9 +57,6 @@ namespace Microsoft.Xna.Framework
             if (DeviceCreated != null) DeviceCreated(this, EventArgs.Empty);
         }
 
-        bool IGraphicsDeviceManager.BeginDraw() { return true; }
-        void IGraphicsDeviceManager.EndDraw() { }
-
         public void ApplyChanges()
         {
             if (device == null) return;
@@ -74,12 +69,6 @@ namespace Microsoft.Xna.Framework
             pp.IsFullScreen = IsFullScreen;
             device.ApplyPresentationParameters();
             if (DeviceReset != null) DeviceReset(this, EventArgs.Empty);
-        }
-
-        public void ToggleFullScreen()
-        {
-            IsFullScreen = !IsFullScreen;
-            ApplyChanges();
         }
 
         public void Dispose()

@@ -21,19 +21,6 @@ namespace Microsoft.Xna.Framework
         public static float Min(float value1, float value2) { return Math.Min(value1, value2); }
         public static float Max(float value1, float value2) { return Math.Max(value1, value2); }
         public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
-        public static float Distance(float value1, float value2) { return Math.Abs(value1 - value2); }
-        public static float SmoothStep(float value1, float value2, float amount)
-        {
-            float t = Clamp(amount, 0f, 1f);
-            return Lerp(value1, value2, t * t * (3f - 2f * t));
-        }
-        public static float WrapAngle(float angle)
-        {
-            angle = (float)Math.IEEERemainder(angle, Math.PI * 2.0);
-            if (angle <= -Pi) angle += TwoPi;
-            else if (angle > Pi) angle -= TwoPi;
-            return angle;
-        }
     }
 
     public enum PlayerIndex

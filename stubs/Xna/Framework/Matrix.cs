@@ -39,11 +39,6 @@ namespace Microsoft.Xna.Framework
             get { return new Vector3(M11, M12, M13); }
             set { M11 = value.X; M12 = value.Y; M13 = value.Z; }
         }
-        public Vector3 Left
-        {
-            get { return new Vector3(-M11, -M12, -M13); }
-            set { M11 = -value.X; M12 = -value.Y; M13 = -value.Z; }
-        }
         public Vector3 Up
         {
             get { return new Vector3(M21, M22, M23); }
@@ -54,11 +49,6 @@ namespace Microsoft.Xna.Framework
             get { return new Vector3(-M21, -M22, -M23); }
             set { M21 = -value.X; M22 = -value.Y; M23 = -value.Z; }
         }
-        public Vector3 Backward
-        {
-            get { return new Vector3(M31, M32, M33); }
-            set { M31 = value.X; M32 = value.Y; M33 = value.Z; }
-        }
         public Vector3 Forward
         {
             get { return new Vector3(-M31, -M32, -M33); }
@@ -66,7 +56,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public static Matrix CreateTranslation(Vector3 position) { return CreateTranslation(position.X, position.Y, position.Z); }
-        public static void CreateTranslation(ref Vector3 position, out Matrix result) { result = CreateTranslation(position); }
         public static Matrix CreateTranslation(float xPosition, float yPosition, float zPosition)
         {
             Matrix m = Identity;
@@ -90,7 +79,6 @@ namespace Microsoft.Xna.Framework
             m.M22 = c; m.M23 = s; m.M32 = -s; m.M33 = c;
             return m;
         }
-        public static void CreateRotationX(float radians, out Matrix result) { result = CreateRotationX(radians); }
         public static Matrix CreateRotationY(float radians)
         {
             float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
@@ -98,7 +86,6 @@ namespace Microsoft.Xna.Framework
             m.M11 = c; m.M13 = -s; m.M31 = s; m.M33 = c;
             return m;
         }
-        public static void CreateRotationY(float radians, out Matrix result) { result = CreateRotationY(radians); }
         public static Matrix CreateRotationZ(float radians)
         {
             float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
@@ -106,7 +93,6 @@ namespace Microsoft.Xna.Framework
             m.M11 = c; m.M12 = s; m.M21 = -s; m.M22 = c;
             return m;
         }
-        public static void CreateRotationZ(float radians, out Matrix result) { result = CreateRotationZ(radians); }
 
         public static Matrix CreateFromAxisAngle(Vector3 axis, float angle)
         {
@@ -125,7 +111,6 @@ namespace Microsoft.Xna.Framework
             m.M33 = zz + c * (1f - zz);
             return m;
         }
-        public static void CreateFromAxisAngle(ref Vector3 axis, float angle, out Matrix result) { result = CreateFromAxisAngle(axis, angle); }
 
         public static Matrix CreateFromQuaternion(Quaternion quaternion)
         {
@@ -143,12 +128,6 @@ namespace Microsoft.Xna.Framework
             m.M33 = 1f - 2f * (yy + xx);
             return m;
         }
-        public static void CreateFromQuaternion(ref Quaternion quaternion, out Matrix result) { result = CreateFromQuaternion(quaternion); }
-
-        public static Matrix CreateFromYawPitchRoll(float yaw, float pitch, float roll)
-        {
-            return CreateFromQuaternion(Quaternion.CreateFromYawPitchRoll(yaw, pitch, roll));
-        }
 
         public static Matrix CreateLookAt(Vector3 cameraPosition, Vector3 cameraTarget, Vector3 cameraUpVector)
         {
@@ -164,10 +143,6 @@ namespace Microsoft.Xna.Framework
             m.M43 = -Vector3.Dot(zaxis, cameraPosition);
             return m;
         }
-        public static void CreateLookAt(ref Vector3 cameraPosition, ref Vector3 cameraTarget, ref Vector3 cameraUpVector, out Matrix result)
-        {
-            result = CreateLookAt(cameraPosition, cameraTarget, cameraUpVector);
-        }
 
         public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance)
         {
@@ -180,10 +155,6 @@ namespace Microsoft.Xna.Framework
             m.M43 = nearPlaneDistance * farPlaneDistance / (nearPlaneDistance - farPlaneDistance);
             return m;
         }
-        public static void CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance, out Matrix result)
-        {
-            result = CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance);
-        }
 
         public static Matrix CreateOrthographic(float width, float height, float zNearPlane, float zFarPlane)
         {
@@ -191,17 +162,6 @@ namespace Microsoft.Xna.Framework
             m.M11 = 2f / width;
             m.M22 = 2f / height;
             m.M33 = 1f / (zNearPlane - zFarPlane);
-            m.M43 = zNearPlane / (zNearPlane - zFarPlane);
-            return m;
-        }
-        public static Matrix CreateOrthographicOffCenter(float left, float right, float bottom, float top, float zNearPlane, float zFarPlane)
-        {
-            Matrix m = Identity;
-            m.M11 = 2f / (right - left);
-            m.M22 = 2f / (top - bottom);
-            m.M33 = 1f / (zNearPlane - zFarPlane);
-            m.M41 = (left + right) / (left - right);
-            m.M42 = (top + bottom) / (bottom - top);
             m.M43 = zNearPlane / (zNearPlane - zFarPlane);
             return m;
         }
@@ -221,25 +181,6 @@ namespace Microsoft.Xna.Framework
         public static void CreateWorld(ref Vector3 position, ref Vector3 forward, ref Vector3 up, out Matrix result)
         {
             result = CreateWorld(position, forward, up);
-        }
-
-        public static Matrix Transpose(Matrix m)
-        {
-            return new Matrix(m.M11, m.M21, m.M31, m.M41,
-                              m.M12, m.M22, m.M32, m.M42,
-                              m.M13, m.M23, m.M33, m.M43,
-                              m.M14, m.M24, m.M34, m.M44);
-        }
-        public static void Transpose(ref Matrix matrix, out Matrix result) { result = Transpose(matrix); }
-
-        public float Determinant()
-        {
-            float a = M33 * M44 - M34 * M43, b = M32 * M44 - M34 * M42, c = M32 * M43 - M33 * M42;
-            float d = M31 * M44 - M34 * M41, e = M31 * M43 - M33 * M41, f = M31 * M42 - M32 * M41;
-            return M11 * (M22 * a - M23 * b + M24 * c)
-                 - M12 * (M21 * a - M23 * d + M24 * e)
-                 + M13 * (M21 * b - M22 * d + M24 * f)
-                 - M14 * (M21 * c - M22 * e + M23 * f);
         }
 
         public static Matrix Invert(Matrix matrix)
@@ -272,7 +213,6 @@ namespace Microsoft.Xna.Framework
                               inv[8] * invDet, inv[9] * invDet, inv[10] * invDet, inv[11] * invDet,
                               inv[12] * invDet, inv[13] * invDet, inv[14] * invDet, inv[15] * invDet);
         }
-        public static void Invert(ref Matrix matrix, out Matrix result) { result = Invert(matrix); }
 
         public bool Decompose(out Vector3 scale, out Quaternion rotation, out Vector3 translation)
         {
@@ -315,25 +255,8 @@ namespace Microsoft.Xna.Framework
             r.M44 = a.M41 * b.M14 + a.M42 * b.M24 + a.M43 * b.M34 + a.M44 * b.M44;
             return r;
         }
-        public static void Multiply(ref Matrix matrix1, ref Matrix matrix2, out Matrix result) { result = Multiply(matrix1, matrix2); }
-        public static Matrix Multiply(Matrix matrix1, float scaleFactor) { return matrix1 * scaleFactor; }
-        public static Matrix Add(Matrix matrix1, Matrix matrix2) { return matrix1 + matrix2; }
-        public static Matrix Lerp(Matrix matrix1, Matrix matrix2, float amount) { return matrix1 + (matrix2 - matrix1) * amount; }
 
         public static Matrix operator *(Matrix a, Matrix b) { return Multiply(a, b); }
-        public static Matrix operator *(Matrix a, float s)
-        {
-            return new Matrix(a.M11 * s, a.M12 * s, a.M13 * s, a.M14 * s, a.M21 * s, a.M22 * s, a.M23 * s, a.M24 * s,
-                              a.M31 * s, a.M32 * s, a.M33 * s, a.M34 * s, a.M41 * s, a.M42 * s, a.M43 * s, a.M44 * s);
-        }
-        public static Matrix operator *(float s, Matrix a) { return a * s; }
-        public static Matrix operator +(Matrix a, Matrix b)
-        {
-            return new Matrix(a.M11 + b.M11, a.M12 + b.M12, a.M13 + b.M13, a.M14 + b.M14, a.M21 + b.M21, a.M22 + b.M22, a.M23 + b.M23, a.M24 + b.M24,
-                              a.M31 + b.M31, a.M32 + b.M32, a.M33 + b.M33, a.M34 + b.M34, a.M41 + b.M41, a.M42 + b.M42, a.M43 + b.M43, a.M44 + b.M44);
-        }
-        public static Matrix operator -(Matrix a, Matrix b) { return a + (-b); }
-        public static Matrix operator -(Matrix a) { return a * -1f; }
         public static bool operator ==(Matrix a, Matrix b)
         {
             return a.M11 == b.M11 && a.M12 == b.M12 && a.M13 == b.M13 && a.M14 == b.M14

@@ -13,7 +13,6 @@ namespace Microsoft.Xna.Framework
 
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
         public Vector3(float value) { X = value; Y = value; Z = value; }
-        public Vector3(Vector2 value, float z) { X = value.X; Y = value.Y; Z = z; }
 
         public static Vector3 Zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 One { get { return new Vector3(1f, 1f, 1f); } }
@@ -23,9 +22,7 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 Down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 Right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 Left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 Forward { get { return new Vector3(0f, 0f, -1f); } }
-        public static Vector3 Backward { get { return new Vector3(0f, 0f, 1f); } }
 
         public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z); }
         public float LengthSquared() { return X * X + Y * Y + Z * Z; }
@@ -36,9 +33,7 @@ namespace Microsoft.Xna.Framework
         }
 
         public static Vector3 Normalize(Vector3 value) { value.Normalize(); return value; }
-        public static void Normalize(ref Vector3 value, out Vector3 result) { result = value; result.Normalize(); }
         public static float Dot(Vector3 vector1, Vector3 vector2) { return vector1.X * vector2.X + vector1.Y * vector2.Y + vector1.Z * vector2.Z; }
-        public static void Dot(ref Vector3 vector1, ref Vector3 vector2, out float result) { result = Dot(vector1, vector2); }
         public static Vector3 Cross(Vector3 vector1, Vector3 vector2)
         {
             return new Vector3(vector1.Y * vector2.Z - vector1.Z * vector2.Y,
@@ -47,18 +42,8 @@ namespace Microsoft.Xna.Framework
         }
         public static void Cross(ref Vector3 vector1, ref Vector3 vector2, out Vector3 result) { result = Cross(vector1, vector2); }
         public static float Distance(Vector3 value1, Vector3 value2) { return (value1 - value2).Length(); }
-        public static void Distance(ref Vector3 value1, ref Vector3 value2, out float result) { result = Distance(value1, value2); }
-        public static float DistanceSquared(Vector3 value1, Vector3 value2) { return (value1 - value2).LengthSquared(); }
-        public static void DistanceSquared(ref Vector3 value1, ref Vector3 value2, out float result) { result = DistanceSquared(value1, value2); }
-        public static Vector3 Lerp(Vector3 value1, Vector3 value2, float amount) { return value1 + (value2 - value1) * amount; }
         public static Vector3 Min(Vector3 value1, Vector3 value2) { return new Vector3(Math.Min(value1.X, value2.X), Math.Min(value1.Y, value2.Y), Math.Min(value1.Z, value2.Z)); }
         public static Vector3 Max(Vector3 value1, Vector3 value2) { return new Vector3(Math.Max(value1.X, value2.X), Math.Max(value1.Y, value2.Y), Math.Max(value1.Z, value2.Z)); }
-        public static Vector3 Clamp(Vector3 value, Vector3 min, Vector3 max) { return Min(Max(value, min), max); }
-        public static Vector3 Add(Vector3 value1, Vector3 value2) { return value1 + value2; }
-        public static Vector3 Subtract(Vector3 value1, Vector3 value2) { return value1 - value2; }
-        public static Vector3 Multiply(Vector3 value1, float scaleFactor) { return value1 * scaleFactor; }
-        public static Vector3 Multiply(Vector3 value1, Vector3 value2) { return value1 * value2; }
-        public static Vector3 Divide(Vector3 value1, float divider) { return value1 / divider; }
 
         public static Vector3 Transform(Vector3 position, Matrix matrix)
         {
@@ -66,18 +51,12 @@ namespace Microsoft.Xna.Framework
                                position.X * matrix.M12 + position.Y * matrix.M22 + position.Z * matrix.M32 + matrix.M42,
                                position.X * matrix.M13 + position.Y * matrix.M23 + position.Z * matrix.M33 + matrix.M43);
         }
-        public static void Transform(ref Vector3 position, ref Matrix matrix, out Vector3 result) { result = Transform(position, matrix); }
-        public static void Transform(Vector3[] sourceArray, ref Matrix matrix, Vector3[] destinationArray)
-        {
-            for (int i = 0; i < sourceArray.Length; i++) destinationArray[i] = Transform(sourceArray[i], matrix);
-        }
         public static Vector3 TransformNormal(Vector3 normal, Matrix matrix)
         {
             return new Vector3(normal.X * matrix.M11 + normal.Y * matrix.M21 + normal.Z * matrix.M31,
                                normal.X * matrix.M12 + normal.Y * matrix.M22 + normal.Z * matrix.M32,
                                normal.X * matrix.M13 + normal.Y * matrix.M23 + normal.Z * matrix.M33);
         }
-        public static void TransformNormal(ref Vector3 normal, ref Matrix matrix, out Vector3 result) { result = TransformNormal(normal, matrix); }
         public static Vector3 Transform(Vector3 value, Quaternion rotation)
         {
             float x2 = rotation.X + rotation.X, y2 = rotation.Y + rotation.Y, z2 = rotation.Z + rotation.Z;
@@ -88,15 +67,12 @@ namespace Microsoft.Xna.Framework
                                value.X * (xy + wz) + value.Y * (1f - xx - zz) + value.Z * (yz - wx),
                                value.X * (xz - wy) + value.Y * (yz + wx) + value.Z * (1f - xx - yy));
         }
-        public static void Transform(ref Vector3 value, ref Quaternion rotation, out Vector3 result) { result = Transform(value, rotation); }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.X, -a.Y, -a.Z); }
-        public static Vector3 operator *(Vector3 a, Vector3 b) { return new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z); }
         public static Vector3 operator *(Vector3 a, float s) { return new Vector3(a.X * s, a.Y * s, a.Z * s); }
         public static Vector3 operator *(float s, Vector3 a) { return new Vector3(a.X * s, a.Y * s, a.Z * s); }
-        public static Vector3 operator /(Vector3 a, Vector3 b) { return new Vector3(a.X / b.X, a.Y / b.Y, a.Z / b.Z); }
         public static Vector3 operator /(Vector3 a, float d) { float inv = 1f / d; return new Vector3(a.X * inv, a.Y * inv, a.Z * inv); }
         public static bool operator ==(Vector3 a, Vector3 b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }

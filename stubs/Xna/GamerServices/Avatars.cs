@@ -9,34 +9,23 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public enum AvatarAnimationPreset
     {
-        Celebrate, Clap, FemaleAngry, FemaleConfused, FemaleCry, FemaleIdleCheckNails, FemaleIdleFixShoe,
-        FemaleIdleLookAround, FemaleIdleShiftWeight, FemaleLaugh, FemaleShocked, FemaleYawn,
-        MaleAngry, MaleConfused, MaleCry, MaleIdleCheckHand, MaleIdleLookAround, MaleIdleShiftWeight,
-        MaleIdleStretch, MaleLaugh, MaleSurprised, MaleYawn,
+        Celebrate, Clap, FemaleConfused,
+        FemaleIdleLookAround, FemaleIdleShiftWeight, FemaleLaugh, FemaleShocked,
+        MaleLaugh, MaleSurprised,
         Stand0, Stand1, Stand2, Stand3, Stand4, Stand5, Stand6, Stand7, Wave,
     }
-
-    public enum AvatarEye { Neutral = 0 }
-    public enum AvatarEyebrow { Neutral = 0 }
-    public enum AvatarMouth { Neutral = 0 }
 
     public struct AvatarExpression
     {
     }
 
-    public enum AvatarBodyType { Female, Male }
-
     public class AvatarDescription
     {
-        private readonly byte[] description;
-
-        public AvatarDescription(byte[] data) { description = data ?? new byte[0]; }
+        public AvatarDescription(byte[] data) { }
 
         public static AvatarDescription CreateRandom() { return new AvatarDescription(new byte[1000]); }
 
         public bool IsValid { get { return true; } }
-        public byte[] Description { get { return description; } }
-        public float Height { get { return 1.8f; } }
     }
 
     internal static class AvatarSkeleton
@@ -53,16 +42,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class AvatarRenderer : IDisposable
     {
-        private static readonly ReadOnlyCollection<Matrix> bindPose = AvatarSkeleton.Identities();
-        private static readonly ReadOnlyCollection<int> parentBones = CreateParentBones();
-
-        private static ReadOnlyCollection<int> CreateParentBones()
-        {
-            int[] parents = new int[AvatarSkeleton.BoneCount];
-            parents[0] = -1;
-            return new ReadOnlyCollection<int>(parents);
-        }
-
         public AvatarRenderer(AvatarDescription avatarDescription) : this(avatarDescription, true) { }
         public AvatarRenderer(AvatarDescription avatarDescription, bool useLoadingEffect)
         {
@@ -99,9 +78,8 @@ namespace Microsoft.Xna.Framework.GamerServices
         private static readonly ReadOnlyCollection<Matrix> boneTransforms = AvatarSkeleton.Identities();
         private TimeSpan currentPosition = TimeSpan.Zero;
 
-        public AvatarAnimation(AvatarAnimationPreset animationPreset) { Preset = animationPreset; }
+        public AvatarAnimation(AvatarAnimationPreset animationPreset) { }
 
-        internal AvatarAnimationPreset Preset { get; private set; }
         public TimeSpan Length { get { return PresetLength; } }
         public ReadOnlyCollection<Matrix> BoneTransforms { get { return boneTransforms; } }
         public AvatarExpression Expression { get { return new AvatarExpression(); } }

@@ -18,9 +18,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GamerPrivilegeException : Exception
     {
-        public GamerPrivilegeException() { }
-        public GamerPrivilegeException(string message) : base(message) { }
-        public GamerPrivilegeException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public sealed class GamerPrivileges
@@ -38,7 +35,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static SignedInGamerCollection SignedInGamers { get { return signedInGamers; } }
         public string Gamertag { get; private set; }
-        public object Tag { get; set; }
         public override string ToString() { return Gamertag; }
     }
 
@@ -115,14 +111,6 @@ namespace Microsoft.Xna.Framework.GamerServices
             return result;
         }
         public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
-        {
-            return BeginShowStorageDeviceSelector(callback, state);
-        }
-        public static IAsyncResult BeginShowStorageDeviceSelector(int sizeInBytes, int directoryCount, AsyncCallback callback, object state)
-        {
-            return BeginShowStorageDeviceSelector(callback, state);
-        }
-        public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, int sizeInBytes, int directoryCount, AsyncCallback callback, object state)
         {
             return BeginShowStorageDeviceSelector(callback, state);
         }

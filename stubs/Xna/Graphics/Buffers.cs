@@ -8,20 +8,6 @@ namespace Microsoft.Xna.Framework.Graphics
     // Copies struct arrays to and from bytes, with an optional stride between elements.
     internal static class BufferData
     {
-        internal static byte[] ToBytes<T>(T[] data, int startIndex, int elementCount) where T : struct
-        {
-            return MemoryMarshal.AsBytes(new ReadOnlySpan<T>(data, startIndex, elementCount)).ToArray();
-        }
-
-        internal static void FromBytes<T>(byte[] bytes, T[] data, int startIndex, int elementCount) where T : struct
-        {
-            if (bytes == null) return;
-            ReadOnlySpan<byte> src = new ReadOnlySpan<byte>(bytes);
-            Span<byte> dst = MemoryMarshal.AsBytes(new Span<T>(data, startIndex, elementCount));
-            int n = Math.Min(src.Length, dst.Length);
-            src.Slice(0, n).CopyTo(dst);
-        }
-
         internal static void Write<T>(byte[] buffer, int offsetInBytes, T[] data, int startIndex, int elementCount, int stride) where T : struct
         {
             int size = Marshal.SizeOf(typeof(T));
@@ -52,21 +38,15 @@ namespace Microsoft.Xna.Framework.Graphics
             bytes = new byte[sizeInBytes];
             BufferUsage = usage;
         }
-        public VertexBuffer(GraphicsDevice graphicsDevice, Type vertexType, int elementCount, BufferUsage usage)
-            : this(graphicsDevice, Marshal.SizeOf(vertexType) * elementCount, usage) { }
 
-        public int SizeInBytes { get { return bytes.Length; } }
         public BufferUsage BufferUsage { get; private set; }
 
         public void SetData<T>(T[] data) where T : struct { SetData(0, data, 0, data.Length, 0); }
-        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct { SetData(0, data, startIndex, elementCount, 0); }
         public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
         {
             BufferData.Write(bytes, offsetInBytes, data, startIndex, elementCount, vertexStride);
         }
 
-        public void GetData<T>(T[] data) where T : struct { GetData(0, data, 0, data.Length, 0); }
-        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct { GetData(0, data, startIndex, elementCount, 0); }
         public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
         {
             BufferData.Read(bytes, offsetInBytes, data, startIndex, elementCount, vertexStride);
@@ -88,19 +68,15 @@ namespace Microsoft.Xna.Framework.Graphics
             : this(graphicsDevice, Marshal.SizeOf(indexType) * elementCount, usage,
                    Marshal.SizeOf(indexType) == 4 ? IndexElementSize.ThirtyTwoBits : IndexElementSize.SixteenBits) { }
 
-        public int SizeInBytes { get { return bytes.Length; } }
         public BufferUsage BufferUsage { get; private set; }
         public IndexElementSize IndexElementSize { get; private set; }
 
         public void SetData<T>(T[] data) where T : struct { SetData(0, data, 0, data.Length); }
-        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct { SetData(0, data, startIndex, elementCount); }
         public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount) where T : struct
         {
             BufferData.Write(bytes, offsetInBytes, data, startIndex, elementCount, 0);
         }
 
-        public void GetData<T>(T[] data) where T : struct { GetData(0, data, 0, data.Length); }
-        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct { GetData(0, data, startIndex, elementCount); }
         public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount) where T : struct
         {
             BufferData.Read(bytes, offsetInBytes, data, startIndex, elementCount, 0);
@@ -125,34 +101,12 @@ namespace Microsoft.Xna.Framework.Graphics
             VertexElementUsage = elementUsage;
             UsageIndex = usageIndex;
         }
-
-        internal static int SizeOf(VertexElementFormat format)
-        {
-            switch (format)
-            {
-                case VertexElementFormat.Single: return 4;
-                case VertexElementFormat.Vector2: return 8;
-                case VertexElementFormat.Vector3: return 12;
-                case VertexElementFormat.Vector4: return 16;
-                case VertexElementFormat.Short4: return 8;
-                case VertexElementFormat.NormalizedShort4: return 8;
-                case VertexElementFormat.Rgba64: return 8;
-                case VertexElementFormat.HalfVector4: return 8;
-                case VertexElementFormat.Unused: return 0;
-                default: return 4;
-            }
-        }
     }
 
     public class VertexDeclaration : GraphicsResource
     {
-        private readonly VertexElement[] elements;
-
         public VertexDeclaration(GraphicsDevice graphicsDevice, VertexElement[] elements)
-            : base(graphicsDevice)
-        {
-            this.elements = (VertexElement[])elements.Clone();
-        }
+            : base(graphicsDevice) { }
     }
 
     [StructLayout(LayoutKind.Sequential)]
@@ -168,7 +122,6 @@ namespace Microsoft.Xna.Framework.Graphics
             new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
             new VertexElement(0, 12, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
         };
-        public static int SizeInBytes { get { return 16; } }
     }
 
     [StructLayout(LayoutKind.Sequential)]

@@ -9,13 +9,8 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         private byte r, g, b, a;
 
-        public Color(byte r, byte g, byte b) { this.r = r; this.g = g; this.b = b; this.a = 255; }
         public Color(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) { this.r = ToByte(r); this.g = ToByte(g); this.b = ToByte(b); this.a = 255; }
         public Color(float r, float g, float b, float a) { this.r = ToByte(r); this.g = ToByte(g); this.b = ToByte(b); this.a = ToByte(a); }
-        public Color(Vector3 vector) : this(vector.X, vector.Y, vector.Z) { }
-        public Color(Vector4 vector) : this(vector.X, vector.Y, vector.Z, vector.W) { }
-        public Color(Color rgb, byte a) { r = rgb.r; g = rgb.g; b = rgb.b; this.a = a; }
 
         private static byte ToByte(float value)
         {
@@ -35,11 +30,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public Vector4 ToVector4() { return new Vector4(r / 255f, g / 255f, b / 255f, a / 255f); }
-
-        public static Color Lerp(Color value1, Color value2, float amount)
-        {
-            return new Color(Vector4.Lerp(value1.ToVector4(), value2.ToVector4(), amount));
-        }
 
         public static bool operator ==(Color a, Color b) { return a.PackedValue == b.PackedValue; }
         public static bool operator !=(Color a, Color b) { return a.PackedValue != b.PackedValue; }

@@ -8,7 +8,6 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public class EffectPool : IDisposable
     {
-        public EffectPool() { }
         public void Dispose() { }
     }
 
@@ -28,7 +27,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public int Count { get { return passes.Count; } }
         public EffectPass this[int index] { get { return passes[index]; } }
-        public EffectPass this[string name] { get { return passes[0]; } }
         public IEnumerator<EffectPass> GetEnumerator() { return passes.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return passes.GetEnumerator(); }
     }
@@ -48,7 +46,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         internal EffectTechniqueCollection() { }
 
-        public int Count { get { return techniques.Count; } }
         public EffectTechnique this[int index]
         {
             get
@@ -98,27 +95,16 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        public void SetValue(bool value) { this.value = value; }
-        public void SetValue(bool[] value) { this.value = Copy(value); }
-        public void SetValue(int value) { this.value = value; }
-        public void SetValue(int[] value) { this.value = Copy(value); }
         public void SetValue(float value) { this.value = value; }
         public void SetValue(float[] value) { this.value = Copy(value); }
         public void SetValue(Vector2 value) { this.value = value; }
         public void SetValue(Vector2[] value) { this.value = Copy(value); }
         public void SetValue(Vector3 value) { this.value = value; }
-        public void SetValue(Vector3[] value) { this.value = Copy(value); }
         public void SetValue(Vector4 value) { this.value = value; }
-        public void SetValue(Vector4[] value) { this.value = Copy(value); }
-        public void SetValue(Quaternion value) { this.value = value; }
         public void SetValue(Matrix value) { this.value = value; }
-        public void SetValue(Matrix[] value) { this.value = Copy(value); }
         public void SetValue(Texture value) { this.value = value; }
-        public void SetValue(string value) { this.value = value; }
 
         private static T[] Copy<T>(T[] array) { return array == null ? null : (T[])array.Clone(); }
-        private T Get<T>() { return value is T ? (T)value : default(T); }
-
     }
 
     public sealed class EffectParameterCollection : IEnumerable<EffectParameter>
@@ -130,7 +116,6 @@ namespace Microsoft.Xna.Framework.Graphics
         internal void Add(EffectParameter parameter) { parameters.Add(parameter); }
 
         public int Count { get { return parameters.Count; } }
-        public EffectParameter this[int index] { get { return parameters[index]; } }
         public EffectParameter this[string name]
         {
             get
@@ -156,10 +141,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             currentTechnique = techniques[0];
         }
-        protected Effect(GraphicsDevice graphicsDevice, Effect cloneSource) : this(graphicsDevice, (EffectPool)null)
-        {
-            Name = cloneSource.Name;
-        }
 
         public EffectTechniqueCollection Techniques { get { return techniques; } }
         public EffectParameterCollection Parameters { get { return parameters; } }
@@ -168,18 +149,10 @@ namespace Microsoft.Xna.Framework.Graphics
             get { return currentTechnique; }
             set { currentTechnique = value; }
         }
-        public EffectPool EffectPool { get { return null; } }
 
         public void Begin() { }
         public void Begin(SaveStateMode saveStateMode) { }
         public void End() { }
-
-        public virtual Effect Clone(GraphicsDevice device)
-        {
-            Effect clone = new Effect(device, (EffectPool)null);
-            clone.Name = Name;
-            return clone;
-        }
     }
 
     public sealed class BasicDirectionalLight

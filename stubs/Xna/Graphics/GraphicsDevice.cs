@@ -9,10 +9,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public interface IGraphicsDeviceService
     {
         GraphicsDevice GraphicsDevice { get; }
-        event EventHandler DeviceCreated;
-        event EventHandler DeviceDisposing;
-        event EventHandler DeviceReset;
-        event EventHandler DeviceResetting;
     }
 
     public class PresentationParameters
@@ -38,8 +34,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool EnableAutoDepthStencil { get; set; }
         public bool IsFullScreen { get; set; }
         public SwapEffect SwapEffect { get; set; }
-
-        public PresentationParameters Clone() { return (PresentationParameters)MemberwiseClone(); }
     }
 
     public struct Viewport
@@ -50,7 +44,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Height;
         public float MinDepth;
         public float MaxDepth;
-
 
         public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)
         {
@@ -87,10 +80,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public DisplayMode CurrentDisplayMode { get { return new DisplayMode(1280, 720, SurfaceFormat.Color); } }
 
         public bool CheckDeviceFormat(DeviceType deviceType, SurfaceFormat adapterFormat, TextureUsage usage, QueryUsages queryUsages, ResourceType resourceType, SurfaceFormat checkFormat)
-        {
-            return true;
-        }
-        public bool CheckDeviceFormat(DeviceType deviceType, SurfaceFormat adapterFormat, TextureUsage usage, QueryUsages queryUsages, ResourceType resourceType, DepthFormat checkFormat)
         {
             return true;
         }
@@ -229,7 +218,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public VertexStreamCollection Vertices { get { return vertices; } }
         public IndexBuffer Indices { get; set; }
         public VertexDeclaration VertexDeclaration { get; set; }
-        public DisplayMode DisplayMode { get { return new DisplayMode(presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight, presentationParameters.BackBufferFormat); } }
         public bool IsDisposed { get; private set; }
         public DepthStencilBuffer DepthStencilBuffer
         {
@@ -265,12 +253,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void Clear(Color color) { }
         public void Clear(ClearOptions options, Color color, float depth, int stencil) { }
-        public void Clear(ClearOptions options, Vector4 color, float depth, int stencil) { }
 
         public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) { }
         public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct { }
-        public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices, short[] indexData, int indexOffset, int primitiveCount) where T : struct { }
-        public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices, int[] indexData, int indexOffset, int primitiveCount) where T : struct { }
 
         public void ResolveBackBuffer(ResolveTexture2D resolveTarget) { }
 

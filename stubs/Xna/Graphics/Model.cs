@@ -55,7 +55,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public int StartIndex { get; internal set; }
         public int PrimitiveCount { get; internal set; }
         public VertexDeclaration VertexDeclaration { get; internal set; }
-        public object Tag { get; set; }
     }
 
     public sealed class ModelMeshPartCollection : ReadOnlyCollection<ModelMeshPart>
@@ -96,10 +95,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public IndexBuffer IndexBuffer { get; private set; }
         public ModelMeshPartCollection MeshParts { get; private set; }
         public ModelEffectCollection Effects { get; private set; }
-        public object Tag { get; set; }
 
         public void Draw() { }
-        public void Draw(SaveStateMode saveStateMode) { }
     }
 
     public sealed class ModelMeshCollection : ReadOnlyCollection<ModelMesh>

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -71,33 +70,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class SpriteFont
     {
-        // Every character measures as the same box.
-        internal const int CharWidth = 16;
-        internal const int CharHeight = 32;
-
-        internal SpriteFont()
-        {
-            LineSpacing = CharHeight;
-            Spacing = 0f;
-        }
-
-        public int LineSpacing { get; set; }
-        public float Spacing { get; set; }
-
-        public Vector2 MeasureString(string text)
-        {
-            if (text == null) throw new ArgumentNullException("text");
-            string[] lines = text.Replace("\r\n", "\n").Split('\n');
-            int widest = 0;
-            foreach (string line in lines) widest = Math.Max(widest, line.Length);
-            return new Vector2(widest * CharWidth, lines.Length * LineSpacing);
-        }
-
-        public Vector2 MeasureString(StringBuilder text)
-        {
-            if (text == null) throw new ArgumentNullException("text");
-            return MeasureString(text.ToString());
-        }
+        internal SpriteFont() { }
     }
 
     public class SpriteBatch : GraphicsResource
@@ -107,10 +80,7 @@ namespace Microsoft.Xna.Framework.Graphics
             if (graphicsDevice == null) throw new ArgumentNullException("graphicsDevice");
         }
 
-        public void Begin() { }
-        public void Begin(SpriteBlendMode blendMode) { }
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) { }
-        public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode, Matrix transformMatrix) { }
         public void End() { }
 
         public void Draw(Texture2D texture, Vector2 position, Color color)
@@ -121,50 +91,14 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             ScreenRecord.Sprite(texture, destinationRectangle.X, destinationRectangle.Y, color);
         }
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color)
-        {
-            ScreenRecord.Sprite(texture, position.X, position.Y, color);
-        }
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color)
-        {
-            ScreenRecord.Sprite(texture, destinationRectangle.X, destinationRectangle.Y, color);
-        }
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth)
         {
             ScreenRecord.Sprite(texture, destinationRectangle.X, destinationRectangle.Y, color);
-        }
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
-        {
-            ScreenRecord.Sprite(texture, position.X, position.Y, color);
-        }
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth)
-        {
-            ScreenRecord.Sprite(texture, position.X, position.Y, color);
         }
 
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color)
         {
             ScreenRecord.Text(spriteFont, text, position.X, position.Y, color);
-        }
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
-        {
-            ScreenRecord.Text(spriteFont, text, position.X, position.Y, color);
-        }
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth)
-        {
-            ScreenRecord.Text(spriteFont, text, position.X, position.Y, color);
-        }
-        public void DrawString(SpriteFont spriteFont, StringBuilder text, Vector2 position, Color color)
-        {
-            ScreenRecord.Text(spriteFont, text == null ? null : text.ToString(), position.X, position.Y, color);
-        }
-        public void DrawString(SpriteFont spriteFont, StringBuilder text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
-        {
-            ScreenRecord.Text(spriteFont, text == null ? null : text.ToString(), position.X, position.Y, color);
-        }
-        public void DrawString(SpriteFont spriteFont, StringBuilder text, Vector2 position, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth)
-        {
-            ScreenRecord.Text(spriteFont, text == null ? null : text.ToString(), position.X, position.Y, color);
         }
     }
 }

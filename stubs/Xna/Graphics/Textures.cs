@@ -6,18 +6,9 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public abstract class GraphicsResource : IDisposable
     {
-        private GraphicsDevice graphicsDevice;
+        internal GraphicsResource(GraphicsDevice graphicsDevice) { }
 
-        protected GraphicsResource() { }
-        internal GraphicsResource(GraphicsDevice graphicsDevice) { this.graphicsDevice = graphicsDevice; }
-
-        public GraphicsDevice GraphicsDevice
-        {
-            get { return graphicsDevice; }
-            internal set { graphicsDevice = value; }
-        }
         public string Name { get; set; }
-        public object Tag { get; set; }
         public bool IsDisposed { get; private set; }
 
         public event EventHandler Disposing;
@@ -47,26 +38,15 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class Texture2D : Texture
     {
-        private readonly int width, height;
-        private byte[] data;
-
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
             : this(graphicsDevice, width, height, 1, TextureUsage.None, SurfaceFormat.Color) { }
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format)
             : base(graphicsDevice)
         {
-            this.width = width;
-            this.height = height;
             LevelCount = numberLevels;
             TextureUsage = usage;
             Format = format;
         }
-
-        public int Width { get { return width; } }
-        public int Height { get { return height; } }
-
-        public void SetData<T>(T[] data) where T : struct { this.data = BufferData.ToBytes(data, 0, data.Length); }
-        public void GetData<T>(T[] data) where T : struct { BufferData.FromBytes(this.data, data, 0, data.Length); }
     }
 
     public class Texture3D : Texture

@@ -67,7 +67,6 @@ namespace Microsoft.Xna.Framework.Input
             int i = (int)key;
             return (Word(i >> 5) & (1u << (i & 31))) != 0;
         }
-        public ButtonState this[Keys key] { get { return IsKeyDown(key) ? ButtonState.Pressed : ButtonState.Released; } }
 
         public static bool operator ==(KeyboardState a, KeyboardState b)
         {
@@ -82,7 +81,6 @@ namespace Microsoft.Xna.Framework.Input
     public static class Keyboard
     {
         public static KeyboardState GetState() { return InputScript.Keyboard; }
-        public static KeyboardState GetState(PlayerIndex playerIndex) { return InputScript.Keyboard; }
     }
 
     public struct GamePadButtons
@@ -98,11 +96,8 @@ namespace Microsoft.Xna.Framework.Input
         public ButtonState Y { get { return Get(Buttons.Y); } }
         public ButtonState Back { get { return Get(Buttons.Back); } }
         public ButtonState Start { get { return Get(Buttons.Start); } }
-        public ButtonState BigButton { get { return Get(Buttons.BigButton); } }
         public ButtonState LeftShoulder { get { return Get(Buttons.LeftShoulder); } }
         public ButtonState RightShoulder { get { return Get(Buttons.RightShoulder); } }
-        public ButtonState LeftStick { get { return Get(Buttons.LeftStick); } }
-        public ButtonState RightStick { get { return Get(Buttons.RightStick); } }
 
         public static bool operator ==(GamePadButtons a, GamePadButtons b) { return a.buttons == b.buttons; }
         public static bool operator !=(GamePadButtons a, GamePadButtons b) { return a.buttons != b.buttons; }
@@ -206,8 +201,6 @@ namespace Microsoft.Xna.Framework.Input
             get { return new GamePadTriggers(Has(Input.Buttons.LeftTrigger) ? 1f : 0f, Has(Input.Buttons.RightTrigger) ? 1f : 0f); }
         }
 
-        public bool IsButtonDown(Buttons button) { return (held & button) == button; }
-
         public static bool operator ==(GamePadState a, GamePadState b) { return a.isConnected == b.isConnected && a.held == b.held; }
         public static bool operator !=(GamePadState a, GamePadState b) { return !(a == b); }
         public override bool Equals(object obj) { return obj is GamePadState && this == (GamePadState)obj; }
@@ -229,8 +222,6 @@ namespace Microsoft.Xna.Framework.Input
 
     public struct MouseState
     {
-        public int X { get { return 0; } }
-        public int Y { get { return 0; } }
     }
 
     public static class Mouse
