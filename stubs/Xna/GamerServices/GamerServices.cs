@@ -95,7 +95,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static bool SimulateTrialMode
         {
             get { return simulateTrialMode; }
-            set { simulateTrialMode = value; }
+            internal set { simulateTrialMode = value; }
         }
         public static bool IsTrialMode { get { return simulateTrialMode; } }
         public static bool IsVisible { get { return false; } }
