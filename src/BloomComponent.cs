@@ -1,6 +1,6 @@
 /*
- * Guarda el estado del bloom de la escena: los ajustes elegidos (Settings) y si esta activo
- * (enabled). Las teclas K y L cambian uno y otro (AvatarCar.3.cs).
+ * Keeps the state of the scene's bloom: the chosen settings (Settings) and whether it is on
+ * (enabled). The K and L keys change one and the other (AvatarCar.3.cs).
  */
 
 public class BloomComponent

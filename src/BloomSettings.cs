@@ -1,7 +1,7 @@
 /*
- * Los ajustes de un efecto bloom: a partir de que brillo se recoge la luz, cuanto se difumina, y
- * con que intensidad y saturacion se mezclan el bloom y la escena base. PresetSettings guarda una
- * tabla de ajustes con nombre; la tecla K los recorre (AvatarCar.3.cs).
+ * The settings of a bloom effect: from what brightness light is gathered, how much it is blurred,
+ * and with what intensity and saturation the bloom and the base scene are mixed. PresetSettings
+ * holds a table of named settings; the K key steps through them (AvatarCar.3.cs).
  */
 
 public class BloomSettings
