@@ -19,9 +19,6 @@ namespace Microsoft.Xna.Framework
             PreferredBackBufferHeight = DefaultBackBufferHeight;
             PreferredBackBufferFormat = SurfaceFormat.Color;
             PreferredDepthStencilFormat = DepthFormat.Depth24;
-            SynchronizeWithVerticalRetrace = true;
-            MinimumVertexShaderProfile = ShaderProfile.VS_1_1;
-            MinimumPixelShaderProfile = ShaderProfile.PS_1_1;
             game.Services.AddService(typeof(IGraphicsDeviceManager), this);
             game.Services.AddService(typeof(IGraphicsDeviceService), this);
         }
@@ -33,7 +30,6 @@ namespace Microsoft.Xna.Framework
         public DepthFormat PreferredDepthStencilFormat { get; set; }
         public bool PreferMultiSampling { get; set; }
         public bool SynchronizeWithVerticalRetrace { get; set; }
-        public bool IsFullScreen { get; set; }
         public ShaderProfile MinimumVertexShaderProfile { get; set; }
         public ShaderProfile MinimumPixelShaderProfile { get; set; }
 
@@ -50,7 +46,6 @@ namespace Microsoft.Xna.Framework
             pp.BackBufferHeight = PreferredBackBufferHeight;
             pp.BackBufferFormat = PreferredBackBufferFormat;
             pp.AutoDepthStencilFormat = PreferredDepthStencilFormat;
-            pp.IsFullScreen = IsFullScreen;
             if (PreparingDeviceSettings != null)
                 PreparingDeviceSettings(this, new PreparingDeviceSettingsEventArgs(new GraphicsDeviceInformation(pp)));
             device = new GraphicsDevice(pp);
@@ -66,7 +61,6 @@ namespace Microsoft.Xna.Framework
             pp.BackBufferHeight = PreferredBackBufferHeight;
             pp.BackBufferFormat = PreferredBackBufferFormat;
             pp.AutoDepthStencilFormat = PreferredDepthStencilFormat;
-            pp.IsFullScreen = IsFullScreen;
             device.ApplyPresentationParameters();
             if (DeviceReset != null) DeviceReset(this, EventArgs.Empty);
         }

@@ -22,8 +22,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum ShaderProfile
     {
-        PS_1_1, PS_2_0,
-        VS_1_1, VS_2_0,
+        PS_2_0,
+        VS_2_0,
     }
 
     public enum TextureFilter { Linear, Anisotropic }
@@ -77,6 +77,4 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum QueryUsages { None = 0 }
 
     public enum ResourceType { RenderTarget }
-
-    public enum SwapEffect { Discard = 1 }
 }

@@ -13,27 +13,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class PresentationParameters
     {
-        public PresentationParameters()
-        {
-            BackBufferWidth = 800;
-            BackBufferHeight = 600;
-            BackBufferFormat = SurfaceFormat.Color;
-            BackBufferCount = 1;
-            AutoDepthStencilFormat = DepthFormat.Depth24;
-            EnableAutoDepthStencil = true;
-            SwapEffect = SwapEffect.Discard;
-        }
-
         public int BackBufferWidth { get; set; }
         public int BackBufferHeight { get; set; }
         public SurfaceFormat BackBufferFormat { get; set; }
-        public int BackBufferCount { get; set; }
         public MultiSampleType MultiSampleType { get; set; }
         public int MultiSampleQuality { get; set; }
         public DepthFormat AutoDepthStencilFormat { get; set; }
-        public bool EnableAutoDepthStencil { get; set; }
-        public bool IsFullScreen { get; set; }
-        public SwapEffect SwapEffect { get; set; }
     }
 
     public struct Viewport
