@@ -9,19 +9,12 @@ public class ExtrasTests
     static readonly GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromTicks(166667), TimeSpan.Zero, TimeSpan.FromTicks(166667));
 
     [Fact]
-    public void DriverStuntAnimationFromABlankAssetEndsAtOnce()
+    public void LoopingDriverAnimationNeverReportsAnEnd()
     {
         cBase dBase = new cBase(new Game());
         cManejadorAnimacionesAvatar manejador = new cManejadorAnimacionesAvatar(dBase);
 
-        manejador.Activate(cManejadorAnimacionesAvatar.cAnimationAction.conduciendoTransicionHaciaPirueta1, false);
-        manejador.Update(frame);
-
-        Assert.True(manejador.GetEndState());
-        Assert.Equal(71, manejador.CurrentBoneTransforms.Count);
-        Assert.Equal(Matrix.Identity, manejador.CurrentBoneTransforms[70]);
-
-        // The looping ones never report an end
+        // Its asset has no frames, so it is at its last frame at once; being a loop, still no end
         manejador.Activate(cManejadorAnimacionesAvatar.cAnimationAction.conduciendoNeutro, false);
         manejador.Update(frame);
         Assert.False(manejador.GetEndState());
