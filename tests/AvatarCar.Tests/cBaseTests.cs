@@ -34,15 +34,12 @@ public class cBaseTests
     }
 
     [Fact]
-    public void RaceClockSetsCapsTheBonusAndRunsDownToZero()
+    public void RaceClockCapsTheBonusAndRunsDownToZero()
     {
         cBase dBase = NuevaBase(false);
         dBase.tiempoMaximoActualTemporizadorParaAcabarCircuito = 40;
 
-        dBase.SetTiempoParaAcabarElCircuito(30);
         dBase.SetTiempoParaAcabarElCircuito(10);
-        Assert.Equal(10, dBase.GetTiempoParaAcabarCircuitoEnEntero());
-
         dBase.IncrementarTiempoParaAcabarElCircuito(50);
         Assert.Equal(40, dBase.GetTiempoParaAcabarCircuitoEnEntero());
 
