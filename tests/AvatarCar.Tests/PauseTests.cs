@@ -48,13 +48,4 @@ public class PauseTests
         Assert.Equal(200, Reloj(shots[1]));
         Assert.True(GameRunner.Shows(shots[1], "Textures/onomatopeyas/onomatopeya_2"));
     }
-
-    [Fact]
-    public void LeavingFromThePauseBringsTheMenu()
-    {
-        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(Corriendo + "1 Back\n60\n1 Back\n120\nshot\n"));
-        Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoMenu"));
-        Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoOpcion_1"));
-        Assert.False(GameRunner.Shows(shots[1], "Textures/otros/fondoHudEnCarrera"));
-    }
 }

@@ -93,14 +93,18 @@ public class RaceTests
     public void ClockAndLivesFollowTheDifficulty()
     {
         // A race on each difficulty from veryEasy up (Right in the menu), left through the pause
-        string carrera = "10 Enter\n120\n10 Enter\n120\n10 Enter\n120\n10 Enter\n200\nshot\n100\n5 Pad.Start\n60\n10 Back\n120\n10 Right\n60\n";
+        // (Back on it) to the menu
+        string carrera = "10 Enter\n120\n10 Enter\n120\n10 Enter\n120\n10 Enter\n200\nshot\n100\n5 Pad.Start\n60\n10 Back\n120\nshot\n10 Right\n60\n";
         List<List<string>> shots = GameRunner.Shots(GameRunner.Run(GameRunner.HastaElMenu + carrera + carrera + carrera + carrera + carrera));
         string[] vidas = { "9", "9", "6", "3", "3" };
         string[] tiempos = { "200", "160", "120", "80", "40" };
         for (int i = 0; i < 5; i++)
         {
-            Assert.Equal(vidas[i], Vidas(shots[i]));
-            Assert.Equal(tiempos[i], Tiempo(shots[i]));
+            Assert.Equal(vidas[i], Vidas(shots[2 * i]));
+            Assert.Equal(tiempos[i], Tiempo(shots[2 * i]));
+            Assert.True(GameRunner.Shows(shots[2 * i + 1], "Textures/otros/fondoMenu"));
+            Assert.True(GameRunner.Shows(shots[2 * i + 1], "Textures/otros/fondoOpcion_1"));
+            Assert.False(GameRunner.Shows(shots[2 * i + 1], "Textures/otros/fondoHudEnCarrera"));
         }
     }
 
