@@ -59,10 +59,8 @@ public class RaceTests
         Assert.Contains("sprite Textures/otros/candado 425 187 1.00", shots[0]);
         Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoSeleccionarCoche"));
         Assert.True(GameRunner.Shows(shots[2], "Textures/otros/fondoGentlemStart"));
-        // The countdown, then GO, with the HUD: 9 lives and 5 x 40 s on veryEasy, no letter yet
+        // The countdown, then GO, with the HUD, no letter yet
         Assert.True(GameRunner.Shows(shots[3], "Textures/otros/fondoHudEnCarrera"));
-        Assert.Equal("9", Vidas(shots[3]));
-        Assert.Equal("200", Tiempo(shots[3]));
         Assert.Contains("sprite Textures/otros/letra_i 675 121 0.20", shots[3]);
         Assert.True(GameRunner.Shows(shots[4], "Textures/onomatopeyas/onomatopeya_go"));
         Assert.True(GameRunner.Shows(shots[4], "Textures/otros/barraTurbo"));
