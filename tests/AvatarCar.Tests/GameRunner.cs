@@ -9,12 +9,12 @@ using Xunit;
 
 // Runs the game as a user does: the game that Program.Main makes, run with the input script on
 // standard input, giving back what it printed (the `shot` listings among it). The chance generator
-// is seeded (the obstacles are placed at random), and the game's shared state may be prepared first.
+// is seeded (the obstacles are placed at random).
 public static class GameRunner
 {
     public const string HastaElMenu = "300\n10 Enter\n120\n";
 
-    public static string Run(string script, int semilla = 1, Action<cBase> preparar = null)
+    public static string Run(string script, int semilla = 1)
     {
         TextReader input = Console.In;
         TextWriter output = Console.Out;
@@ -27,8 +27,6 @@ public static class GameRunner
             {
                 cBase dBase = (cBase)typeof(AvatarCar.AvatarCar).GetField("dBase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
                 dBase.random = new Random(semilla);
-                if (preparar != null)
-                    preparar(dBase);
                 game.Run();
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Xunit;
 
 public class RaceTests
@@ -138,15 +139,27 @@ public class RaceTests
     [Fact]
     public void FinishLineIsAt5500OnTheFifthTrack()
     {
+        // A saved game with the first four tracks done (the unlocks follow the scores, the largest
+        // distance and jump): the fifth can be chosen (Right 4 times)
         GameRunner.ClearSavedGames();
-        // The first four tracks done: the fifth can be chosen (Right 4 times)
-        string script = GameRunner.HastaElMenu + "10 Enter\n120\n10 Right\n20\n10 Right\n20\n10 Right\n20\n10 Right\n20\nshot\n"
-            + "10 Enter\n120\n10 Enter\n120\n10 Enter\n300\n3000 A Up\nshot\n2400 Up\nshot\n";
-        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script, 1, dBase => { for (int i = 0; i < 4; i++) dBase.listaEscenariosDesbloqueados[i] = 1; }));
-        Assert.DoesNotContain("sprite Textures/otros/candado 237 328 1.00", shots[0]);
-        // Past 3000 still racing
-        Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoHudEnCarrera"));
-        Assert.InRange(int.Parse(Distancia(shots[1])), 3100, 5400);
-        Assert.StartsWith("Stars taken...", Texto(shots[2]));
+        try
+        {
+            Directory.CreateDirectory("SavedGames/AvatarInsaneRace");
+            using (BinaryWriter writer = new BinaryWriter(File.Create("SavedGames/AvatarInsaneRace/InsaneData.sav")))
+                for (int i = 0; i < 13 * 6 + 2 + 13 + 13; i++)
+                    writer.Write(i >= 13 * 6 + 2 && i < 13 * 6 + 6 ? 1 : 0);
+            string script = GameRunner.HastaElMenu + "10 Enter\n120\n10 Right\n20\n10 Right\n20\n10 Right\n20\n10 Right\n20\nshot\n"
+                + "10 Enter\n120\n10 Enter\n120\n10 Enter\n300\n3600 A Up\nshot\n300 A Up\nshot\n";
+            List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script));
+            Assert.DoesNotContain("sprite Textures/otros/candado 237 328 1.00", shots[0]);
+            // Past 5000 still racing; 5 s on, over the line at 5500, the summary
+            Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoHudEnCarrera"));
+            Assert.InRange(int.Parse(Distancia(shots[1])), 5000, 5499);
+            Assert.StartsWith("Stars taken...", Texto(shots[2]));
+        }
+        finally
+        {
+            GameRunner.ClearSavedGames();
+        }
     }
 }
