@@ -27,9 +27,9 @@ public class TrialTests
         Guide.SimulateTrialMode = false;
         try
         {
-            // Survivor, a car, the gentlemen screen, the countdown, a short drive, then D6 ends the
-            // run at once.
-            string printed = GameRunner.Run(GameRunner.HastaElMenu + "shot\n10 Down\n30\n10 Enter\n60\nshot\n10 Enter\n90\nshot\n10 Enter\n300\nshot\n60 Pad.RightTrigger\n10 D6\n300\nshot\n");
+            // Survivor, a car, the gentlemen screen, the countdown, a short drive, a jump (E) with
+            // stunt 1 (D1) in the air, then D6 ends the run at once.
+            string printed = GameRunner.Run(GameRunner.HastaElMenu + "shot\n10 Down\n30\n10 Enter\n60\nshot\n10 Enter\n90\nshot\n10 Enter\n300\nshot\n60 Pad.RightTrigger\n2 E\n40 D1\n60\n10 D6\n300\nshot\n");
             List<List<string>> shots = GameRunner.Shots(printed);
             Assert.False(GameRunner.Shows(shots[0], "Textures/otros/fondoPurchase"));
             Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoSeleccionarCoche"));
@@ -41,7 +41,11 @@ public class TrialTests
             Assert.Contains("sprite Textures/Digitos/2 578 126 1.00", shots[3]);
             Assert.Contains("sprite Textures/Digitos/0 604 126 1.00", shots[3]);
             Assert.True(GameRunner.Shows(shots[4], "Textures/otros/fondoResumen"));
-            Assert.Contains(shots[4], l => l.Contains("Covered distance... ") && l.Contains("Actual survivor points..."));
+            // The distance is the car's X, out from the start at 0; the points are the stunt's 25.
+            string resumen = shots[4].Find(l => l.StartsWith("text ")).Split(' ', 5)[4];
+            Assert.StartsWith("Covered distance... ", resumen);
+            Assert.InRange(float.Parse(resumen.Substring(20, resumen.IndexOf("\\n") - 20)), 20, 1000);
+            Assert.Contains("\\nActual survivor points... 25\\n", resumen);
         }
         finally
         {
