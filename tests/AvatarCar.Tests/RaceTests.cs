@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Xunit;
 
 public class RaceTests
@@ -59,10 +60,8 @@ public class RaceTests
         Assert.Contains("sprite Textures/otros/candado 425 187 1.00", shots[0]);
         Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoSeleccionarCoche"));
         Assert.True(GameRunner.Shows(shots[2], "Textures/otros/fondoGentlemStart"));
-        // The countdown, then GO, with the HUD: 9 lives and 5 x 40 s on veryEasy, no letter yet
+        // The countdown, then GO, with the HUD, no letter yet
         Assert.True(GameRunner.Shows(shots[3], "Textures/otros/fondoHudEnCarrera"));
-        Assert.Equal("9", Vidas(shots[3]));
-        Assert.Equal("200", Tiempo(shots[3]));
         Assert.Contains("sprite Textures/otros/letra_i 675 121 0.20", shots[3]);
         Assert.True(GameRunner.Shows(shots[4], "Textures/onomatopeyas/onomatopeya_go"));
         Assert.True(GameRunner.Shows(shots[4], "Textures/otros/barraTurbo"));
@@ -93,14 +92,18 @@ public class RaceTests
     public void ClockAndLivesFollowTheDifficulty()
     {
         // A race on each difficulty from veryEasy up (Right in the menu), left through the pause
-        string carrera = "10 Enter\n120\n10 Enter\n120\n10 Enter\n120\n10 Enter\n200\nshot\n100\n5 Pad.Start\n60\n10 Back\n120\n10 Right\n60\n";
+        // (Back on it) to the menu
+        string carrera = "10 Enter\n120\n10 Enter\n120\n10 Enter\n120\n10 Enter\n200\nshot\n100\n5 Pad.Start\n60\n10 Back\n120\nshot\n10 Right\n60\n";
         List<List<string>> shots = GameRunner.Shots(GameRunner.Run(GameRunner.HastaElMenu + carrera + carrera + carrera + carrera + carrera));
         string[] vidas = { "9", "9", "6", "3", "3" };
         string[] tiempos = { "200", "160", "120", "80", "40" };
         for (int i = 0; i < 5; i++)
         {
-            Assert.Equal(vidas[i], Vidas(shots[i]));
-            Assert.Equal(tiempos[i], Tiempo(shots[i]));
+            Assert.Equal(vidas[i], Vidas(shots[2 * i]));
+            Assert.Equal(tiempos[i], Tiempo(shots[2 * i]));
+            Assert.True(GameRunner.Shows(shots[2 * i + 1], "Textures/otros/fondoMenu"));
+            Assert.True(GameRunner.Shows(shots[2 * i + 1], "Textures/otros/fondoOpcion_1"));
+            Assert.False(GameRunner.Shows(shots[2 * i + 1], "Textures/otros/fondoHudEnCarrera"));
         }
     }
 
@@ -136,15 +139,27 @@ public class RaceTests
     [Fact]
     public void FinishLineIsAt5500OnTheFifthTrack()
     {
+        // A saved game with the first four tracks done (the unlocks follow the scores, the largest
+        // distance and jump): the fifth can be chosen (Right 4 times)
         GameRunner.ClearSavedGames();
-        // The first four tracks done: the fifth can be chosen (Right 4 times)
-        string script = GameRunner.HastaElMenu + "10 Enter\n120\n10 Right\n20\n10 Right\n20\n10 Right\n20\n10 Right\n20\nshot\n"
-            + "10 Enter\n120\n10 Enter\n120\n10 Enter\n300\n3000 A Up\nshot\n2400 Up\nshot\n";
-        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script, 1, dBase => { for (int i = 0; i < 4; i++) dBase.listaEscenariosDesbloqueados[i] = 1; }));
-        Assert.DoesNotContain("sprite Textures/otros/candado 237 328 1.00", shots[0]);
-        // Past 3000 still racing
-        Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoHudEnCarrera"));
-        Assert.InRange(int.Parse(Distancia(shots[1])), 3100, 5400);
-        Assert.StartsWith("Stars taken...", Texto(shots[2]));
+        try
+        {
+            Directory.CreateDirectory("SavedGames/AvatarInsaneRace");
+            using (BinaryWriter writer = new BinaryWriter(File.Create("SavedGames/AvatarInsaneRace/InsaneData.sav")))
+                for (int i = 0; i < 13 * 6 + 2 + 13 + 13; i++)
+                    writer.Write(i >= 13 * 6 + 2 && i < 13 * 6 + 6 ? 1 : 0);
+            string script = GameRunner.HastaElMenu + "10 Enter\n120\n10 Right\n20\n10 Right\n20\n10 Right\n20\n10 Right\n20\nshot\n"
+                + "10 Enter\n120\n10 Enter\n120\n10 Enter\n300\n3600 A Up\nshot\n300 A Up\nshot\n";
+            List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script));
+            Assert.DoesNotContain("sprite Textures/otros/candado 237 328 1.00", shots[0]);
+            // Past 5000 still racing; 5 s on, over the line at 5500, the summary
+            Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoHudEnCarrera"));
+            Assert.InRange(int.Parse(Distancia(shots[1])), 5000, 5499);
+            Assert.StartsWith("Stars taken...", Texto(shots[2]));
+        }
+        finally
+        {
+            GameRunner.ClearSavedGames();
+        }
     }
 }
