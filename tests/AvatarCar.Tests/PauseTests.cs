@@ -7,23 +7,9 @@ public class PauseTests
     // 5 s of accelerating.
     const string Corriendo = GameRunner.HastaElMenu + "10 Enter\n60\n10 Enter\n60\n10 Enter\n90\n10 Enter\n300\n300 A\nshot\n";
 
-    // The number a HUD counter shows: its digit sprites on the given row, from x on
-    static string Marcador(List<string> shot, int xMin, int xMax, int yMin, int yMax)
-    {
-        string cifras = "";
-        foreach (string l in shot)
-        {
-            string[] p = l.Split(' ');
-            if (!p[1].StartsWith("Textures/Digitos/")) continue;
-            float x = float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture);
-            float y = float.Parse(p[3], System.Globalization.CultureInfo.InvariantCulture);
-            if (x >= xMin && x < xMax && y >= yMin && y < yMax) cifras += p[1].Substring("Textures/Digitos/".Length);
-        }
-        return cifras;
-    }
-
-    static int Distancia(List<string> shot) { return int.Parse(Marcador(shot, 1000, 1280, 160, 190)); }
-    static int Reloj(List<string> shot) { return int.Parse(Marcador(shot, 500, 700, 100, 150)); }
+    // The HUD's distance and clock, read as the race tests read them
+    static int Distancia(List<string> shot) { return int.Parse(RaceTests.Distancia(shot)); }
+    static int Reloj(List<string> shot) { return int.Parse(RaceTests.Tiempo(shot)); }
 
     [Fact]
     public void PausedRaceResumesWithTheCarWhereItWas()

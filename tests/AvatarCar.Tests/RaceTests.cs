@@ -24,8 +24,8 @@ public class RaceTests
         return cifras;
     }
     static string Vidas(List<string> shot) { return Cifras(shot, 200, 300, 160, 185); }
-    static string Distancia(List<string> shot) { return Cifras(shot, 1000, 1300, 160, 185); }
-    static string Tiempo(List<string> shot) { return Cifras(shot, 500, 700, 110, 140); }
+    internal static string Distancia(List<string> shot) { return Cifras(shot, 1000, 1300, 160, 185); }
+    internal static string Tiempo(List<string> shot) { return Cifras(shot, 500, 700, 110, 140); }
     static string Puntos(List<string> shot) { return Cifras(shot, 150, 400, 110, 140); }
 
     static string Texto(List<string> shot)
