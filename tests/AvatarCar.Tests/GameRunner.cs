@@ -13,6 +13,7 @@ using Xunit;
 public static class GameRunner
 {
     public const string HastaElMenu = "300\n10 Enter\n120\n";
+    public const string Save = "SavedGames/AvatarInsaneRace/InsaneData.sav";
 
     public static string Run(string script, int semilla = 1)
     {
@@ -56,6 +57,13 @@ public static class GameRunner
     public static bool Shows(List<string> shot, string texture)
     {
         return shot.Exists(l => l.StartsWith("sprite " + texture + " "));
+    }
+
+    // A saved game written by the test, loaded by the game after press start.
+    public static BinaryWriter NewSave()
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(Save));
+        return new BinaryWriter(File.Create(Save));
     }
 
     public static void ClearSavedGames()

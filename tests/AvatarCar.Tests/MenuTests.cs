@@ -38,8 +38,7 @@ public class MenuTests
         GameRunner.ClearSavedGames();
         try
         {
-            Directory.CreateDirectory("SavedGames/AvatarInsaneRace");
-            using (BinaryWriter writer = new BinaryWriter(File.Create("SavedGames/AvatarInsaneRace/InsaneData.sav")))
+            using (BinaryWriter writer = GameRunner.NewSave())
             {
                 for (int i = 0; i < 13; i++)
                     for (int j = 0; j < 6; j++)

@@ -144,8 +144,7 @@ public class RaceTests
         GameRunner.ClearSavedGames();
         try
         {
-            Directory.CreateDirectory("SavedGames/AvatarInsaneRace");
-            using (BinaryWriter writer = new BinaryWriter(File.Create("SavedGames/AvatarInsaneRace/InsaneData.sav")))
+            using (BinaryWriter writer = GameRunner.NewSave())
                 for (int i = 0; i < 13 * 6 + 2 + 13 + 13; i++)
                     writer.Write(i >= 13 * 6 + 2 && i < 13 * 6 + 6 ? 1 : 0);
             string script = GameRunner.HastaElMenu + "10 Enter\n120\n10 Right\n20\n10 Right\n20\n10 Right\n20\n10 Right\n20\nshot\n"

@@ -6,8 +6,6 @@ using Xunit;
 
 public class SaveTests
 {
-    const string Save = "SavedGames/AvatarInsaneRace/InsaneData.sav";
-
     [Fact]
     public void PaidSessionKeepsItsScoresRecordsAndUnlocksForTheNext()
     {
@@ -23,7 +21,7 @@ public class SaveTests
             for (int i = 0; i < 200; i++)
                 carrera.Append("40 Pad.RightTrigger\n5 Pad.RightTrigger E\n40 Pad.RightTrigger D5\n");
             GameRunner.Run(carrera.ToString() + "300\n");
-            Assert.Equal(4 * (13 * 6 + 2 + 13 + 13), new FileInfo(Save).Length);
+            Assert.Equal(4 * (13 * 6 + 2 + 13 + 13), new FileInfo(GameRunner.Save).Length);
 
             // Session two: after press start the highscores panel (X held in the menu) and the
             // track choice show them again.
@@ -50,8 +48,8 @@ public class SaveTests
         try
         {
             GameRunner.Run(GameRunner.HastaElMenu);
-            Assert.True(File.Exists(Save));
-            Assert.Equal(0, new FileInfo(Save).Length);
+            Assert.True(File.Exists(GameRunner.Save));
+            Assert.Equal(0, new FileInfo(GameRunner.Save).Length);
         }
         finally
         {
