@@ -26,6 +26,7 @@ public class DepthOfField
     private RenderTarget2D GaussianVRT;
     private SpriteBatch spriteBatch;
     private GraphicsDevice device;
+    private VertexDeclaration vertexDeclaration;
 
     private Effect depth;
     private Effect gaussianBlur;
@@ -90,19 +91,21 @@ public class DepthOfField
         depth.Parameters["MaxDepth"].SetValue(depthActual);
         // This declaration assumes every mesh uses position, normal and texture coordinate
         // vertices.
-        device.VertexDeclaration = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
+        if (vertexDeclaration == null)
+            vertexDeclaration = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
+        device.VertexDeclaration = vertexDeclaration;
         foreach (Entity entity in scene)
         {
             // Entities that are fully faded out are left out of the depth map.
             if (entity.Fading > 0)
             {
-                // Builds each entity's world matrix from its Y, X and Z rotations, then its
-                // position and then its scale, in that order.
-                depth.Parameters["World"].SetValue(Matrix.CreateRotationY(entity.Rotation.Y) *
+                // Builds each entity's world matrix from its scale, then its Y, X and Z rotations
+                // and then its position, in that order.
+                depth.Parameters["World"].SetValue(Matrix.CreateScale(entity.Scale) *
+                                                   Matrix.CreateRotationY(entity.Rotation.Y) *
                                                    Matrix.CreateRotationX(entity.Rotation.X) *
                                                    Matrix.CreateRotationZ(entity.Rotation.Z) *
-                                                   Matrix.CreateTranslation(entity.Position) * 
-                                                   Matrix.CreateScale(entity.Scale));
+                                                   Matrix.CreateTranslation(entity.Position));
                 depth.Begin();
                 foreach (EffectPass pass in depth.CurrentTechnique.Passes)
                 {
@@ -161,9 +164,10 @@ public class DepthOfField
     private void DrawQuad(Texture2D texture, Effect effect)
     {
         effect.Begin();
-        // SpriteBlendMode.None overwrites the target instead of blending, and SaveState restores
-        // the device state when the batch ends.
-        spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+        // SpriteBlendMode.None overwrites the target instead of blending, Immediate draws the
+        // sprite inside the pass so the effect shades it, and SaveState restores the device state
+        // when the batch ends.
+        spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.SaveState);
         foreach (EffectPass pass in effect.CurrentTechnique.Passes)
         {
             pass.Begin();

@@ -208,7 +208,7 @@ public class Entity
 
         if (this.autoLocalWorld)
         {
-            localWorld = Matrix.CreateRotationY(rotation.Y) * Matrix.CreateRotationX(rotation.X) * Matrix.CreateRotationZ(rotation.Z) * Matrix.CreateTranslation(position + positionOffset) * Matrix.CreateScale(scale);
+            localWorld = Matrix.CreateScale(scale) * Matrix.CreateRotationY(rotation.Y) * Matrix.CreateRotationX(rotation.X) * Matrix.CreateRotationZ(rotation.Z) * Matrix.CreateTranslation(position + positionOffset);
         }
         else
         {
@@ -598,7 +598,11 @@ public class Entity
 
 
 
-        localWorld = Matrix.CreateRotationY(rotation.Y) * Matrix.CreateRotationX(rotation.X) * Matrix.CreateRotationZ(rotation.Z) * Matrix.CreateTranslation(position) * Matrix.CreateScale(scale);
+        // The same world as Draw's
+        if (this.autoLocalWorld)
+            localWorld = Matrix.CreateScale(scale) * Matrix.CreateRotationY(rotation.Y) * Matrix.CreateRotationX(rotation.X) * Matrix.CreateRotationZ(rotation.Z) * Matrix.CreateTranslation(position + positionOffset);
+        else if (this.tipoFisica != cTipoFisica.f_noFisica)
+            localWorld = triangleMesh.localWorld;
 
 
         Matrix[] transforms = new Matrix[model.Bones.Count];
@@ -606,6 +610,9 @@ public class Entity
 
         foreach (ModelMesh mesh in model.Meshes)
         {
+            // The model's own effects are put back after the draw, for Draw to find them
+            Effect[] originalEffects = new Effect[mesh.MeshParts.Count];
+            int k = 0;
             foreach (ModelMeshPart part in mesh.MeshParts)
             {
                 effect.Parameters["World"].SetValue(transforms[mesh.ParentBone.Index] * localWorld);
@@ -614,10 +621,14 @@ public class Entity
                 effect.Parameters["Texture"].SetValue(texture);
 
 
+                originalEffects[k++] = part.Effect;
                 part.Effect = effect;
             }
 
             mesh.Draw();
+            k = 0;
+            foreach (ModelMeshPart part in mesh.MeshParts)
+                part.Effect = originalEffects[k++];
         }
 
 

@@ -29,7 +29,7 @@ public class c2DAnimation : cObject2D
         totalFrames = numAnim;
 
         //Carga las texturas en una lista. Las texturas estan "numeradas" en su nombre para poder gestionarse en esta forma
-        for (int a = 0; a <= totalFrames; a++)
+        for (int a = 0; a < totalFrames; a++)
         {
             listaTexturasAnimacion.Add(dBase.game.Content.Load<Texture2D>("Textures/" + textureBase + a.ToString()));
         }

@@ -351,12 +351,12 @@ public class cAvatarConduciendo
     /////////////////////////////////////////////////////
     private void LoadRandomAvatar()
     {
-        // A random description is created only when dBase has none cached, so once one exists it
-        // is kept for later loads.
+        // A random description is created only when dBase has none cached or an invalid one, so
+        // once a valid one exists it is kept for later loads.
         UnloadAvatar();
 
         // Pick a random avatar and ask AvatarRenderer to load it.
-        if (dBase.avatarDescription == null)
+        if (dBase.avatarDescription == null || !dBase.avatarDescription.IsValid)
             dBase.avatarDescription = AvatarDescription.CreateRandom();
 
         this.avatarRenderer = new AvatarRenderer(dBase.avatarDescription);

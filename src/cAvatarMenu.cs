@@ -115,14 +115,15 @@ public class cAvatarMenu
     }
 
     /// <summary>
-    /// A random description is made only when none is stored; an existing one is reused.
+    /// A random description is made only when none is stored or the stored one is invalid; a
+    /// valid one is reused.
     /// </summary>
     private void LoadRandomAvatar()
     {
         UnloadAvatar();
 
         
-        if (dBase.avatarDescription == null)
+        if (dBase.avatarDescription == null || !dBase.avatarDescription.IsValid)
         {
             dBase.avatarDescription =
                 AvatarDescription.CreateRandom();

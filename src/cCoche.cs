@@ -817,7 +817,7 @@ public class cCoche
             //Desplazamiento lateral:
             float incDesplazamientoLateral = 0.0f;
             
-            if (Position.X > VELOCIDAD_SUPER_MINIMA)
+            if (velocidadActual.X > VELOCIDAD_SUPER_MINIMA)
             {
                 if (accionMovimientoLateralIzquierda)
                 {

@@ -115,9 +115,9 @@ public class cCypher2D
                 for (int i = 0; i < actualLength; i++)
                 {
                     listaDigitos[i].Scale = scale;
-                    // Centers on the full text width: for 123 with scale.X 10, the digits sit at
+                    // Centers on the shown digits: for 123 with scale.X 10, the digits sit at
                     // offsets -15, -8.5 and -2 from position, each 6.5 apart (0.65 × 10).
-                    listaDigitos[i].Position = position + new Vector2(-0.5f * stringValue.Length * scale.X + bDistance * i * scale.X, 0);
+                    listaDigitos[i].Position = position + new Vector2(-0.5f * actualLength * scale.X + bDistance * i * scale.X, 0);
                     listaDigitos[i].Fading = Fading;
                 }
                 break;

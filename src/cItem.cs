@@ -30,7 +30,7 @@ public class cItem
 
             this.entItem =
                 new Entity(dBase, Entity.cTipoEscena.te_simple,
-                    Entity.cTipoFisica.f_noFisica, "Otros/nitro_a", cTipoRender.shadows);
+                    Entity.cTipoFisica.f_noFisica, modelName, cTipoRender.shadows);
             
         
 

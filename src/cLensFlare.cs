@@ -111,9 +111,8 @@ public class cLensFlare
         // = -0.2 or below it is 0; the result is then scaled by 1 - moment.
         effect.Parameters["intensy"].SetValue((0.8f + MathHelper.Clamp(a * 4f, -0.8f, 0.0f)) * (1 - moment)/*luz depende de luna*/);
 
-        // With deferred sorting the sprite is drawn at End, and End runs while the effect pass is
-        // still active.
-        spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred,
+        // With immediate sorting the sprite is drawn inside the effect pass, blended by its alpha.
+        spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate,
                 SaveStateMode.SaveState);
         effect.Begin();
         effect.CurrentTechnique.Passes[0].Begin();

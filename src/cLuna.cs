@@ -110,10 +110,10 @@ public class cLuna
         // the sprite alpha still comes from Fading.
         effect.Parameters["intensy"].SetValue((0.8f + MathHelper.Clamp(a * 4f, -0.8f, 0.0f)) * (1 - moment)/*luz depende de luna*/);
 
-        spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred,
+        spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate,
                 SaveStateMode.SaveState);
-        // The pass begins after SpriteBatch.Begin and ends after SpriteBatch.End, so the deferred
-        // sprite is drawn while the pass is active.
+        // The pass begins after SpriteBatch.Begin and ends after SpriteBatch.End, so the immediate
+        // sprite is drawn while the pass is active, blended by its alpha.
         effect.Begin();
         effect.CurrentTechnique.Passes[0].Begin();
 

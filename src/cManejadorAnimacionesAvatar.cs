@@ -397,12 +397,12 @@ public class cManejadorAnimacionesAvatar
     /// <returns></returns>
     public bool GetEndState()
     {
-        // The lookup results are not checked. For an action with no entry, tipoActual becomes the
-        // enum default standar and the index stays 0, so the standar branch below is taken.
+        // An action with no entry (the parado actions) has no animation to end: false.
         cAnimationType tipoActual;
 
         // Cargo desde la colección de objetos el tipo de animación actual
-        diccionarioTiposAnimaciones.TryGetValue(currentAction, out tipoActual);
+        if (!diccionarioTiposAnimaciones.TryGetValue(currentAction, out tipoActual))
+            return false;
         int subindiceActual = 0;
         // Cargo desde la colección de objetos el subindice a invocar
         diccionarioSubIndicesAnimaciones.TryGetValue(currentAction, out subindiceActual);
@@ -435,11 +435,12 @@ public class cManejadorAnimacionesAvatar
     {
         // Runs once per frame: it advances the current action's player, copies its pose into
         // currentBoneTransforms and handles the end of the animation according to its kind. As in
-        // GetEndState, an action with no entry falls to the standar branch with index 0.
+        // GetEndState, an action with no entry (no animation loaded) is left alone.
         cAnimationType tipoActual;
 
         // Cargo desde la colección de objetos el tipo de animación actual
-        diccionarioTiposAnimaciones.TryGetValue(currentAction, out tipoActual);
+        if (!diccionarioTiposAnimaciones.TryGetValue(currentAction, out tipoActual))
+            return;
         int subindiceActual = 0;
         // Cargo desde la colección de objetos el subindice a invocar
         diccionarioSubIndicesAnimaciones.TryGetValue(currentAction, out subindiceActual);

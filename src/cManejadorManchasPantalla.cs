@@ -99,7 +99,7 @@ public  class cManejadorManchasPantalla{
                     if(listaTemporizadoresAntesDeQuitarManchasPantalla[c].GetZero()){
 
                         posicionActualManchaPantalla=listaManchasPantalla[c].Position;
-                        posicionActualManchaPantalla.Y-=listaVelocidadesDesaparicionManchasPantalla[c]*gameTime.ElapsedGameTime.Milliseconds/100;
+                        posicionActualManchaPantalla.Y-=listaVelocidadesDesaparicionManchasPantalla[c]*gameTime.ElapsedGameTime.Milliseconds/100f;
 
                         listaManchasPantalla[c].Position=posicionActualManchaPantalla;
 

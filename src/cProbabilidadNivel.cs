@@ -43,11 +43,10 @@ public class cProbabilidadNivel
         this.probNormal = probNormal;
         this.probDificil = probDificil;
 
-        // The four odds must add up to exactly 100, or the constructor loops forever and never
-        // returns. For example, 40, 30, 20, 10 passes, but 30, 30, 30, 30 (total 120) hangs.
+        // The four odds must add up to exactly 100, or the constructor throws. For example, 40, 30,
+        // 20, 10 passes, but 30, 30, 30, 30 (total 120) throws.
         if ((this.probEsquivable + this.probFacil + this.probNormal + this.probDificil)!=100)
-            while(true)
-                ;
+            throw new System.ArgumentException("The four odds of track " + indexPista + " must add up to 100");
     }
 
 }

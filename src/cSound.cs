@@ -62,7 +62,14 @@ public class cSound
     public void DoPlay()
     {
 
-        if (!soundCue.IsPlaying)
+        // A paused cue still reports playing: it is resumed instead.
+        if (soundCue.IsPaused)
+        {
+            soundCue.Resume();
+
+            soundState = cSoundState.playing;
+        }
+        else if (!soundCue.IsPlaying)
         {
             // A new cue replaces the old one because a cue that has already played cannot start
             // again.

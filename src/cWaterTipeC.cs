@@ -1,9 +1,9 @@
 /*
  * Builds a flat vertex grid once and draws it with a water shader tuned by the fields below. The
  * constructor fixes the grid at 256 by 256, resets tuning through SetDefault, then calls
- * LoadContent, which loads the cube map and effect, fills the vertex and index buffers and sets
- * the device's vertex declaration. Each frame Draw pushes the matrices and every tuning value into
- * the effect and renders every pass, while Update only feeds it the time. Buffers and the grid's
+ * LoadContent, which loads the cube map and effect, fills the vertex and index buffers and makes
+ * the vertex declaration. Each frame Draw pushes the matrices and every tuning value into the
+ * effect, sets the buffers and the declaration on the device and renders every pass, while Update only feeds it the time. Buffers and the grid's
  * world offset are computed only in LoadContent, so later changes to Width, Height or Position do
  * not reach the drawn grid.
  */
@@ -29,6 +29,7 @@ public class cWaterTipeC
     /// </summary>
     private VertexBuffer vb;
     private IndexBuffer ib;
+    private VertexDeclaration vertexDeclaration;
 
     /// <summary>
     /// World translation used by Draw; LoadContent overwrites the constructor's value with
@@ -452,9 +453,8 @@ public class cWaterTipeC
         ib = new IndexBuffer(this.game.GraphicsDevice, typeof(short),
             (myWidth - 1) * (myHeight - 1) * 6, BufferUsage.WriteOnly);
         ib.SetData(indices);
-        // Set only here; Draw never sets a declaration and relies on this one still being current
-        // on the device.
-        this.game.GraphicsDevice.VertexDeclaration = new VertexDeclaration(
+        // Made only here; Draw sets it on the device with the buffers, as other draws change it.
+        vertexDeclaration = new VertexDeclaration(
             this.game.GraphicsDevice, VertexMultitextured.VertexElements);
 
     }
@@ -512,6 +512,7 @@ public class cWaterTipeC
             vb, 0, VertexMultitextured.SizeInBytes);
 
         this.game.GraphicsDevice.Indices = ib;
+        this.game.GraphicsDevice.VertexDeclaration = vertexDeclaration;
 
         //Draw terrain via primitives
         effect.Begin(SaveStateMode.SaveState);// Preserve the render state between passes - we need alpha for the interstitial waves

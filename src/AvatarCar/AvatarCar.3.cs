@@ -698,7 +698,7 @@ namespace AvatarCar
 
                     // Configuro fondo press start parpadeo
                     fondoPressStartParpadeo = new cObject2D(dBase, "otros/fondoPressStart_parpadeo", new Vector2(512, -384), new Vector2(1024, 768));
-                    fondoPressStart.Fading = 1;
+                    fondoPressStartParpadeo.Fading = 1;
 
                     // Textos manejador de carga
                     manejadorDeTextoEstadosCarga = new cTextWriter(dBase, new Vector2(400, -650), cTextWriter.cSize.z_24);

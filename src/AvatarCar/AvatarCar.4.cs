@@ -82,7 +82,7 @@ namespace AvatarCar
         private void DrawQuad(Texture2D texture, Effect effect)
         {
             effect.Begin();
-            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
                 pass.Begin();
@@ -603,6 +603,7 @@ namespace AvatarCar
                         for (int i = 0; i < listaFondosCoche.Count; i++)
                         {
                             listaFondosCoche[i].Fading = 0;
+                            listaCandadosFondoCoche[i].Fading = 0;
                         }
                         return 1;
                     }

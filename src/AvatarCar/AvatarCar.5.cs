@@ -35,7 +35,7 @@ namespace AvatarCar
                     resumenVolatil += "INSANE letters taken... " + numLetrasInsaneCogidas.ToString();
                     resumenVolatil += "\n";
                     resumenVolatil += "Actual race points... "
-                        + dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad];
+                        + (dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad] - numPuntosLocalesAlEmpezar);
                     resumenVolatil += "\n";
                     resumenVolatil += "Local circuit points... " 
                         + dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad];
@@ -48,7 +48,7 @@ namespace AvatarCar
                     resumenVolatil = "Covered distance... " + (cocheActual.Position.X).ToString();
                     resumenVolatil += "\n";
                     resumenVolatil += "Actual survivor points... "
-                        + dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad];
+                        + (dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad] - numPuntosLocalesAlEmpezar);
                     resumenVolatil += "\n";
                     resumenVolatil += "Local circuit points... "
                         + dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad];
@@ -282,6 +282,7 @@ namespace AvatarCar
                     // Resetear cuenta de estrellitas
                     numLetrasInsaneCogidas    = 0;
                     numEstrellasCogidas = 0;
+                    numPuntosLocalesAlEmpezar = dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad];
 
                     // Resetear n?mero de vidas del coche
                     switch(dBase.dificultad)

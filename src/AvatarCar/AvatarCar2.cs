@@ -215,6 +215,7 @@ namespace AvatarCar
                     // Collected letters and stars start from zero on every run, retries included.
                     numLetrasInsaneCogidas=0;
                     numEstrellasCogidas =0;
+                    numPuntosLocalesAlEmpezar = dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad];
 
                     // Lives by difficulty: 3 for veryEasy and easy, 2 for normal, 1 for hard and
                     // veryHard.

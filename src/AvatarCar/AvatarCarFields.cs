@@ -189,6 +189,8 @@ namespace AvatarCar
 
         int numLetrasInsaneCogidas;
         int numEstrellasCogidas;
+        // The local points when the run started: the summary shows what the run added to them.
+        int numPuntosLocalesAlEmpezar;
 
         bool finDeJuegoYaInformado;
 
@@ -295,14 +297,14 @@ namespace AvatarCar
 
         void SubirvolumenMusicaMenuPrincipal(GameTime gameTime)
         {
-            volumenMusicas += (gameTime.ElapsedGameTime.Milliseconds)/10;
+            volumenMusicas += (gameTime.ElapsedGameTime.Milliseconds)/1000f;
             if (volumenMusicas >= 1) volumenMusicas = 1;
             dBase.soundManager.AudioEngine.GetCategory("MenuPrincipal").SetVolume(volumenMusicas);
         }
 
         void BajarvolumenMusicaMenuPrincipal(GameTime gameTime)
         {
-            volumenMusicas -= (gameTime.ElapsedGameTime.Milliseconds)/10;
+            volumenMusicas -= (gameTime.ElapsedGameTime.Milliseconds)/1000f;
             if (volumenMusicas <= 0) volumenMusicas = 0;
             dBase.soundManager.AudioEngine.GetCategory("MenuPrincipal").SetVolume(volumenMusicas);
         }

@@ -20,6 +20,8 @@ namespace AvatarCar
         /// </summary>
         List<VertexPositionColor> vertexData;
 
+        VertexDeclaration vertexDeclaration;
+
         public DebugDrawer(Game game): base(game)
         {
             vertexData = new List<VertexPositionColor>();
@@ -34,18 +36,20 @@ namespace AvatarCar
         {
             base.Initialize();
             basicEffect = new BasicEffect(GraphicsDevice, null);
-            // Set once here rather than in Draw, so Draw relies on this declaration still being
-            // active on the device.
-            GraphicsDevice.VertexDeclaration = new VertexDeclaration(GraphicsDevice, VertexPositionColor.VertexElements);
+            // Made once here; Draw sets it on the device, since other draws change the declaration.
+            vertexDeclaration = new VertexDeclaration(GraphicsDevice, VertexPositionColor.VertexElements);
         }
 
         public override void Draw(GameTime gameTime)
         {
 
-            // Nothing is drawn when the list is empty. While the drawer is disabled, this return
-            // also skips the Clear below, so queued vertices are kept.
+            // Nothing is drawn when the list is empty. While the drawer is disabled the queued
+            // vertices are dropped, so they do not pile up frame after frame.
             if (vertexData.Count == 0 || !this.Enabled)
+            {
+                vertexData.Clear();
                 return;
+            }
 
             // The camera matrices come from the hosting game, which must be an AvatarCar.
             AvatarCar carGame = Game as AvatarCar;
@@ -53,6 +57,7 @@ namespace AvatarCar
             basicEffect.View = carGame.CameraView;
             basicEffect.Projection = carGame.CameraProjection;
             basicEffect.VertexColorEnabled = true;
+            GraphicsDevice.VertexDeclaration = vertexDeclaration;
 
             basicEffect.Begin();
 
@@ -98,7 +103,8 @@ namespace AvatarCar
             DrawShape(shape, color);
             Vector3 first = shape[0];
             // Repeating the first point at the end closes the outline.
-            vertexData.Add(new VertexPositionColor(first, color));
+            if (closed)
+                vertexData.Add(new VertexPositionColor(first, color));
         }
 
         public void DrawShape(List<VertexPositionColor> shape)
@@ -135,7 +141,8 @@ namespace AvatarCar
             // As in the list-of-points overload, the first vertex is appended again to close the
             // loop.
             VertexPositionColor firstPosition = shape[0];
-            vertexData.Add(firstPosition);
+            if (closed)
+                vertexData.Add(firstPosition);
         }
         
     }

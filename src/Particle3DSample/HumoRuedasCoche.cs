@@ -17,8 +17,8 @@ namespace Particle3DSample
         public HumoRuedasCoche(cBase dBase,Color c1,Color c2,float fade): base(dBase) 
         {
 
-            this.c1=new Color(c1.R,c1.G,c1.B,fade*255f);
-            this.c2=new Color(c2.R,c2.G,c2.B,fade*255f);
+            this.c1=new Color(c1.R,c1.G,c1.B,(byte)(fade*255f));
+            this.c2=new Color(c2.R,c2.G,c2.B,(byte)(fade*255f));
 
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using AvatarAnimationCustom;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Storage;
@@ -18,6 +19,22 @@ public class ExtrasTests
         manejador.Activate(cManejadorAnimacionesAvatar.cAnimationAction.conduciendoNeutro, false);
         manejador.Update(frame);
         Assert.False(manejador.GetEndState());
+    }
+
+    [Fact]
+    public void ActionWithNoAnimationIsLeftAlone()
+    {
+        // The starting action, paradoA, has no animation: nothing to update and no end
+        cManejadorAnimacionesAvatar manejador = new cManejadorAnimacionesAvatar(new cBase(new Game()));
+        manejador.Update(frame);
+        Assert.False(manejador.GetEndState());
+        Assert.Null(manejador.CurrentBoneTransforms);
+    }
+
+    [Fact]
+    public void LevelOddsThatDoNotAddUpTo100AreRefusedAtOnce()
+    {
+        Assert.True(Task.Run(() => Assert.Throws<ArgumentException>(() => new cProbabilidadNivel(0, 30, 30, 30, 30))).Wait(10000));
     }
 
     [Fact]

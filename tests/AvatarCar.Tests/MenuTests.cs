@@ -19,15 +19,19 @@ public class MenuTests
     public void DifficultyAndModeWrapRound()
     {
         // Left from veryEasy wraps to veryHard, Right from there back to veryEasy; Down three
-        // times from race wraps past exit to race, whose Enter opens the track choice.
+        // times from race wraps past exit to race, whose Enter opens the track choice. Enter there
+        // opens the car choice, and Back leaves it with its padlocks.
         string printed = GameRunner.Run(GameRunner.HastaElMenu + "10 Left\n60\nshot\n10 Right\n60\nshot\n"
-            + "10 Down\n20\n10 Down\n20\n10 Down\n20\n10 Enter\n60\nshot\n");
+            + "10 Down\n20\n10 Down\n20\n10 Down\n20\n10 Enter\n60\nshot\n10 Enter\n120\nshot\n1 Back\n2\nshot\n");
         List<List<string>> shots = GameRunner.Shots(printed);
         Assert.Contains("sprite Textures/otros/fondoDificultad_4 125 398 1.00", shots[0]);
         Assert.False(GameRunner.Shows(shots[0], "Textures/otros/fondoDificultad_0"));
         Assert.Contains("sprite Textures/otros/fondoDificultad_0 125 398 1.00", shots[1]);
         Assert.False(GameRunner.Shows(shots[1], "Textures/otros/fondoDificultad_4"));
         Assert.True(GameRunner.Shows(shots[2], "Textures/otros/fondoSeleccionarCarrera"));
+        Assert.True(GameRunner.Shows(shots[3], "Textures/fondosCoche/fondoCoche_off_2_1"));
+        Assert.True(GameRunner.Shows(shots[4], "Textures/otros/fondoSeleccionarCarrera"));
+        Assert.DoesNotContain(shots[4], l => l.StartsWith("sprite Textures/fondosCoche/"));
     }
 
     [Fact]

@@ -48,9 +48,10 @@ public class RaceTests
     {
         GameRunner.ClearSavedGames();
         // Across the track at Z 40 (Up) past the obstacles, back to the middle (Down, 2 s at 20 a
-        // second) for the letters and stars between X 2000 and 2900, then on over the finish at 3000.
+        // second, and the time an oil slick at X 1800 stops the steering) for the letters and stars
+        // between X 2000 and 2900, then on over the finish at 3000.
         string script = GameRunner.HastaElMenu + "10 Enter\n120\nshot\n10 Enter\n120\nshot\n10 Enter\n120\nshot\n"
-            + "10 Enter\n200\nshot\n100\nshot\n2600 Up\nshot\n120 Down\n2300\nshot\n"
+            + "10 Enter\n200\nshot\n100\nshot\n2600 Up\nshot\n200 Down\n2300\nshot\n"
             + "10 Enter\n120\n10 Enter\n120\nshot\n10 Enter\n120\nshot\n";
         List<List<string>> shots = GameRunner.Shots(GameRunner.Run(script));
 
@@ -110,12 +111,17 @@ public class RaceTests
     [Fact]
     public void StuntInTheAirAddsPointsAndTime()
     {
-        // Jump (E) and hold stunt 1 (D1) in the air: 25 points and 3 x 10 s on veryEasy
-        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(HastaLaSalida + "60\nshot\n2 E\n40 D1\n60\nshot\n"));
+        // Jump (E) and hold stunt 1 (D1) in the air: 25 points and 3 x 10 s on veryEasy; then
+        // restarted from the pause (X) and driven along the edge (Up) to the summary
+        List<List<string>> shots = GameRunner.Shots(GameRunner.Run(HastaLaSalida + "60\nshot\n2 E\n40 D1\n60\nshot\n"
+            + "1 Back\n60\n1 X\n300\n5400 Up\nshot\n"));
         int antes = int.Parse(Tiempo(shots[0]));
         Assert.Equal("0", Puntos(shots[0]));
         Assert.Equal("25", Puntos(shots[1]));
         Assert.Equal(antes + 30 - 2, int.Parse(Tiempo(shots[1])));
+        // The race points are the second run's; the local ones keep the stunt's 25 as well
+        string resumen = Texto(shots[2]);
+        Assert.Equal(Numero(resumen, "Local circuit points... ") - 25, Numero(resumen, "Actual race points... "));
     }
 
     [Fact]

@@ -28,8 +28,11 @@ public class TrialTests
         try
         {
             // Survivor, a car, the gentlemen screen, the countdown, a short drive, a jump (E) with
-            // stunt 1 (D1) in the air, then D6 ends the run at once.
-            string printed = GameRunner.Run(GameRunner.HastaElMenu + "shot\n10 Down\n30\n10 Enter\n60\nshot\n10 Enter\n90\nshot\n10 Enter\n300\nshot\n60 Pad.RightTrigger\n2 E\n40 D1\n60\n10 D6\n300\nshot\n");
+            // stunt 1 (D1) in the air, then D6 ends the run at once; X on the summary tries again,
+            // with the same stunt.
+            string carrera = "60 Pad.RightTrigger\n2 E\n40 D1\n60\n10 D6\n";
+            string printed = GameRunner.Run(GameRunner.HastaElMenu + "shot\n10 Down\n30\n10 Enter\n60\nshot\n10 Enter\n90\nshot\n10 Enter\n300\nshot\n"
+                + carrera + "300\nshot\n60 Pad.X\n300\n" + carrera + "600\nshot\n");
             List<List<string>> shots = GameRunner.Shots(printed);
             Assert.False(GameRunner.Shows(shots[0], "Textures/otros/fondoPurchase"));
             Assert.True(GameRunner.Shows(shots[1], "Textures/otros/fondoSeleccionarCoche"));
@@ -46,6 +49,8 @@ public class TrialTests
             Assert.StartsWith("Covered distance... ", resumen);
             Assert.InRange(float.Parse(resumen.Substring(20, resumen.IndexOf("\\n") - 20)), 20, 1000);
             Assert.Contains("\\nActual survivor points... 25\\n", resumen);
+            // The second run's points are its own; the local ones add up both
+            Assert.Contains("\\nActual survivor points... 25\\nLocal circuit points... 50\\n", string.Join("\n", shots[5]));
         }
         finally
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 public class cBaseTests
@@ -75,6 +76,45 @@ public class cBaseTests
         dBase.Update(frame, coche);
         Assert.True(coche.destruido);
         Assert.Equal(2, dBase.numLives);
+    }
+
+    [Fact]
+    public void SplatsFallOffAndFadeAtTheSlowestSpeed()
+    {
+        cBase dBase = NuevaBase(true);
+        cCoche coche = new cCoche(dBase);
+        // Seed 14 draws the slowest fall, 5: 0.8 a frame of 16 ms, to below -450, then the fade
+        dBase.random = new Random(14);
+        dBase.manejadorManchasPantalla.ActivarManchasEnPantalla();
+        for (int i = 0; i < 3000; i++)
+            dBase.manejadorManchasPantalla.Update(frame, coche);
+        Assert.Equal(0, ManchasVisibles(dBase));
+    }
+
+    [Fact]
+    public void PausedSoundPlaysOnWhenPlayedAgain()
+    {
+        cSound sonido = new cSound(NuevaBase(true), "sonido_salto");
+        sonido.Play();
+        sonido.Pause();
+        sonido.Play();
+        Assert.False(sonido.IsPaused());
+        Assert.True(sonido.IsPlaying());
+    }
+
+    [Fact]
+    public void EntityIsDrawnScaledAtItsPlaceAlsoInStereoAndKeepsItsEffects()
+    {
+        cBase dBase = NuevaBase(true);
+        Entity entidad = NuevoObstaculo(dBase, "Otros/mina_a", new Vector3(10, 0, 0));
+        entidad.Scale = 2 * Vector3.One;
+        entidad.Draw(null, Matrix.Identity, Matrix.Identity, Vector3.Zero, Matrix.Identity, null, "", true, null, true);
+        Assert.Equal(new Vector3(10, 0, 0), entidad.LocalWorld.Translation);
+
+        entidad.DrawStereo(dBase.game.Content.Load<Effect>("Effects/StereoMode"), null, null);
+        Assert.Equal(new Vector3(10, 0, 0), entidad.LocalWorld.Translation);
+        // Drawn again with its own (basic) effects
+        entidad.Draw(null, Matrix.Identity, Matrix.Identity, Vector3.Zero, Matrix.Identity, null, "", true, null, true);
     }
 
     [Fact]

@@ -77,17 +77,14 @@ namespace AvatarCar.PhysicObjects
 
             float m = body.Mass;
 
-            float l = length - 2 * radius;
-            float d = l * 0.5f;
+            // A solid cylinder about its centre: the axial term goes to Z, the symmetry axis, and
+            // X and Y share the term across it.
+            float ix = 0.25f * m * radius * radius +
 
-            // d is half the capsule's inner segment, and the m * d * d terms shift each term off
-            // the axis by that distance.
-            float ix = 0.5f * m * radius * radius + m * d * d;
-            float iy = 0.25f * m * radius * radius +
+                (1.0f / 12.0f) * m * length * length;
+            float iy = ix;
 
-                (1.0f / 12.0f) * m * length * length + m * d * d;
-
-            float iz = iy;
+            float iz = 0.5f * m * radius * radius;
 
             body.SetBodyInertia(ix, iy, iz);
 

@@ -28,10 +28,10 @@ namespace AvatarCar.PhysicObjects
             // next line throws.
             HeightMapInfo info = model.Tag as HeightMapInfo;
 
-            Array2D array = new Array2D(info.heights.GetUpperBound(0), info.heights.GetUpperBound(1));
-            for (int x = 0; x < info.heights.GetUpperBound(0); x++)
+            Array2D array = new Array2D(info.heights.GetLength(0), info.heights.GetLength(1));
+            for (int x = 0; x < info.heights.GetLength(0); x++)
             {
-                for (int z = 0; z < info.heights.GetUpperBound(1); z++)
+                for (int z = 0; z < info.heights.GetLength(1); z++)
                 {
                     array.SetAt(x, z, info.heights[x, z]);
                 }

@@ -1,5 +1,5 @@
 // Stand-in for the XNA Framework 3.1, written for this game: XACT audio that makes no sound and
-// opens no file. A cue is playing from Play until Stop; Pause pauses it.
+// opens no file. A cue is playing from Play until Stop; Pause pauses it, Resume goes on.
 using System;
 
 namespace Microsoft.Xna.Framework.Audio
@@ -69,6 +69,7 @@ namespace Microsoft.Xna.Framework.Audio
         {
             if (playing) paused = true;
         }
+        public void Resume() { paused = false; }
         public void Stop(AudioStopOptions options)
         {
             playing = false;

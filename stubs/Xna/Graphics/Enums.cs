@@ -59,7 +59,7 @@ namespace Microsoft.Xna.Framework.Graphics
     }
 
     public enum SpriteBlendMode { None, AlphaBlend }
-    public enum SpriteSortMode { Deferred }
+    public enum SpriteSortMode { Deferred, Immediate }
     public enum SaveStateMode { SaveState }
 
     [Flags]
