@@ -74,6 +74,7 @@ public class DepthOfField
         // frame into it.
         resolveTarget = new ResolveTexture2D(device, pp.BackBufferWidth, pp.BackBufferHeight, 1, pp.BackBufferFormat);
         spriteBatch = new SpriteBatch(device);
+        vertexDeclaration = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
         depth = content.Load<Effect>("Effects/Depth");
         gaussianBlur = content.Load<Effect>("Effects/GaussianBlur");
         combine = content.Load<Effect>("Effects/DofCombine");
@@ -91,8 +92,6 @@ public class DepthOfField
         depth.Parameters["MaxDepth"].SetValue(depthActual);
         // This declaration assumes every mesh uses position, normal and texture coordinate
         // vertices.
-        if (vertexDeclaration == null)
-            vertexDeclaration = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
         device.VertexDeclaration = vertexDeclaration;
         foreach (Entity entity in scene)
         {
