@@ -1,6 +1,6 @@
 /*
  * Keeps the state of the scene's bloom: the chosen settings (Settings) and whether it is on
- * (enabled). The K and L keys change one and the other (AvatarCar.3.cs).
+ * (enabled). The K and L keys change one and the other (AvatarCarSceneryAndMainLoop.cs).
  */
 
 public class BloomComponent

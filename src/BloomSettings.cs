@@ -1,7 +1,7 @@
 /*
  * The settings of a bloom effect: from what brightness light is gathered, how much it is blurred,
  * and with what intensity and saturation the bloom and the base scene are mixed. PresetSettings
- * holds a table of named settings; the K key steps through them (AvatarCar.3.cs).
+ * holds a table of named settings; the K key steps through them (AvatarCarSceneryAndMainLoop.cs).
  */
 
 public class BloomSettings
