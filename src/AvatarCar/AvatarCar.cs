@@ -534,22 +534,22 @@ namespace AvatarCar
         {
             if (!this.cocheActual.EnElAire || this.cocheActual.AlturaCocheRespectoATerreno < 3)
             {
-                this.avisoPosibilidadDeAcobracia1.Fading = 0;
-                this.avisoPosibilidadDeAcobracia2.Fading = 0;
+                this.avisoPosibilidadDeAcrobacia1.Fading = 0;
+                this.avisoPosibilidadDeAcrobacia2.Fading = 0;
                 this.temporizadorParpadeoAvisoAcrobacia.ActualTime = 0.4f;
             }
             if (temporizadorParpadeoAvisoAcrobacia.GetZero())
             {
                 temporizadorParpadeoAvisoAcrobacia.ActualTime = 0.4f;
-                if (this.avisoPosibilidadDeAcobracia1.Fading == 0)
+                if (this.avisoPosibilidadDeAcrobacia1.Fading == 0)
                 {
-                    this.avisoPosibilidadDeAcobracia1.Fading = 1;
-                    this.avisoPosibilidadDeAcobracia2.Fading = 0;
+                    this.avisoPosibilidadDeAcrobacia1.Fading = 1;
+                    this.avisoPosibilidadDeAcrobacia2.Fading = 0;
                 }
                 else
                 {
-                    this.avisoPosibilidadDeAcobracia1.Fading = 0;
-                    this.avisoPosibilidadDeAcobracia2.Fading = 1;
+                    this.avisoPosibilidadDeAcrobacia1.Fading = 0;
+                    this.avisoPosibilidadDeAcrobacia2.Fading = 1;
                 }
             }
             temporizadorParpadeoAvisoAcrobacia.Update(gameTime);

@@ -138,8 +138,8 @@ namespace AvatarCar
         cObject2D fondoSeleccionarCoche;
         cObject2D fondoSeleccionarCarrera;
 
-        cObject2D avisoPosibilidadDeAcobracia1;
-        cObject2D avisoPosibilidadDeAcobracia2;
+        cObject2D avisoPosibilidadDeAcrobacia1;
+        cObject2D avisoPosibilidadDeAcrobacia2;
 
         cObject2D fondoCreditos;
 
@@ -253,18 +253,18 @@ namespace AvatarCar
                 audioCategory.SetVolume(0.6f);
 
                 int i;
-                int IndexDeLaMusicaARepoducir = dBase.indicePistaSeleccionadaActual;
+                int IndexDeLaMusicaAReproducir = dBase.indicePistaSeleccionadaActual;
                 if (tipoPartida == cTipoPartida.survivor)
                 {
-                    IndexDeLaMusicaARepoducir = 12;
+                    IndexDeLaMusicaAReproducir = 12;
                 }
 
                 for (i = 0; i < listaMusicasCarrera.Count; i++)
                 {
-                    if (i != IndexDeLaMusicaARepoducir) listaMusicasCarrera[i].Stop();
+                    if (i != IndexDeLaMusicaAReproducir) listaMusicasCarrera[i].Stop();
                 }
 
-                listaMusicasCarrera[IndexDeLaMusicaARepoducir].Play();
+                listaMusicasCarrera[IndexDeLaMusicaAReproducir].Play();
 
 
                 
@@ -450,18 +450,18 @@ namespace AvatarCar
                 new Vector2(512, -384),
                 650 * Vector2.One);
 
-            avisoPosibilidadDeAcobracia1 = new cObject2D(
+            avisoPosibilidadDeAcrobacia1 = new cObject2D(
                 dBase,
                 "otros/avisoPosibilidadDeAcobracia_1",
                 new Vector2(270, -650),
                 new Vector2(260, 100));
 
-            avisoPosibilidadDeAcobracia2 = new cObject2D(
+            avisoPosibilidadDeAcrobacia2 = new cObject2D(
                 dBase,
                 "otros/avisoPosibilidadDeAcobracia_2",
                 new Vector2(270, -650),
                 new Vector2(260, 100));
-            avisoPosibilidadDeAcobracia2.Fading = 0.0f;
+            avisoPosibilidadDeAcrobacia2.Fading = 0.0f;
 
             fondoPurchase = new cObject2D(
                 dBase,

@@ -132,7 +132,7 @@ namespace AvatarCar
 
         //durante la carrera, cada vez que se destruye un objetivo superior se destella mucho dinero sobre el player
         List<Particle3DSample.HumoEstrelladoEstrellas> listaHumoEstrelladoEstrellas = new List<Particle3DSample.HumoEstrelladoEstrellas>();
-        List<Entity> lsitaEstrellas = new List<Entity>();
+        List<Entity> listaEstrellas = new List<Entity>();
         //la posición inicial de estas partículas
         List<Vector3> listaPosicionesEstrellasEnRace = new List<Vector3>();
         #endregion
@@ -333,13 +333,13 @@ namespace AvatarCar
             splineCameraLookAt.AddPoint(cameraLookAtOffsetNormal[(int)dBase.dificultad], true);
 
             //splines para la camara convulsionada en la linea de salida
-            float numero = 0.30f;
+            float amplitudConvulsion = 0.30f;
             splineConvulsionCamera = new cSpline();
             splineConvulsionCamera.AddPoint(new Vector3(0, 0, 0), false);
-            splineConvulsionCamera.AddPoint(new Vector3(numero, numero, numero), false);
-            splineConvulsionCamera.AddPoint(new Vector3(numero, -numero, numero), false);
-            splineConvulsionCamera.AddPoint(new Vector3(numero, numero, -numero), false);
-            splineConvulsionCamera.AddPoint(new Vector3(-numero, numero, numero), false);
+            splineConvulsionCamera.AddPoint(new Vector3(amplitudConvulsion, amplitudConvulsion, amplitudConvulsion), false);
+            splineConvulsionCamera.AddPoint(new Vector3(amplitudConvulsion, -amplitudConvulsion, amplitudConvulsion), false);
+            splineConvulsionCamera.AddPoint(new Vector3(amplitudConvulsion, amplitudConvulsion, -amplitudConvulsion), false);
+            splineConvulsionCamera.AddPoint(new Vector3(-amplitudConvulsion, amplitudConvulsion, amplitudConvulsion), false);
             splineConvulsionCamera.AddPoint(new Vector3(0, 0, 0), true);
 
             Camera.Reset();

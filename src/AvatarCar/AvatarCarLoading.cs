@@ -247,9 +247,9 @@ namespace AvatarCar
 
             for (int j = 0; j < 9; j++)
             {
-                lsitaEstrellas.Add(new Entity(dBase, Entity.cTipoEscena.te_simple,
+                listaEstrellas.Add(new Entity(dBase, Entity.cTipoEscena.te_simple,
                     Entity.cTipoFisica.f_noFisica, "Otros/estrella", cTipoRender.shadows));
-                lsitaEstrellas[j].Position = Entity.POSICIONATOMARPORCULO;
+                listaEstrellas[j].Position = Entity.POSICIONATOMARPORCULO;
                 listaPosicionesEstrellasEnRace.Add(Entity.POSICIONATOMARPORCULO);
                 listaHumoEstrelladoEstrellas.Add(new Particle3DSample.HumoEstrelladoEstrellas(dBase));
                 listaHumoEstrelladoEstrellas[j].Initialize();
@@ -349,9 +349,9 @@ namespace AvatarCar
         private Vector3 ObtenerPosicionTerrenoEnCoordenadaConcreta(Vector3 pos)
         {
             rayoParaDetectarTerreno.Origin = pos + new Vector3(0, 1000, 0);
-            float colVelocidad; Vector3 colPunto; Vector3 colNormal;
+            float colFraccion; Vector3 colPunto; Vector3 colNormal;
 
-            dBase.manejadorFisica.CollisionSystem.SegmentIntersect(out colVelocidad,
+            dBase.manejadorFisica.CollisionSystem.SegmentIntersect(out colFraccion,
                 out skinTerreno, out colPunto, out colNormal,
                 rayoParaDetectarTerreno, predicadoParaDetectarTerreno);
 
@@ -370,20 +370,20 @@ namespace AvatarCar
 
             if (dBase.indicePistaSeleccionadaActual >= 9)
             {
-                float colores = dBase.random.Next(0, 75);
-                if (colores < 25)
+                float porcentaje = dBase.random.Next(0, 75);
+                if (porcentaje < 25)
                     pos.X = dBase.random.Next(2000, 3000);
-                else if (colores < 50)
+                else if (porcentaje < 50)
                     pos.X = dBase.random.Next(4500, 5400);
                 else
                     pos.X = dBase.random.Next(7000, 8000);
             }
             else if (dBase.indicePistaSeleccionadaActual >= 5)
             {
-                float colores = dBase.random.Next(0, 50);
-                if (colores < 25)
+                float porcentaje = dBase.random.Next(0, 50);
+                if (porcentaje < 25)
                     pos.X = dBase.random.Next(2000, 2800);
-                else if (colores < 50)
+                else if (porcentaje < 50)
                     pos.X = dBase.random.Next(4500, 5400);
             }
             else pos.X = dBase.random.Next(2000, 2900);
@@ -394,7 +394,7 @@ namespace AvatarCar
         private void CalcularPosicionesDeTodosLosObjetosEnPista()
         {
             // SE COLOCAN LAS ESTRELLAS
-            for (int i = 0; i < lsitaEstrellas.Count; i++)
+            for (int i = 0; i < listaEstrellas.Count; i++)
             {
                 switch (tipoPartida)
                 {
@@ -551,7 +551,7 @@ namespace AvatarCar
             {
                 listaHumoEstrelladoLetras[i].Visible = false;
             }
-            for (int i = 0; i < lsitaEstrellas.Count; i++)
+            for (int i = 0; i < listaEstrellas.Count; i++)
             {
                 listaHumoEstrelladoEstrellas[i].Visible = false;
             }
@@ -611,22 +611,22 @@ namespace AvatarCar
                 }
             }
 
-            for (int i = 0; i < lsitaEstrellas.Count; i++)
+            for (int i = 0; i < listaEstrellas.Count; i++)
             {
                 listaHumoEstrelladoEstrellas[i].Visible = true;
                 listaHumoEstrelladoEstrellas[i].SetCamera(Camera.ViewMatrix, Camera.ProjectionMatrix);
-                listaHumoEstrelladoEstrellas[i].AddParticle(lsitaEstrellas[i].Position,
+                listaHumoEstrelladoEstrellas[i].AddParticle(listaEstrellas[i].Position,
                     Vector3.Zero);
                 // ANIMACIÓN
-                Vector3 rot = lsitaEstrellas[i].Rotation; rot.Y +=
+                Vector3 rot = listaEstrellas[i].Rotation; rot.Y +=
                     gameTime.ElapsedGameTime.Milliseconds / 40f;
                 if (rot.Y > MathHelper.TwoPi) rot.Y = 0;
-                lsitaEstrellas[i].Rotation = rot;
+                listaEstrellas[i].Rotation = rot;
 
                 // COLISION CON COCHE
-                if (Vector3.Distance(cocheActual.Position, lsitaEstrellas[i].Position) < 18)
+                if (Vector3.Distance(cocheActual.Position, listaEstrellas[i].Position) < 18)
                 {
-                    lsitaEstrellas[i].Position = Entity.POSICIONATOMARPORCULO;
+                    listaEstrellas[i].Position = Entity.POSICIONATOMARPORCULO;
                     dBase.numPuntosHigscoreLocalPorPista
                         [dBase.indicePistaSeleccionadaActual,(int)dBase.dificultad] += 25;
                     dBase.manejadorOnomatopeya.EnableInDefaultPosition(
@@ -672,9 +672,9 @@ namespace AvatarCar
             {
                 listaLetrasInsane[i].Position = listaPosicionesLetrasInsane[i];
             }
-            for (int i = 0; i < lsitaEstrellas.Count; i++)
+            for (int i = 0; i < listaEstrellas.Count; i++)
             {
-                lsitaEstrellas[i].Position = listaPosicionesEstrellasEnRace[i];
+                listaEstrellas[i].Position = listaPosicionesEstrellasEnRace[i];
             }
         }
     }

@@ -145,8 +145,8 @@ namespace AvatarCar
                 }
                 marcadorDistanciaRecorrida.SetValue((int)cocheActual.Position.X);
                 marcadorDistanciaRecorrida.Draw(spriteBatch);
-                avisoPosibilidadDeAcobracia1.Draw(spriteBatch);
-                avisoPosibilidadDeAcobracia2.Draw(spriteBatch);
+                avisoPosibilidadDeAcrobacia1.Draw(spriteBatch);
+                avisoPosibilidadDeAcrobacia2.Draw(spriteBatch);
                 marcadorHighscoreLocal.Draw(spriteBatch);
                 marcadorHighscoreGlobal.Draw(spriteBatch);
                 marcadorTiempoParaAcabarCircuito.Draw(spriteBatch);

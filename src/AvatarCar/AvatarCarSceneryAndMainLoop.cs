@@ -102,9 +102,9 @@ namespace AvatarCar
                 listaLetrasInsane[i].Position = Entity.POSICIONATOMARPORCULO;
             }
 
-            for (int i = 0; i < lsitaEstrellas.Count; i++)
+            for (int i = 0; i < listaEstrellas.Count; i++)
             {
-                lsitaEstrellas[i].Position = Entity.POSICIONATOMARPORCULO;
+                listaEstrellas[i].Position = Entity.POSICIONATOMARPORCULO;
             }
 
             //survivor
@@ -163,9 +163,9 @@ namespace AvatarCar
                     splineIluminacion.SetAleatLength(dBase);
 
                     //Estrellas
-                    for (int j = 0; j < lsitaEstrellas.Count; j++)
+                    for (int j = 0; j < listaEstrellas.Count; j++)
                     {
-                        lsitaEstrellas[j].Position = listaPosicionesEstrellasEnRace[j];
+                        listaEstrellas[j].Position = listaPosicionesEstrellasEnRace[j];
                     }
 
                     // lineaLlegada
@@ -598,11 +598,11 @@ namespace AvatarCar
         }
         #region Update
         
-        private void UpdateBasicsA(GameTime gameTime, bool updateInputSate)
+        private void UpdateBasicsA(GameTime gameTime, bool updateInputState)
         {
             frameRateCounter.Update(gameTime);
             ResetTextos();
-            if (updateInputSate)
+            if (updateInputState)
             {
                 gamepadState = GamePad.GetState(dBase.GetIndicePlayer("UpdateBasicsA"));
                 
@@ -666,9 +666,9 @@ namespace AvatarCar
             base.Update(gameTime);
         }
 
-        private void UpdateAllAssets(GameTime gameTime, bool updateInputSate)
+        private void UpdateAllAssets(GameTime gameTime, bool updateInputState)
         {
-            UpdateBasicsA(gameTime, updateInputSate);
+            UpdateBasicsA(gameTime, updateInputState);
             UpdateCocheActual(gameTime);
             UpdateSaveGameManager(gameTime);
             UpdateHUD(gameTime);
@@ -868,13 +868,13 @@ namespace AvatarCar
 
                 case cEstadosGlobales.eg_logoGarvovik:
 
-                    DrawLodingAssets();
+                    DrawLoadingAssets();
 
                     break;
 
                 case cEstadosGlobales.eg_cargando:
 
-                    DrawLodingAssets();
+                    DrawLoadingAssets();
 
                     break;
 
@@ -918,7 +918,7 @@ namespace AvatarCar
             }
         }
 
-        private void DrawLodingAssets()
+        private void DrawLoadingAssets()
         {
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
             logoGarvovik.Draw(spriteBatch);

@@ -88,8 +88,8 @@ namespace AvatarCar
             // queued.
             if (vertexData.Count > 0)
             {
-                Vector3 sizeZero = vertexData[vertexData.Count - 1].Position;
-                vertexData.Add(new VertexPositionColor(sizeZero, new Color(0, 0, 0, 0)));
+                Vector3 lastPosition = vertexData[vertexData.Count - 1].Position;
+                vertexData.Add(new VertexPositionColor(lastPosition, new Color(0, 0, 0, 0)));
                 vertexData.Add(new VertexPositionColor(shape[0], new Color(0, 0, 0, 0)));
             }
             foreach (Vector3 v in shape)
@@ -111,8 +111,8 @@ namespace AvatarCar
         {
             if (vertexData.Count > 0)
             {
-                Vector3 sizeZero = vertexData[vertexData.Count - 1].Position;
-                vertexData.Add(new VertexPositionColor(sizeZero, new Color(0, 0, 0, 0)));
+                Vector3 lastPosition = vertexData[vertexData.Count - 1].Position;
+                vertexData.Add(new VertexPositionColor(lastPosition, new Color(0, 0, 0, 0)));
                 vertexData.Add(new VertexPositionColor(shape[0].Position, new Color(0, 0, 0, 0)));
             }
             foreach (VertexPositionColor p in shape)
@@ -125,8 +125,8 @@ namespace AvatarCar
         {
             if (vertexData.Count > 0)
             {
-                Vector3 sizeZero = vertexData[vertexData.Count - 1].Position;
-                vertexData.Add(new VertexPositionColor(sizeZero, new Color(0, 0, 0, 0)));
+                Vector3 lastPosition = vertexData[vertexData.Count - 1].Position;
+                vertexData.Add(new VertexPositionColor(lastPosition, new Color(0, 0, 0, 0)));
                 vertexData.Add(new VertexPositionColor(shape[0].Position, new Color(0, 0, 0, 0)));
             }
             foreach (VertexPositionColor p in shape)

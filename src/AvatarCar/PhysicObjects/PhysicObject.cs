@@ -55,11 +55,11 @@ namespace AvatarCar.PhysicObjects
             PrimitiveProperties primitiveProperties = new PrimitiveProperties(
                 PrimitiveProperties.MassDistributionEnum.Solid, PrimitiveProperties.MassTypeEnum.Mass, mass);
 
-            float junk; Vector3 com; Matrix it, itCoM;
+            float totalMass; Vector3 com; Matrix it, itCoM;
 
-            collision.GetMassProperties(primitiveProperties, out junk, out com, out it, out itCoM);
+            collision.GetMassProperties(primitiveProperties, out totalMass, out com, out it, out itCoM);
             body.BodyInertia = itCoM;
-            body.Mass = junk;
+            body.Mass = totalMass;
 
             return com;
         }
