@@ -24,7 +24,7 @@ namespace AvatarCar
             {
                 this.temporizadorEntreCambioDeEstereoFactor.ActualTime = 0.5f;
                 if (this.stereoFactor == STEREO_FACTOR_ENABLED)
-                    this.stereoFactor = 0;
+                    this.stereoFactor = STEREO_FACTOR_DISABLED;
                 else
                     this.stereoFactor = STEREO_FACTOR_ENABLED;
             }
@@ -77,7 +77,7 @@ namespace AvatarCar
                     break;                
                 case cTipoPartida.survivor:
                     
-                    int tiempoMaximoSurvivor = 40; //40
+                    int tiempoMaximoSurvivor = TIEMPO_MAXIMO_EN_SURVIVOR;
                     switch (dBase.dificultad)
                     {
                         case cBase.cDificultad.veryEasy:

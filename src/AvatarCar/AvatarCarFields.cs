@@ -41,7 +41,7 @@ namespace AvatarCar
         Effect stereo;
         Effect combine;
 
-        const float volumenMinimoMusicaPrincipal = (float)0.0;
+        const float volumenMinimoMusicaPrincipal = 0.0f;
         
         public const int MAX_OBSTACULOS_SECCION_NIVEL = 40;
 
@@ -305,7 +305,7 @@ namespace AvatarCar
         void BajarvolumenMusicaMenuPrincipal(GameTime gameTime)
         {
             volumenMusicas -= (gameTime.ElapsedGameTime.Milliseconds)/1000f;
-            if (volumenMusicas <= 0) volumenMusicas = 0;
+            if (volumenMusicas <= volumenMinimoMusicaPrincipal) volumenMusicas = volumenMinimoMusicaPrincipal;
             dBase.soundManager.AudioEngine.GetCategory("MenuPrincipal").SetVolume(volumenMusicas);
         }
 

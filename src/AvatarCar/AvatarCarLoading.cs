@@ -245,7 +245,7 @@ namespace AvatarCar
                 dBase.particleList.Add(listaHumoEstrelladoLetras[j]);
             }
 
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < NUM_ESTRELLAS; j++)
             {
                 listaEstrellas.Add(new Entity(dBase, Entity.cTipoEscena.te_simple,
                     Entity.cTipoFisica.f_noFisica, "Otros/estrella", cTipoRender.shadows));
@@ -340,7 +340,7 @@ namespace AvatarCar
 
         private void LoadObstaculos()
         {
-            for (int i = 0; i < 40; i++)
+            for (int i = 0; i < MAX_OBSTACULOS_SECCION_NIVEL; i++)
             {
                 listaObstaculos.Add(new cObstaculo(dBase, listaObstaculos.Count));
             }

@@ -299,13 +299,13 @@ namespace AvatarCar
 
                     Vector3 tempVector3 = Vector3.Zero;
 
-                    float nivelActual_punto0Km_2Km = cocheActual.Position.X / 1000;
+                    float nivelActual_punto0Km_2Km = cocheActual.Position.X / DISTANCIA_ENTRE_CHECKPOINTS_SURVIVOR;
                     
                     int nivelActual_int = (int)nivelActual_punto0Km_2Km;
 
                     float resto = nivelActual_punto0Km_2Km - nivelActual_int;
 
-                    actualCheckpoint = (int)(cocheActual.Position.X / 1000);
+                    actualCheckpoint = (int)(cocheActual.Position.X / DISTANCIA_ENTRE_CHECKPOINTS_SURVIVOR);
 
                     if (resto < 0.5)
                     {

@@ -328,9 +328,9 @@ namespace AvatarCar
                         else
                         {
                             dBase.fisicaActiva = true;
-                            // The finish is any car position with X above 90000; holding the D6
-                            // key ends the race the same way.
-                            if ((cocheActual.Position.X > 90000) || keyState.IsKeyDown(Keys.D6))
+                            // The finish is any car position with X above DISTANCIA_MAXIMA_SURVIVOR;
+                            // holding the D6 key ends the race the same way.
+                            if ((cocheActual.Position.X > DISTANCIA_MAXIMA_SURVIVOR) || keyState.IsKeyDown(Keys.D6))
                             {
                                 // Physics is switched off and the summary text restarts from its
                                 // first character before the race-over sound plays.
