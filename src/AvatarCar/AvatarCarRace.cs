@@ -59,7 +59,7 @@ namespace AvatarCar
 
                 // Avanzar el texto del resumen
                 #region Avanzar el texto del resumen
-                // Ir aumentando el n?mero de caracteres mostrados
+                // Ir aumentando el número de caracteres mostrados
                 if (
                     !Guide.IsVisible
                     && dBase.temporizadorFondoFinDeJuego.GetZero()
@@ -102,7 +102,7 @@ namespace AvatarCar
             }
             manejadorDeTextoResumen.Fading = fondoResumen.Fading;
 
-            // Gestionar la entrada del usuario en el resumen, con un "delay" entre cada acci?n
+            // Gestionar la entrada del usuario en el resumen, con un "delay" entre cada acción
             if (!mustUpdateResumen)
             {
                 return 0;
@@ -113,7 +113,7 @@ namespace AvatarCar
                 && temporizadorEntreAccionesDeMenus.GetZero()
                 )
             {
-                // Salir al menu si se pulsa el bot?n B o el ENTER
+                // Salir al menu si se pulsa el botón B o el ENTER
                 if (
                     gamepadState.Buttons.B == ButtonState.Pressed
                     || keyState.IsKeyDown(Keys.Enter)
@@ -166,7 +166,7 @@ namespace AvatarCar
                     // Atenuar el fondo
                     fondoOcultadorCuandoNoJugando.IncrementarFading(gameTime.ElapsedGameTime.Milliseconds);
 
-                    // Actualizar la l?gica de la parada
+                    // Actualizar la lógica de la parada
                     dBase.estamosJugandoParaReproducirSonidosCarrera = false;
                     switch (GestionarSeleccionDePista(gameTime))
                     {
@@ -189,7 +189,7 @@ namespace AvatarCar
                     // Atenuar el fondo
                     fondoOcultadorCuandoNoJugando.IncrementarFading(gameTime.ElapsedGameTime.Milliseconds);
 
-                    // Actualizar la l?gica de la parada
+                    // Actualizar la lógica de la parada
                     dBase.estamosJugandoParaReproducirSonidosCarrera = false;
                     switch (GestionarSeleccionDeCoche(gameTime))
                     {
@@ -284,7 +284,7 @@ namespace AvatarCar
                     numEstrellasCogidas = 0;
                     numPuntosLocalesAlEmpezar = dBase.numPuntosHigscoreLocalPorPista[dBase.indicePistaSeleccionadaActual, (int)dBase.dificultad];
 
-                    // Resetear n?mero de vidas del coche
+                    // Resetear número de vidas del coche
                     switch(dBase.dificultad)
                     {
                         case cBase.cDificultad.veryEasy:
@@ -313,14 +313,14 @@ namespace AvatarCar
                 #region Contador antes de empezar: nulo
                 case cEstadosPartidaRace.contadorAntesDeEmpezar_nulo:
 
-                    // Comprobaci?n de que el coche est? quieto
+                    // Comprobación de que el coche está quieto
                     dBase.estamosJugandoParaReproducirSonidosCarrera = false;
 
                     // Decrementar el gentlemanSingle que no nos deja ver nada
                     fondoGentlemStart.DecrementarFading(4 * gameTime.ElapsedGameTime.Milliseconds);
                     if (fondoGentlemStart.Fading <= 0)
                     {
-                        // Cuando decrementen el del otro empezar la cuenta atr?s
+                        // Cuando decrementen el del otro empezar la cuenta atrás
                         fondoOcultadorCuandoNoJugando.DecrementarFading(gameTime.ElapsedGameTime.Milliseconds);
                         if (fondoOcultadorCuandoNoJugando.Fading <= 0)
                         {
@@ -337,7 +337,7 @@ namespace AvatarCar
                 #region Contador antes de empezar: 3
                 case cEstadosPartidaRace.contadorAntesDeEmpezar_3:
 
-                    // Comprobaci?n de que el coche est? quieto
+                    // Comprobación de que el coche está quieto
                     dBase.estamosJugandoParaReproducirSonidosCarrera = true;
 
                     // Esperar
@@ -355,7 +355,7 @@ namespace AvatarCar
                 #region Contador antes de empezar: 2
                 case cEstadosPartidaRace.contadorAntesDeEmpezar_2:
 
-                    // Comprobaci?n de que el coche est? quieto
+                    // Comprobación de que el coche está quieto
                     dBase.estamosJugandoParaReproducirSonidosCarrera = true;
 
                     // Esperar
@@ -373,7 +373,7 @@ namespace AvatarCar
                 #region Contador antes de empezar: 1
                 case cEstadosPartidaRace.contadorAntesDeEmpezar_1:
 
-                    // Comprobaci?n de que el coche est? quieto
+                    // Comprobación de que el coche está quieto
                     dBase.estamosJugandoParaReproducirSonidosCarrera = true;
 
                     // Esperar
@@ -392,15 +392,15 @@ namespace AvatarCar
                 #region Corriendo
                 case cEstadosPartidaRace.corriendo:
 
-                    // Comprobaci?n de que el coche no est? quieto
+                    // Comprobación de que el coche no está quieto
                     dBase.estamosJugandoParaReproducirSonidosCarrera = true;
 
-                    // Gestionar las estrellitas que est?n en pista que puedan quedar patas arriba
+                    // Gestionar las estrellitas que están en pista que puedan quedar patas arriba
                     GestionarEstrellasYLetrasEnPista(gameTime, true);
                     fondoOcultadorCuandoNoJugando.DecrementarFading(gameTime.ElapsedGameTime.Milliseconds);
                     if (fondoOcultadorCuandoNoJugando.Fading <= 0)
                     {
-                        // Comprobar si se ha destruido a trav?s de las vidas
+                        // Comprobar si se ha destruido a través de las vidas
                         if (dBase.numLives <= 0)
                         {
                             sonidoCocheDestruido.Play();
@@ -415,7 +415,7 @@ namespace AvatarCar
                         }
                         else
                         {
-                            // Activar la f?sica por si alguien mientras estaba atento habia reseteado el coche
+                            // Activar la física por si alguien mientras estaba atento habia reseteado el coche
                             dBase.fisicaActiva = true;
                             // Comprobar si se ha llegado a meta
                             if (cocheActual.Position.X > lineaLlegada_a.Position.X)
@@ -436,14 +436,14 @@ namespace AvatarCar
                         dBase.UpdateTemporizadorParaAcabarCircuito(gameTime);
                     }
 
-                    return true; // true porque se est? corriendo, que como se para el coche al llegar a meta
-                                 //, no hace falta para que se pare la simulaci?n mediante la f?sica
+                    return true; // true porque se está corriendo, que como se para el coche al llegar a meta
+                                 //, no hace falta para que se pare la simulación mediante la física
                 #endregion
 
                 #region Pre-resumen
                 case cEstadosPartidaRace.preResumen:
 
-                    // Cuando se acabe se meter? en el resumen normal
+                    // Cuando se acabe se meterá en el resumen normal
                     if (temporizadorEnPreResumen.GetZero()) 
                     {
                         dBase.fisicaActiva = false;
@@ -460,7 +460,7 @@ namespace AvatarCar
                 #region Resumen
                 case cEstadosPartidaRace.resumen:
 
-                    // Comprobaci?n de que el coche est? quieto 
+                    // Comprobación de que el coche está quieto 
                     dBase.estamosJugandoParaReproducirSonidosCarrera= false;
 
                     // Gestionar el resumen
@@ -479,7 +479,7 @@ namespace AvatarCar
                             sonidoSelectStage.RestartAndPlay();
                             break;
                         case 3: // Repetir la pista individual
-                            // Activar las dem?s variables
+                            // Activar las demás variables
                             sonidoSeleccionHecha.RestartAndPlay();
                             temporizadorEntreAccionesDeMenus.ActualTime = tiempoEntreAccionesDeMenus;
                             ResetearPartidas();
@@ -507,10 +507,10 @@ namespace AvatarCar
                 #region Time out
                 case cEstadosPartidaRace.timeOut:
 
-                    // Comprobaci?n de que el coche est? quieto 
+                    // Comprobación de que el coche está quieto 
                     dBase.estamosJugandoParaReproducirSonidosCarrera = false;
 
-                    // Gestionar la aparici?n del resumen
+                    // Gestionar la aparición del resumen
                     if (fondoTimeOut.Fading >= 1)
                     {
                         // Saltar al resumen
@@ -522,7 +522,7 @@ namespace AvatarCar
                             || temporizadorEnTimeOut.GetZero()
                             )
                         {
-                            // Activar las dem?s variables
+                            // Activar las demás variables
                             sonidoSeleccionHecha.RestartAndPlay();
                             temporizadorEntreAccionesDeMenus.ActualTime = tiempoEntreAccionesDeMenus;
                             ultimoCheckpointRegistrado = 0; // Para que si es jugable reaparezca...
@@ -546,10 +546,10 @@ namespace AvatarCar
                 #region Coche Destruido
                 case cEstadosPartidaRace.cocheDestruido:
 
-                    // Comprobaci?n de que el coche est? quieto 
+                    // Comprobación de que el coche está quieto 
                     dBase.estamosJugandoParaReproducirSonidosCarrera = false;
 
-                    // Gestionar la aparici?n del resumen
+                    // Gestionar la aparición del resumen
                     if (fondoCocheDestruido.Fading >= 1f)
                     {
                         // Saltar al resumen
@@ -563,7 +563,7 @@ namespace AvatarCar
                             || temporizadorEnCocheDestruido.GetZero()
                             )
                         {
-                            // Activar las dem?s variables
+                            // Activar las demás variables
                             sonidoSeleccionHecha.RestartAndPlay();
                             temporizadorEntreAccionesDeMenus.ActualTime = tiempoEntreAccionesDeMenus;
                             ultimoCheckpointRegistrado = 0; // Para que si es jugable reaparezca...

@@ -90,7 +90,7 @@ namespace AvatarCar
             eg_logoGarvovik = 0, eg_pasandoACargar, eg_cargando,
             eg_pidiendoPressStart, eg_pasandoARefrescando,  eg_refrescando
         }
-        /* Carga de recrusos asincronicamente */
+        /* Carga de recursos asincronicamente */
         enum cEstadosDeCarga
         {
             scene_a = 0,
