@@ -280,7 +280,7 @@ namespace AvatarCar
                                 }
                             }
 
-                            if (!Guide.IsVisible && dBase.temporizadorFondoFinDeJuego.GetZero() && temporizadorEntreAccionesDeMenus.GetZero() && (keyState.IsKeyDown(Keys.Enter) || gamepadState.Buttons.Start == ButtonState.Pressed || gamepadState.Buttons.A == ButtonState.Pressed || keyState.IsKeyDown(Keys.Enter)))
+                            if (!Guide.IsVisible && dBase.temporizadorFondoFinDeJuego.GetZero() && temporizadorEntreAccionesDeMenus.GetZero() && (keyState.IsKeyDown(Keys.Enter) || gamepadState.Buttons.Start == ButtonState.Pressed || gamepadState.Buttons.A == ButtonState.Pressed))
                             {
                                 this.temporizadorEntreAccionesDeMenus.ActualTime = tiempoEntreAccionesDeMenus;
 
@@ -319,8 +319,7 @@ namespace AvatarCar
                             {
                                 break;
                             }
-                            bool auxCondicionIntroducirGamepad = false;
-                            auxCondicionIntroducirGamepad = !gamepadState.IsConnected; //Si no existe mando, se pausa la partida
+                            bool auxCondicionIntroducirGamepad = !gamepadState.IsConnected; //Si no existe mando, se pausa la partida
                             if (temporizadorEntreAccionesDeMenus.GetZero() && (gamepadState.Buttons.Start == ButtonState.Pressed || keyState.IsKeyDown(Keys.Back) || auxCondicionIntroducirGamepad))
                             {
                                 this.sonidoSeleccionHecha.RestartAndPlay();

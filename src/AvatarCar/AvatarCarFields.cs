@@ -492,7 +492,7 @@ namespace AvatarCar
                 new Vector2(1024, 768));
             fondoSeleccionarCarrera.Fading = 0.0f;
 
-            float xOffset = (float)40.0;
+            float xOffset = 40.0f;
             
             listaFondosEscenario.Add(new cObject2D(
                 dBase,

@@ -290,10 +290,10 @@ namespace AvatarCar
 
             splineIluminacion = new cSpline();
             
-            splineIluminacion.AddPoint2D(new Vector2(0, 0 / 1f), false); //día
-            splineIluminacion.AddPoint2D(new Vector2(1, 0 / 1f), false); //día
-            splineIluminacion.AddPoint2D(new Vector2(1, 0 / 1f), false); //día
-            splineIluminacion.AddPoint2D(new Vector2(1, 0 / 1f), false); //día
+            splineIluminacion.AddPoint2D(new Vector2(0, 0), false); //día
+            splineIluminacion.AddPoint2D(new Vector2(1, 0), false); //día
+            splineIluminacion.AddPoint2D(new Vector2(1, 0), false); //día
+            splineIluminacion.AddPoint2D(new Vector2(1, 0), false); //día
             
             splineIluminacion.AddPoint2D(new Vector2(0, 0), true); //noche
             splineIluminacion.AddPoint2D(new Vector2(0, 0), true); //noche
@@ -309,33 +309,33 @@ namespace AvatarCar
         private void LoadEscenarios_B()
         {
             LoadNewScenery(false, false, "escenario_2", 1, new cProbabilidadNivel(1, 25, 50, 20, 5),
-                new Vector3(0, -999999, 0), 1 / 1f, 40, 60);
+                new Vector3(0, -999999, 0), 1f, 40, 60);
         }
 
         private void LoadEscenarios_C()
         {
             LoadNewScenery(false, false, "escenario_3", 1, new cProbabilidadNivel(2, 25, 45, 20, 10),
-                new Vector3(0, -999999, 0), 0 / 1f, 40, 60);
+                new Vector3(0, -999999, 0), 0f, 40, 60);
         }
 
         private void LoadEscenarios_D()
         {
             LoadNewScenery(false, false, "escenario_4", 1, new cProbabilidadNivel(3, 25, 45, 20, 10),
-                new Vector3(0, -999999, 0), 1/1f, 40, 60);
-            LoadNewScenery(false, false, "escenario_1", 2, new cProbabilidadNivel(4, 10, 40, 30, 20), Vector3.Zero, 1 / 1f , 30, 50);
+                new Vector3(0, -999999, 0), 1f, 40, 60);
+            LoadNewScenery(false, false, "escenario_1", 2, new cProbabilidadNivel(4, 10, 40, 30, 20), Vector3.Zero, 1f, 30, 50);
             LoadNewScenery(false, false, "escenario_2", 2, new cProbabilidadNivel(5, 15, 35, 30, 20),
-                new Vector3(0, -999999, 0), 0 / 1f, 30, 50);
+                new Vector3(0, -999999, 0), 0f, 30, 50);
             LoadNewScenery(false, false, "escenario_3", 2, new cProbabilidadNivel(6, 20, 25, 30, 25),
-                new Vector3(0, -999999, 0), 1 / 1f , 30, 50);
+                new Vector3(0, -999999, 0), 1f, 30, 50);
             LoadNewScenery(false, false, "escenario_4", 2, new cProbabilidadNivel(7, 20, 25, 30, 25),
-                new Vector3(0, -999999, 0), 0 / 1f, 30, 50);
-            LoadNewScenery(false, false, "escenario_1", 3, new cProbabilidadNivel(8, 30, 15, 20, 35), Vector3.Zero, 0 / 1f, 20, 40);
+                new Vector3(0, -999999, 0), 0f, 30, 50);
+            LoadNewScenery(false, false, "escenario_1", 3, new cProbabilidadNivel(8, 30, 15, 20, 35), Vector3.Zero, 0f, 20, 40);
             LoadNewScenery(false, false, "escenario_2", 3, new cProbabilidadNivel(9, 30, 15, 20, 35), 
-                new Vector3(0, -999999, 0), 1 / 1f, 20, 40);
+                new Vector3(0, -999999, 0), 1f, 20, 40);
             LoadNewScenery(false, false, "escenario_3", 3, new cProbabilidadNivel(10, 30, 10, 20, 40),
-                new Vector3(0, -999999, 0), 0 / 1f, 20, 40);
+                new Vector3(0, -999999, 0), 0f, 20, 40);
             LoadNewScenery(false, false, "escenario_4", 3, new cProbabilidadNivel(11, 30, 10, 20, 40),
-                new Vector3(0, -999999, 0), 1 / 1f, 20, 40);
+                new Vector3(0, -999999, 0), 1f, 20, 40);
         }
 
         private void LoadObstaculos()
@@ -477,7 +477,7 @@ namespace AvatarCar
                         for (int i = 0; i < listaObstaculos.Count; i++)
                         {
                             listaDefinicionesSeccionNivel[0].listaPosicionesObstaculos[i] =
-                                new Vector3(pos_x, 0, -40 + (float)dBase.random.Next(
+                                new Vector3(pos_x, 0, -40 + dBase.random.Next(
                                 0, 80));
                             pos_x += listaObstaculos[i].DistanciaSeguridad;
                             if (pos_x > 2000 - minimoPuntoEstrellaObjeto)
@@ -490,7 +490,7 @@ namespace AvatarCar
                             for (int i = 0; i < listaObstaculos.Count; i++)
                             {
                                 listaDefinicionesSeccionNivel[1].listaPosicionesObstaculos[i] =
-                                    new Vector3(pos_x2, 0, -40 + (float)dBase.random.Next(
+                                    new Vector3(pos_x2, 0, -40 + dBase.random.Next(
                                     0, 80));
                                 pos_x2 += listaObstaculos[i].DistanciaSeguridad;
                                 if (pos_x2 > 4500 - minimoPuntoEstrellaObjeto)
@@ -499,21 +499,21 @@ namespace AvatarCar
 
                             if (dBase.indicePistaSeleccionadaActual >= 8)
                             {
-                                minimoPuntoEstrellaObjeto = 100; int pos_x3 = 5630;
+                                int pos_x3 = 5630;
                                 for (int i = 0; i < listaObstaculos.Count; i++)
                                 {
                                     listaDefinicionesSeccionNivel[2].listaPosicionesObstaculos[i] =
-                                        new Vector3(pos_x3, 0, -40 + (float)dBase.random.Next(
+                                        new Vector3(pos_x3, 0, -40 + dBase.random.Next(
                                         0, 80));
                                     pos_x3 += listaObstaculos[i].DistanciaSeguridad;
                                     if (pos_x3 > 7000 - minimoPuntoEstrellaObjeto)
                                         break;
                                 }
-                                minimoPuntoEstrellaObjeto = 100; int pos_x4 = 8130;
+                                int pos_x4 = 8130;
                                 for (int i = 0; i < listaObstaculos.Count; i++)
                                 {
                                     listaDefinicionesSeccionNivel[3].listaPosicionesObstaculos[i] =
-                                        new Vector3(pos_x4, 0, -40 + (float)dBase.random.Next(
+                                        new Vector3(pos_x4, 0, -40 + dBase.random.Next(
                                         0, 80));
                                     pos_x4 += listaObstaculos[i].DistanciaSeguridad;
                                     if (pos_x4 > 9300 - minimoPuntoEstrellaObjeto)
@@ -533,7 +533,7 @@ namespace AvatarCar
                             {
                                 listaDefinicionesSeccionNivel[o].listaPosicionesObstaculos[i] =
                                     new Vector3(pos_x, 0, -40 + 
-                                    (float)dBase.random.Next(0, 80));
+                                    dBase.random.Next(0, 80));
                                 pos_x += listaObstaculos[i].DistanciaSeguridad;
                                 if (pos_x > DISTANCIA_ENTRE_CHECKPOINTS_SURVIVOR*(o+1) - minimoPuntoEstrellaObjeto)
                                     break;

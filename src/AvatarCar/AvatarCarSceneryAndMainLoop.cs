@@ -593,8 +593,7 @@ namespace AvatarCar
 
         public bool IsAlive(Thread t)
         {
-            bool isAlive = !t.Join(0);
-            return isAlive;
+            return !t.Join(0);
         }
         #region Update
         

@@ -27,9 +27,7 @@ namespace AvatarCar.PhysicObjects
             // Activacion 
             body = new Body();
             collision = new CollisionSkin(body);
-            // The sphere sits at the body's local origin, since Vector3.Zero scaled by 5 is still
-            // zero.
-            collision.AddPrimitive(new Sphere(Vector3.Zero * 5.0f, radius),
+            collision.AddPrimitive(new Sphere(Vector3.Zero, radius),
                                    new MaterialProperties(0.9f, 0.7f, 0.6f));
             body.CollisionSkin = collision;
             // The skin is attached to the body before SetMass is called with mass 10. The
