@@ -38,16 +38,16 @@ public class c2DAnimation : cObject2D
 
     //Refresco de la clase
     #region METODOS
-    public void Update(GameTime gameTime, float m)
+    public void Update(GameTime gameTime, float framesPorSegundo)
     {
-        //Avanza el frame actual segun el coeficiente m y el tiempo transcurrido, y refresca la textura en pantalla
+        //Avanza el frame actual segun framesPorSegundo y el tiempo transcurrido, y refresca la textura en pantalla
         //cada ciclo
         
-        actualFrame += m * gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+        actualFrame += framesPorSegundo * gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
 
-        // Example: m = 10 and a 16 ms frame add 0.16 frames, and the integer part picks the
-        // texture. The counter drops back to 0 once that part reaches totalFrames, so indexes 0 to
-        // totalFrames - 1 are shown in turn.
+        // Example: framesPorSegundo = 10 and a 16 ms frame add 0.16 frames, and the integer part
+        // picks the texture. The counter drops back to 0 once that part reaches totalFrames, so
+        // indexes 0 to totalFrames - 1 are shown in turn.
         if ((int)actualFrame >= totalFrames)
             actualFrame = 0;
         Texture = listaTexturasAnimacion[(int)actualFrame];

@@ -12,7 +12,7 @@ public class cDefinicionSeccionNivel
     public cDefinicionSeccionNivel(cBase dBase)
     {
         this.dBase = dBase;
-        for (int i = 0; i < 40 ; i++)
+        for (int i = 0; i < AvatarCar.AvatarCar.MAX_OBSTACULOS_SECCION_NIVEL; i++)
         {
             listaPosicionesObstaculos.Add(Entity.POSICIONATOMARPORCULO);
         }

@@ -22,7 +22,7 @@ public class cItem
     {
         // Each index gets its own far-off spot; for example, index 2 puts it at x = 100199.
         this.posWhenDisabled =
-            new Vector3((float)(99999 + (index * 100)), 0, 0);
+            new Vector3(99999 + (index * 100), 0, 0);
 
         this.offsetItem = new Vector3(10, 8, 0);
 
@@ -66,7 +66,7 @@ public class cItem
     {
         if (entItem.Fading >= 1)
         {
-            rotItem += ((float)gameTime.ElapsedGameTime.Milliseconds) / 1000.0f;
+            rotItem += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
             // Wraps the angle back to zero once it passes pi.
             if (rotItem > ((float)Math.PI))
             {
