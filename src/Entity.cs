@@ -522,8 +522,8 @@ public class Entity
                 {
 
 
-                    Matrix[] transforms100 = new Matrix[model.Bones.Count];
-                    model.CopyAbsoluteBoneTransformsTo(transforms100);
+                    Matrix[] transforms = new Matrix[model.Bones.Count];
+                    model.CopyAbsoluteBoneTransformsTo(transforms);
 
 
 
@@ -748,7 +748,6 @@ public class Entity
             switch (this.tipoFisica)
             {
                 case cTipoFisica.f_noFisica:
-                    position = value;
                     break;
                 case cTipoFisica.f_fisica:
                 case cTipoFisica.f_fisicaDeMallaExtra:

@@ -126,7 +126,6 @@ public class cAvatarConduciendo
                 // ends.
                 case cAccionAvatar.av_celebrando:
                     manejadorAnimaciones.Activate(cManejadorAnimacionesAvatar.cAnimationAction.conduciendoCelebrando, false);
-                    manejadorAnimaciones.Activate(cManejadorAnimacionesAvatar.cAnimationAction.conduciendoCelebrando, false);
 
                     if (manejadorAnimaciones.GetEndState())
                         accionAvatar = cAccionAvatar.av_neutro;

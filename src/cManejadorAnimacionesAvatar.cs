@@ -112,7 +112,7 @@ public class cManejadorAnimacionesAvatar
     {
         // Each call appends to the AvatarAnimationEx list, so the call order fixes the indexes:
         // sentado gets 0, conduciendoNeutro 1, conduciendoIzquierda 2 and so on up to
-        // conduciendoPiruetaRapida2 at 17. Each action may appear only once here, because the
+        // conduciendoPiruetaRapida2 at 19. Each action may appear only once here, because the
         // dictionaries reject a repeated key.
         this.dBase = dBase;
 

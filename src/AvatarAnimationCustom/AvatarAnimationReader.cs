@@ -44,9 +44,7 @@ namespace AvatarAnimationCustom
                 }
             }
 
-            AvatarAnimationEx result = new AvatarAnimationEx(frames, frameCount);
-
-            return result;
+            return new AvatarAnimationEx(frames, frameCount);
         }
     }
 }
