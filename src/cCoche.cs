@@ -27,7 +27,7 @@ public class cCoche
 
     const float LIMITE_VELOCIDAD_ANTES_DE_EXPLOTAR = 15.0f;
     const float VELOCIDAD_SUPER_MINIMA = 20.0f;
-    const float TIEMPO_EN_VELOCIDAD_SUPER_MINIMA = 0 * 0.0f;
+    const float TIEMPO_EN_VELOCIDAD_SUPER_MINIMA = 0.0f;
 
     float ultimoSaltoRealizado = 0.0f;
     float distanciaEntreCocheYTerreno;
@@ -66,7 +66,7 @@ public class cCoche
     Vector3 angularVActual = new Vector3();
     Vector3 carDirection = Vector3.Zero;
     List<Entity> listaEntidadesCar = new List<Entity>();
-    JigLibX.Geometry.Segment rayoParaDetectarTerreno = new Segment(Vector3.Up * 1000, Vector3.Down * Math.Abs(10000));
+    Segment rayoParaDetectarTerreno = new Segment(Vector3.Up * 1000, Vector3.Down * 10000);
     ImmovableSkinPredicate predicadoParaDetectarTerreno = new ImmovableSkinPredicate();
     int numRays = 1;
     cTimer temporizadorAntesDeVolverARestaurar = new cTimer();
@@ -163,11 +163,11 @@ public class cCoche
         LoadCarEntity("coche_4/C/coche");
         LoadCarEntity("coche_5/A/coche");
 
-        string carRueda123 = "Otros/wheel";
-        carRueda1 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, carRueda123, cTipoRender.shadows); carRueda1.AutoLocalWorld = false;
-        carRueda2 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, carRueda123, cTipoRender.shadows); carRueda2.AutoLocalWorld = false;
-        carRueda3 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, carRueda123, cTipoRender.shadows); carRueda3.AutoLocalWorld = false;
-        carRueda4 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, carRueda123, cTipoRender.shadows); carRueda4.AutoLocalWorld = false;
+        string modeloRueda = "Otros/wheel";
+        carRueda1 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, modeloRueda, cTipoRender.shadows); carRueda1.AutoLocalWorld = false;
+        carRueda2 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, modeloRueda, cTipoRender.shadows); carRueda2.AutoLocalWorld = false;
+        carRueda3 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, modeloRueda, cTipoRender.shadows); carRueda3.AutoLocalWorld = false;
+        carRueda4 = new Entity(dBase, Entity.cTipoEscena.te_simple, Entity.cTipoFisica.f_noFisica, modeloRueda, cTipoRender.shadows); carRueda4.AutoLocalWorld = false;
         
         //Cargamos Car:
         LoadCar();
@@ -206,10 +206,10 @@ public class cCoche
         dBase.particleList.Add(humoCohete);
 
         //Ruedas destruibles:
-        listaRuedasDestruibles.Add(new Destruible(dBase, carRueda123, 2.0f * wheelRadius1 * Vector3.One));
-        listaRuedasDestruibles.Add(new Destruible(dBase, carRueda123, 2.0f * wheelRadius2 * Vector3.One));
-        listaRuedasDestruibles.Add(new Destruible(dBase, carRueda123, 2.0f * wheelRadius3 * Vector3.One));
-        listaRuedasDestruibles.Add(new Destruible(dBase, carRueda123, 2.0f * wheelRadius4 * Vector3.One));
+        listaRuedasDestruibles.Add(new Destruible(dBase, modeloRueda, 2.0f * wheelRadius1 * Vector3.One));
+        listaRuedasDestruibles.Add(new Destruible(dBase, modeloRueda, 2.0f * wheelRadius2 * Vector3.One));
+        listaRuedasDestruibles.Add(new Destruible(dBase, modeloRueda, 2.0f * wheelRadius3 * Vector3.One));
+        listaRuedasDestruibles.Add(new Destruible(dBase, modeloRueda, 2.0f * wheelRadius4 * Vector3.One));
 
         temporizadorParaRestauracionAutomatica.ActualTime = 2.0f;
 
@@ -287,9 +287,9 @@ public class cCoche
         }
 
         this.tipoCar = tipoCar;
-        int valorint = (int)tipoCar;
+        int indiceCoche = (int)tipoCar;
 
-        listaEntidadesCar[valorint].Fading = 1.0f;
+        listaEntidadesCar[indiceCoche].Fading = 1.0f;
 
         switch (tipoCar)
         {
@@ -312,13 +312,13 @@ public class cCoche
             case cTipoCar.e_250cc: PasarACohete(); break;
         }
 
-        if (valorint >= 0 && valorint < 3)
+        if (indiceCoche >= 0 && indiceCoche < 3)
             PasarAVeloz();
-        else if (valorint >= 3 && valorint < 6)
+        else if (indiceCoche >= 3 && indiceCoche < 6)
             PasarAPesado();
-        else if (valorint >= 6 && valorint < 9)
+        else if (indiceCoche >= 6 && indiceCoche < 9)
             PasarAManejable();
-        else if (valorint >= 9 && valorint < 12)
+        else if (indiceCoche >= 9 && indiceCoche < 12)
             PasarAClasico();
         else
             PasarACohete();
@@ -953,39 +953,39 @@ public class cCoche
             tmpV.Y += 0.3f;
             tmpV.X -= 5.0f;
 
-            float fdsf = 0.25f;
+            float factorVelocidadHumoTurbo = 0.25f;
             switch (tipoCar)
             {
                 case cTipoCar.a_50cc:
                 case cTipoCar.b_50cc:
                 case cTipoCar.c_50cc:
                 case cTipoCar.d_50cc:
-                    fdsf = 0.25f;
+                    factorVelocidadHumoTurbo = 0.25f;
                     break;
                 case cTipoCar.a_100cc:
                 case cTipoCar.b_100cc:
                 case cTipoCar.c_100cc:
                 case cTipoCar.d_100cc:
-                    fdsf = 0.25f;
+                    factorVelocidadHumoTurbo = 0.25f;
                     break;
                 case cTipoCar.a_150cc:
                 case cTipoCar.b_150cc:
                 case cTipoCar.c_150cc:
                 case cTipoCar.d_150cc:
-                    fdsf = 0.25f;
+                    factorVelocidadHumoTurbo = 0.25f;
                     break;
                 case cTipoCar.e_250cc:
-                    fdsf = 0.1f;
+                    factorVelocidadHumoTurbo = 0.1f;
                     break;
             }
 
             if (accionTurboManual)
             {
-                humoCocheTurboManual.AddParticle(tmpV, fdsf * carObject.Car.Chassis.Body.Velocity);
+                humoCocheTurboManual.AddParticle(tmpV, factorVelocidadHumoTurbo * carObject.Car.Chassis.Body.Velocity);
             }
             else
             {
-                humoCocheTurboPorFlecha.AddParticle(tmpV, fdsf * carObject.Car.Chassis.Body.Velocity);
+                humoCocheTurboPorFlecha.AddParticle(tmpV, factorVelocidadHumoTurbo * carObject.Car.Chassis.Body.Velocity);
             }
         }
 

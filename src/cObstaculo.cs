@@ -375,10 +375,9 @@ public class cObstaculo
         {
             Desactivate();
         }
-        // The division binds only to the car's X and by 1 it changes nothing, so X is 650 plus the
-        // obstacle's X offset from the car. In Y, 40·(Z/40) equals Z, giving -550 - Z; for
-        // example, Z = 100 gives -650, which cObject2D draws lower on screen.
-        posHUD.X = 650 + (Position.X - cocheActual.Position.X / 1f);
+        // X is 650 plus the obstacle's X offset from the car. In Y, 40·(Z/40) equals Z, giving
+        // -550 - Z; for example, Z = 100 gives -650, which cObject2D draws lower on screen.
+        posHUD.X = 650 + (Position.X - cocheActual.Position.X);
         posHUD.Y = -550 - 40 * (Position.Z / 40f);        
         // The icon fades out when the obstacle maps left of 650, is not a ramp, or is a dodgeable
         // wall. Otherwise it shows the ramp's texture and fades in. The fade changes by elapsed
