@@ -224,7 +224,6 @@ public class DepthOfField
         // The leading constant cancels in the normalisation, so only the ratios between taps
         // matter.
         float theta = 4f;
-        float theta2 = theta;
-        return (float)((1.0 / Math.Sqrt(2 * Math.PI * theta2)) * Math.Exp(-(n * n) / (2 * theta * theta)));
+        return (float)((1.0 / Math.Sqrt(2 * Math.PI * theta)) * Math.Exp(-(n * n) / (2 * theta * theta)));
     }
 }

@@ -158,15 +158,15 @@ public class cAmigoAvatar
         // Mirar a target
         Vector3 desiredHeading = target - position;
         Vector3.Normalize(desiredHeading);
-        Vector2 posAux = new Vector2(position.X, position.Z);
+        Vector2 posicionXZ = new Vector2(position.X, position.Z);
         if (desiredHeading != Vector3.Zero)
         {
             // A point 100 units along the heading lies in the same direction, so TurnToFace gets
             // the heading's angle in the XZ plane; e.g. heading (1, 0, 1) gives atan2(1, 1) = π/4.
-            Vector2 aux2 = posAux + 100.0f * (new Vector2(desiredHeading.X, desiredHeading.Z));
+            Vector2 puntoAMirar = posicionXZ + 100.0f * (new Vector2(desiredHeading.X, desiredHeading.Z));
             // Because the difference is wrapped into [-π, π], a turnSpeed of 100 never clamps, so
             // the full target angle is reached in one call; π/2 is then added before it is stored.
-            lookAtAngleModel = MathHelper.PiOver2 + TurnToFace(posAux, aux2, lookAtAngleModel, 100f);
+            lookAtAngleModel = MathHelper.PiOver2 + TurnToFace(posicionXZ, puntoAMirar, lookAtAngleModel, 100f);
         }
 
         // The angle is negated because rotating about +Y turns +X toward -Z, while Atan2(z, x)

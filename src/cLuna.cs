@@ -74,7 +74,7 @@ public class cLuna
        // The moon shares its x with the car and sinks from 5000 to 0 units as moment goes from 0
        // to 1, at a fixed depth of -9000.
        Vector3 lightPosition3D = new Vector3(
-            cocheActual.Position.X + 0, 
+            cocheActual.Position.X, 
             5000 * (1-moment) /*luz en el suelo mientras se hace noche*/ , 
             -9000);
 

@@ -113,10 +113,10 @@ public class cObject2D
             // Example: on a 1280×720 back buffer, sca 32×32 at pos (650, -550) gives a 40×30 size.
             // X is 812.5 - 20 = 792.5, which becomes 792, and Y is 515.625 - 15 = 500.625, which
             // becomes 500.
-            realScale.X = (float)dBase.pp.BackBufferWidth * sca.X / 1024f;
-            realScale.Y = (float)dBase.pp.BackBufferHeight * sca.Y / 768f;
-            realPosition.X = (float)dBase.pp.BackBufferWidth * pos.X / 1024f - realScale.X * 0.5f;
-            realPosition.Y = (float)dBase.pp.BackBufferHeight * pos.Y / -768f - realScale.Y * 0.5f;
+            realScale.X = dBase.pp.BackBufferWidth * sca.X / 1024f;
+            realScale.Y = dBase.pp.BackBufferHeight * sca.Y / 768f;
+            realPosition.X = dBase.pp.BackBufferWidth * pos.X / 1024f - realScale.X * 0.5f;
+            realPosition.Y = dBase.pp.BackBufferHeight * pos.Y / -768f - realScale.Y * 0.5f;
             destinationRect.X = (int)realPosition.X;
             destinationRect.Y = (int)realPosition.Y;
             destinationRect.Width = (int)realScale.X;

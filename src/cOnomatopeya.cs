@@ -181,16 +181,14 @@ public class cOnomatopeyaIndividual
         string strDir = "Textures/onomatopeyas/onomatopeya_";
         listaTexturasOnomatopeyas.Add(dBase.game.Content.Load<Texture2D>(strDir + name));
 
-        string strDir2 = "sonido_";
-        listaSonidosOnomatopeyas.Add(new cSound(dBase, strDir2 + name));
+        listaSonidosOnomatopeyas.Add(new cSound(dBase, "sonido_" + name));
     }
 
     private void ReproducirSonidoCelebracionAleatorio()
     {
         // Next(0, 6) returns 0 to 5, and the cases cover the 25, 10 and 15 point sounds twice
         // each, so each plays with one chance in three.
-        int num = dBase.random.Next(0,6);
-        switch (num)
+        switch (dBase.random.Next(0, 6))
         { 
             case 0:
                 listaSonidosOnomatopeyas[(int)cTipo.o_25Puntos].Play();

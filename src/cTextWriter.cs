@@ -79,8 +79,8 @@ public class cTextWriter
         if (fading > 0 && !string.IsNullOrEmpty(text))
         {
             Vector2 posicionReal = new Vector2(
-                (float)dBase.pp.BackBufferWidth * pos.X / 1024f,
-                (float)dBase.pp.BackBufferHeight * pos.Y / -768f);
+                dBase.pp.BackBufferWidth * pos.X / 1024f,
+                dBase.pp.BackBufferHeight * pos.Y / -768f);
 
             spriteBatch.DrawString(fuente, text, posicionReal + desplazamientoSombra, ConFading(c2));
             spriteBatch.DrawString(fuente, text, posicionReal, ConFading(c1));

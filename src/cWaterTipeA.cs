@@ -25,7 +25,7 @@ public class cWaterTipeA
     private Model oceano;
     private Effect fxOceano;
     private Texture3D noise;
-    private float velocidad = 0;
+    private float tiempo = 0;
     private bool enabled = true;
     
     private Vector3 position;
@@ -69,8 +69,8 @@ public class cWaterTipeA
         {
             // The time value grows by 5.5 per thousand input units; a frame of 16 adds 16 / 1000 *
             // 5.5 = 0.088.
-            velocidad += (float)framespeeed / 1000f * 5.5f;
-            fxOceano.Parameters["time_0_X"].SetValue(velocidad);
+            tiempo += framespeeed / 1000f * 5.5f;
+            fxOceano.Parameters["time_0_X"].SetValue(tiempo);
         }
     }
 

@@ -352,15 +352,15 @@ public class cWaterTipeC
                 // The x index becomes Z and y becomes X, so the grid lies at height 0 spanning
                 // 0..myHeight-1 in X and 0..myWidth-1 in Z.
                 myVertices[x + y * myWidth].Position = new Vector3(
-                    (float)y, 0.0f, (float)x);
+                    y, 0.0f, x);
                 myVertices[x + y * myWidth].Normal = new Vector3(
                     0, -1, 0);
                 // Coordinates grow by 1/30 per vertex, so the texture repeats about every 30
                 // cells.
                 myVertices[x + y * myWidth].TextureCoordinate.X =
-                    (float)x / 30.0f;
+                    x / 30.0f;
                 myVertices[x + y * myWidth].TextureCoordinate.Y =
-                    (float)y / 30.0f;
+                    y / 30.0f;
                 
             }
         }
@@ -539,7 +539,7 @@ public class cWaterTipeC
     public void Update(float framespeed)
     {
         // Update the time
-        effect.Parameters["fTime"].SetValue((float)(framespeed / 1000.0f));
+        effect.Parameters["fTime"].SetValue(framespeed / 1000.0f);
 
     }
 
