@@ -79,7 +79,7 @@ public class cAvatarConduciendo
     }
 
     /////////////////////////////////////////////////////
-    public void ManetenerPirueta()
+    public void MantenerPirueta()
     {
         temporizadorMantenerPirueta.ActualTime = tiempoMantenerPirueta;
     }
@@ -133,7 +133,7 @@ public class cAvatarConduciendo
 
                 // Long stunt 1 shows the flow of stunts 2 to 4 below. When the lead-in animation
                 // ends, the hold timer is armed with 0.5 seconds before the hold state begins, so
-                // the hold lasts that long unless ManetenerPirueta resets the timer.
+                // the hold lasts that long unless MantenerPirueta resets the timer.
                 case cAccionAvatar.av_transicionHaciaPirueta1:
                     nivelPirueta = cNivelPirueta.normal;
                     manejadorAnimaciones.Activate(cManejadorAnimacionesAvatar.cAnimationAction.conduciendoTransicionHaciaPirueta1, false);
@@ -147,7 +147,7 @@ public class cAvatarConduciendo
                 case cAccionAvatar.av_enPirueta1:
                     nivelPirueta = cNivelPirueta.normal;
                     manejadorAnimaciones.Activate(cManejadorAnimacionesAvatar.cAnimationAction.conduciendoEnPirueta1, false);
-                    // Leaves the hold once the timer runs down; ManetenerPirueta can put this off.
+                    // Leaves the hold once the timer runs down; MantenerPirueta can put this off.
                     if (temporizadorMantenerPirueta.GetZero())
                         accionAvatar = cAccionAvatar.av_transicionANormal1;
                     break;

@@ -530,7 +530,7 @@ public class cCoche
         carObject.Car.Chassis.Body.MoveTo(pos, Matrix.Identity);
     }
 
-    private void GestionarAccionesJugadorOIA(GameTime gameTime, GamePadState gamepadState, KeyboardState keyState, List<cObstaculo> listaOstaculos)
+    private void GestionarAccionesJugadorOIA(GameTime gameTime, GamePadState gamepadState, KeyboardState keyState, List<cObstaculo> listaObstaculos)
     {
         //Por defecto:
         accionAcelerar = false;
@@ -634,7 +634,7 @@ public class cCoche
         }
     }
 
-    public void Update(GameTime gameTime, bool partidaNormal, Camera Camera, GamePadState gamepadState, KeyboardState keyState, List<cObstaculo> listaOstaculos)
+    public void Update(GameTime gameTime, bool partidaNormal, Camera Camera, GamePadState gamepadState, KeyboardState keyState, List<cObstaculo> listaObstaculos)
     {
         if (dBase.fisicaActiva)
         {
@@ -650,7 +650,7 @@ public class cCoche
                     if (dBase.random.Next(0, 100) < 25)
                         dBase.manejadorOnomatopeya.EnableInDefaultPosition(cOnomatopeyaIndividual.cTipo.o_piruetaMal);
                 }
-                GestionarAccionesJugadorOIA(gameTime, gamepadState, keyState, listaOstaculos);
+                GestionarAccionesJugadorOIA(gameTime, gamepadState, keyState, listaObstaculos);
 
                 if (!destruido)
                 {//Si el coche NO está destruido
@@ -879,19 +879,19 @@ public class cCoche
             {
                 if(avatarConduciendo.accionAvatar == cAvatarConduciendo.cAccionAvatar.av_enPirueta1 && accionPirueta1)
                 {
-                    avatarConduciendo.ManetenerPirueta();
+                    avatarConduciendo.MantenerPirueta();
                 }
                 else if (avatarConduciendo.accionAvatar == cAvatarConduciendo.cAccionAvatar.av_enPirueta2 && accionPirueta2)
                 {
-                    avatarConduciendo.ManetenerPirueta();
+                    avatarConduciendo.MantenerPirueta();
                 }
                 else if (avatarConduciendo.accionAvatar == cAvatarConduciendo.cAccionAvatar.av_enPirueta3 && accionPirueta3)
                 {
-                    avatarConduciendo.ManetenerPirueta();
+                    avatarConduciendo.MantenerPirueta();
                 }
                 else if (avatarConduciendo.accionAvatar == cAvatarConduciendo.cAccionAvatar.av_enPirueta4 && accionPirueta4)
                 {
-                    avatarConduciendo.ManetenerPirueta();
+                    avatarConduciendo.MantenerPirueta();
                 }
             }
 

@@ -192,7 +192,7 @@ public class cManejadorAnimacionesAvatar
     /// <summary>
     /// Animacion o accion actual
     /// </summary>
-    public cAnimationAction CurrenAction
+    public cAnimationAction CurrentAction
     {
         get { return currentAction; }
     }

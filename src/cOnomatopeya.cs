@@ -21,7 +21,7 @@ public class cOnomatopeya
     /// call reuses and restarts that item.
     /// </summary>
     int indiceOnomatopeyaActual;
-    List<cOnomatopeyaIndividual> listaOnomatopopeyas = new List<cOnomatopeyaIndividual>();
+    List<cOnomatopeyaIndividual> listaOnomatopeyas = new List<cOnomatopeyaIndividual>();
     
     /// <summary>
     /// Screen position used by EnableInDefaultPosition; the item's own offset is added on top.
@@ -33,13 +33,13 @@ public class cOnomatopeya
     /// </summary>
     public cOnomatopeya(cBase dBase)
     {
-        listaOnomatopopeyas.Add(new cOnomatopeyaIndividual(dBase, new Vector2(0,0)));
+        listaOnomatopeyas.Add(new cOnomatopeyaIndividual(dBase, new Vector2(0,0)));
     }
 
     private void IncrementarIndiceActual()
     {
         indiceOnomatopeyaActual++;
-        if (indiceOnomatopeyaActual >= listaOnomatopopeyas.Count)
+        if (indiceOnomatopeyaActual >= listaOnomatopeyas.Count)
         {
             indiceOnomatopeyaActual = 0;
         }
@@ -47,29 +47,29 @@ public class cOnomatopeya
 
     public void EnableInDefaultPosition(cOnomatopeyaIndividual.cTipo tipo)
     {
-        listaOnomatopopeyas[indiceOnomatopeyaActual].Enable(DEFAULT_POSITION, tipo);
+        listaOnomatopeyas[indiceOnomatopeyaActual].Enable(DEFAULT_POSITION, tipo);
         IncrementarIndiceActual();
     }
 
     public void Enable(Vector2 pos, cOnomatopeyaIndividual.cTipo tipo)
     {
-        listaOnomatopopeyas[indiceOnomatopeyaActual].Enable(pos, tipo);
+        listaOnomatopeyas[indiceOnomatopeyaActual].Enable(pos, tipo);
         IncrementarIndiceActual();
     }
 
     public void Draw(SpriteBatch spriteBatch)
     {
-        for (int i = 0; i < listaOnomatopopeyas.Count; i++)
+        for (int i = 0; i < listaOnomatopeyas.Count; i++)
 		{
-            listaOnomatopopeyas[i].Draw(spriteBatch);
+            listaOnomatopeyas[i].Draw(spriteBatch);
 		}
     }
 
     public void Update(GameTime gameTime)
     {
-        for (int i = 0; i < listaOnomatopopeyas.Count; i++)
+        for (int i = 0; i < listaOnomatopeyas.Count; i++)
         {
-            listaOnomatopopeyas[i].Update(gameTime);
+            listaOnomatopeyas[i].Update(gameTime);
         }
     }
 }

@@ -63,13 +63,13 @@ public class cWaterTipeA
         }
     }
     
-    public void Update(float framespeeed)
+    public void Update(float framespeed)
     {
         if (enabled)
         {
             // The time value grows by 5.5 per thousand input units; a frame of 16 adds 16 / 1000 *
             // 5.5 = 0.088.
-            tiempo += framespeeed / 1000f * 5.5f;
+            tiempo += framespeed / 1000f * 5.5f;
             fxOceano.Parameters["time_0_X"].SetValue(tiempo);
         }
     }
