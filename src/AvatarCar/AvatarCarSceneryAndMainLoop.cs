@@ -305,7 +305,7 @@ namespace AvatarCar
 
                     float resto = nivelActual_punto0Km_2Km - nivelActual_int;
 
-                    actualCheckpoint = (int)(cocheActual.Position.X / DISTANCIA_ENTRE_CHECKPOINTS_SURVIVOR);
+                    actualCheckpoint = nivelActual_int;
 
                     if (resto < 0.5)
                     {
